@@ -1,0 +1,100 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One row in the global players list; it behaves like the friends row but removes itself from
+/// GlobBuddiesController.
+/// </summary>
+public class GlobBuddiesCell : MonoBehaviour,IAlertAction,IActionResponse {
+
+    public IMGLoader loader;
+    public Text RowID;
+    public Text PlayedTxt;
+    public Text WinTxt;
+    public Text Name;
+    public Image StatusIcon;
+    public Button PlayBtn;
+
+    internal string rUserID;
+    internal int CellID;
+    Transform _trans;
+
+    void Awake()
+    {
+        _trans = transform;
+        // Rows open by widening along x only, from zero to full width.
+        iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1,
+           "time", 0.5f, "easetype", iTween.EaseType.easeOutExpo, "onupdate", "OnScale",
+           "onupdatetarget", gameObject));
+
+    }
+
+    void OnScale(float val)
+    {
+        _trans.localScale = new Vector3(val, 1, 1);
+    }
+
+    public void BtnAction(string BtnID)
+    {
+        SoundManager.Inst.PlaySFX(0);
+        switch (BtnID)
+        {
+            case "0":
+                OnPlayNow();
+                break;
+
+            case "1":
+                Buddies.Inst.OnMessageBtnClick(rUserID);
+                break;
+
+            case "2":
+                UIAlert.Inst.ShowAlert(this, "block", "Block", Name.text);
+                break;
+            case "Profile":
+                Buddies.Inst.OpenProfile(rUserID);
+                break;
+        }
+    }
+
+    public void OnConformed(string typ)
+    {
+        // Registers this cell so that the server's reply to the block request reaches OnSuccess.
+        GS.Inst.CellActionHandler = this;
+        Loading.Inst.ShowLodingIndicator();
+        Buddies.Inst.OnBlockBtnClick(rUserID);
+    }
+
+    public void OnSuccess(string en)
+    {
+        // CellID has to still match this row's index in the controller list, which RemoveCell
+        // keeps up to date.
+        GlobBuddiesController.Inst.RemoveCell(CellID);
+        Loading.Inst.HideLodingIndicator();
+    }
+
+    #region _Buddies_Action_Handler_
+
+
+    void OnPlayNow()
+    {
+        Loading.Inst.ShowLodingIndicator();
+        GS.Inst.HthChallange.Name = Name.text;
+        // The challenge is started as a one-set match with a 100 coin bet, and those values are
+        // then read back from curInningInfo for the request.
+        GS.Inst.StartNewMatch(GameMode.Online, 1, 100);
+        JSONObject data1 = new JSONObject();
+        JSONObject data2 = new JSONObject();
+        data1.AddField("en", "FPR");
+        data2.AddField("rUserId", rUserID);
+        data2.AddField("speed", NetworkCheck._Speed);
+
+        data2.AddField("type", GS.Inst.curInningInfo.targetSets.ToString());
+        data2.AddField("coins", GS.Inst.curInningInfo.bet_coin.ToString());
+        data1.AddField("data", data2);
+        SocketHandler.Inst.SendData(data1);
+
+    }
+
+
+    #endregion
+}
