@@ -694,7 +694,7 @@ public class MainDashBoard : MonoBehaviour
         if (GS.Inst.isAnotherFBLogin)
         {
             GS.Inst.isAnotherFBLogin = false;
-            SettingScreen.Inst.Invoke("OnUserLogout", 2f);
+            SettingScreen.Inst.Invoke("UserLogout", 2f);
             AnotherFBLoginAlert.Inst.OnShow();
         }
     }

@@ -74,7 +74,7 @@ public class TennisConfig : MonoBehaviour {
 	public void OnChooseConnectionType (string arg) {
 		switch (arg) {
 		case "Local":
-			BaseURL = "http://192.168.0.72:4040/";
+			BaseURL = System.Environment.GetEnvironmentVariable ("TENNIS_LOCAL_SERVER") ?? "http://192.168.0.72:4040/";
 			break;
 		case "Dev":
 			BaseURL = "https://dev.gameserver.example:4000/";
