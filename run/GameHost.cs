@@ -81,10 +81,17 @@ namespace TennisHost
 		{
 			if (!t.gameObject.activeSelf || t.localScale.x == 0 || t.localScale.y == 0) return;
 			Text text = t.GetComponent<Text>();
-			if (text != null && text.enabled && text.text.Trim().Length > 0) texts.Add(text.text);
+			if (text != null && text.enabled) Add(text.text, texts);
 			TMP_Text tmp = t.GetComponent<TMP_Text>();
-			if (tmp != null && tmp.enabled && tmp.text.Trim().Length > 0) texts.Add(tmp.text);
+			if (tmp != null && tmp.enabled) Add(tmp.text, texts);
 			for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), texts);
+		}
+
+		/// <summary>Rich-text tags are drawn as styles, not shown.</summary>
+		static void Add(string text, List<string> texts)
+		{
+			text = System.Text.RegularExpressions.Regex.Replace(text, "<[^>]*>", "").Trim();
+			if (text.Length > 0) texts.Add(text);
 		}
 
 		void Drag(Vector2 from, Vector2 to)

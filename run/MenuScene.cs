@@ -34,6 +34,13 @@ namespace TennisHost
 			return cell;
 		}
 
+		static Sprite[] Sprites(int n)
+		{
+			var sprites = new Sprite[n];
+			for (int i = 0; i < n; i++) sprites[i] = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
+			return sprites;
+		}
+
 		static void Menu()
 		{
 			Transform canvas = Canvas();
@@ -58,7 +65,8 @@ namespace TennisHost
 			Part<RectTransform>(dash, "EnoughBetScreenPopup", Part<RectTransform>(dash, "EnoughBetScreen", d));
 			dash.TossSelectionDetailTxt = Add<Text>("TossSelectionDetailTxt", dash.TossSelectionScreen = Go("TossSelectionScreen", d).transform as RectTransform);
 			dash.Offlinealert = Hidden(Go("Offlinealert", d).transform as RectTransform);
-			Hidden(Part<RectTransform>(dash, "splitOptionSelector", d));
+			RectTransform split = Hidden(Part<RectTransform>(dash, "splitOptionSelector", d));
+			foreach (string sets in new[] { "ONE SET", "THREE SET", "FIVE SET", "CANCEL" }) Label(sets, split);
 			GameObject moreGames = Go("MoreGamesPopup", prefabs);
 			moreGames.AddComponent<MoreGames>();
 			Set(dash, "MoreGamesPopup", moreGames);
@@ -82,10 +90,29 @@ namespace TennisHost
 			List<InboxListController>("InboxList", Hidden(Add<Inbox>("Inbox", canvas)).transform);
 			List<NotificationListController>("NotificationList", Hidden(Add<NotificationScreen>("Notification", canvas)).transform);
 			Hidden(Add<FeedBackScreen>("FeedBack", canvas));
-			Cell<SelectCoinCell>(Hidden(Add<SelectCoin>("SelectCoin", canvas)), "Coin_cell", prefabs);
-			Hidden(Add<TossSelectionPool>("TossSelection", canvas));
+			SelectCoin selectCoin = Hidden(Add<SelectCoin>("SelectCoin", canvas));
+			Cell<SelectCoinCell>(selectCoin, "Coin_cell", prefabs);
+			Set(selectCoin, "CoinIcons", Sprites(5));
+			TossSelectionPool toss = Hidden(Add<TossSelectionPool>("TossSelection", canvas));
+			GameObject coin = Go("Coin3D", toss.transform);
+			coin.AddComponent<Animator>();
+			Set(toss, "Coin3D", coin);
 			Set(Hidden(Add<OnLineFBFrndz>("OnLineFBFrndz", canvas)), "FrndCellPrefb", Cell<OnlineFrndCell>(null, null, prefabs).gameObject);
-			Hidden(Add<Tournament>("TournamentScreen", canvas));
+			Tournament tournament = Hidden(Add<Tournament>("TournamentScreen", canvas));
+			// The bracket's 14 slots: 8 in the first round, 4 in the second, 2 in the final.
+			tournament.ProfileLoader = new RectTransform[14];
+			tournament.CoutryLoader = new RectTransform[14];
+			for (int i = 0; i < 14; i++)
+			{
+				Transform slot = Go("Slot" + i, tournament.transform).transform;
+				tournament.ProfileLoader[i] = Go("Profile", slot).transform as RectTransform;
+				tournament.CoutryLoader[i] = Go("Country", slot).transform as RectTransform;
+				tournament.users.Add(new user_Tournament
+				{
+					user_obj = Add<Image>("User", slot), user_name = Add<Text>("Name", slot),
+					url_loader = Add<IMGLoader>("Picture", tournament.ProfileLoader[i]), country_url_loader = Add<IMGLoader>("Flag", tournament.CoutryLoader[i])
+				});
+			}
 			Hidden(Add<NotEnough>("NotEnough", canvas));
 			Hidden(Add<RejoinAlert>("RejoinMatch", canvas));
 			Hidden(Add<ProfileScreen>("ProfileScreen", canvas));

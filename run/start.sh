@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # The start: builds, starts the server stand-in and the game together, and stops the server when
-# the game quits. Type the player's input on standard input (see README.md).
+# the game quits. Type the player's input on standard input (see README.md); the game's errors
+# and the log viewer's output go to $TENNIS_DATA/game-errors.log.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build Tennis.sln -nologo -v q > /dev/null
@@ -15,4 +16,4 @@ dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll < /dev/null > "$TENNIS_
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
 until [ -s "$GAMESERVER_CERT_FILE" ]; do kill -0 $server 2>/dev/null || { cat "$TENNIS_DATA/server.log"; exit 1; }; sleep 0.2; done
-dotnet run/bin/Debug/net10.0/Run.dll
+dotnet run/bin/Debug/net10.0/Run.dll 2>> "$TENNIS_DATA/game-errors.log"

@@ -60,10 +60,15 @@ public class SocketHandler : MonoBehaviour {
 	}
 
 	void Send (string packet) {
-		if (connected)
-			outgoing.Add (packet);
-		else
-			waiting.Add (packet);
+		if (connected) {
+			try {
+				outgoing.Add (packet);
+				return;
+			} catch (InvalidOperationException) {
+				// The connection ended on its thread; the packet waits for the next one.
+			}
+		}
+		waiting.Add (packet);
 	}
 
 	void Connect () {
@@ -108,6 +113,7 @@ public class SocketHandler : MonoBehaviour {
 		} catch (Exception e) {
 			Debug.Log ("Socket: " + e.Message);
 		}
+		connected = false;
 		queue.CompleteAdding ();
 		ws.Abort ();
 		received.Enqueue (CLOSED);

@@ -77,7 +77,24 @@ namespace Tests
 			game.GuestLogin();
 			game.Do("UIHeader.OnFBLoginClicked Logout");
 			game.Until(() => game.Scene == "Login", "the Login scene");
-			Assert.Equal(1, game.Got("LOGOUT"));
+			game.Until(() => game.Got("LOGOUT") == 1, "the LOGOUT request");
+			Assert.Equal("", PlayerPrefs.GetString("SSN"));
+		}
+
+		[Fact]
+		public void AnotherLoginOfTheAccountLogsOut()
+		{
+			using var game = new Game();
+			game.GuestLogin();
+			using (var other = new System.Net.WebSockets.ClientWebSocket())
+			{
+				other.ConnectAsync(new Uri("wss://127.0.0.1:" + game.Server.SocketPort + "/socket.io/?EIO=4&transport=websocket"), default).Wait();
+				foreach (string packet in new[] { "40", "42[\"req\",{\"en\":\"LOGIN\",\"data\":{\"ult\":\"guest\",\"did\":\"" + SystemInfo.deviceUniqueIdentifier + "\"}}]" })
+					other.SendAsync(System.Text.Encoding.UTF8.GetBytes(packet), System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
+				game.Until(() => game.Shows("You are logged in on another device."), "the other-login alert");
+				game.Until(() => game.Scene == "Login", "the Login scene");
+			}
+			game.Until(() => game.Got("LOGOUT") == 1, "the LOGOUT request");
 			Assert.Equal("", PlayerPrefs.GetString("SSN"));
 		}
 	}

@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): assets and the components that show or
 // play them. Nothing is drawn or heard here: renderers, audio and particles keep their settings;
-// Animator keeps its parameters and triggers; Texture2D holds real pixels (PNG in and out).
+// Animator keeps its parameters and triggers and plays the states of the controller a scene gives
+// it, calling its clips' events; Texture2D holds real pixels (PNG in and out).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -233,7 +234,40 @@ namespace UnityEngine
 		public ParticleSystem() { playing = true; stopAt = float.PositiveInfinity; }
 	}
 
-	public class RuntimeAnimatorController : Object { }
+	/// <summary>A clip's event: at time seconds into the clip, the method is called on every script of the animator's object.</summary>
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName = "";
+		public string stringParameter = "";
+		public int intParameter;
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length = 1;
+		public AnimationEvent[] events = new AnimationEvent[0];
+		public void AddEvent(AnimationEvent e) { Array.Resize(ref events, events.Length + 1); events[events.Length - 1] = e; }
+	}
+
+	/// <summary>
+	/// What a scene's animator controller holds, as far as the scripts can tell: states, each with
+	/// its clip and the condition on the parameters that enters it (from any other state, or from
+	/// the state named in from); at the end of its clip it goes back to the default state.
+	/// </summary>
+	public class RuntimeAnimatorController : Object
+	{
+		public sealed class State
+		{
+			public string name, from;
+			public AnimationClip clip;
+			public Func<Animator, bool> when;
+		}
+		public string defaultState = "";
+		public readonly List<State> states = new List<State>();
+		public void AddState(string name, AnimationClip clip, Func<Animator, bool> when, string from = null) =>
+			states.Add(new State { name = name, clip = clip, when = when, from = from });
+	}
 
 	public class Animator : Behaviour
 	{
@@ -255,11 +289,43 @@ namespace UnityEngine
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
 		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
-		public void Play(string stateName) => lastState = stateName;
-		public void Play(string stateName, int layer) => lastState = stateName;
-		public void Play(string stateName, int layer, float normalizedTime) => lastState = stateName;
+		public void Play(string stateName) { lastState = stateName; playNext = stateName; }
+		public void Play(string stateName, int layer) => Play(stateName);
+		public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
 		public void StopPlayback() { }
-		public void Rebind() { parameters.Clear(); triggers.Clear(); }
+		public void Rebind() { parameters.Clear(); triggers.Clear(); state = null; stateName = playNext = null; }
+
+		RuntimeAnimatorController.State state;
+		string stateName, playNext;
+		float stateTime;
+
+		/// <summary>The frame's animation update: a Play asked for, else the first state whose condition holds; then the clip's time and events.</summary>
+		internal void Tick(float dt)
+		{
+			RuntimeAnimatorController ctrl = runtimeAnimatorController;
+			if (ctrl == null) return;
+			if (stateName == null) Enter(ctrl, ctrl.defaultState);
+			if (playNext != null) { Enter(ctrl, playNext); playNext = null; }
+			else
+				foreach (RuntimeAnimatorController.State s in ctrl.states)
+					if (s != state && (s.from == null || s.from == stateName) && s.when != null && s.when(this)) { Enter(ctrl, s.name); break; }
+			AnimationClip clip = state?.clip;
+			if (clip == null) return;
+			float before = stateTime;
+			stateTime += dt * speed;
+			foreach (AnimationEvent e in clip.events)
+				if (e.time >= before && e.time < stateTime)
+					foreach (MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>())
+						EngineHost.CallByName(b, e.functionName, e.stringParameter != "" ? e.stringParameter : (object)e.intParameter, true);
+			if (stateTime >= clip.length) Enter(ctrl, ctrl.defaultState);
+		}
+
+		void Enter(RuntimeAnimatorController ctrl, string name)
+		{
+			stateName = name;
+			state = ctrl.states.Find(s => s.name == name);
+			stateTime = 0;
+		}
 	}
 
 	public class AudioSource : Behaviour

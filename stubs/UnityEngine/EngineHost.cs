@@ -1,7 +1,8 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): the frame loop. It sends Unity's messages
 // (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnGUI,
-// OnApplicationPause) by reflection, runs coroutines, Invoke and delayed Destroy, and loads the
-// scenes the host registered. The host (run/, tests/) registers a builder per scene and calls Step.
+// OnApplicationPause) by reflection, runs coroutines, Invoke, delayed Destroy and the animators,
+// and loads the scenes the host registered. The host (run/, tests/) registers a builder per scene
+// and calls Step.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,10 +41,16 @@ namespace UnityEngine
 		public static void Post(Action action) => posted.Enqueue(action);
 		public static string ActiveScene => activeScene;
 
-		/// <summary>Destroys every object and forgets all state, for a fresh start in the same process.</summary>
+		/// <summary>
+		/// The app quits (OnApplicationQuit, then every object is destroyed) and all state is
+		/// forgotten, the static fields of the game's classes too, as a new start of the process.
+		/// </summary>
 		public static void Reset()
 		{
+			foreach (MonoBehaviour b in Behaviours()) Call(b, "OnApplicationQuit");
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parentT == null) Kill(go);
+			foreach (AssemblyName name in Assembly.GetCallingAssembly().GetReferencedAssemblies()) Assembly.Load(name);
+			RestoreStatics();
 			while (posted.TryDequeue(out _)) { }
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); pending.Clear(); Errors.Clear();
 			deferDepth = 0; pendingScene = null; pendingOp = null; activeScene = "";
@@ -51,6 +58,38 @@ namespace UnityEngine
 			QuitRequested = false;
 			Input.Reset();
 			PlayerPrefs.Reload();
+		}
+
+		static List<(FieldInfo field, object value)> statics;
+
+		/// <summary>
+		/// Puts every static field of the classes with scripts (the game's, and the stand-ins') back
+		/// to its first value; collections made at start are emptied.
+		/// </summary>
+		static void RestoreStatics()
+		{
+			if (statics == null)
+			{
+				statics = new List<(FieldInfo, object)>();
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type[] types;
+					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException) { continue; }
+					if (!types.Any(t => t.IsSubclassOf(typeof(MonoBehaviour)))) continue;
+					foreach (Type t in types)
+					{
+						if (t.ContainsGenericParameters || t == typeof(EngineHost)) continue;
+						System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+						foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+							if (!f.IsLiteral) statics.Add((f, f.GetValue(null)));
+					}
+				}
+			}
+			foreach (var (f, value) in statics)
+			{
+				if (!f.IsInitOnly) f.SetValue(null, value);
+				else if (value is IEnumerable && !(value is Array) && !(value is string)) value.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(value, null);
+			}
 		}
 
 		/// <summary>Runs one frame that lasts dt seconds of real time.</summary>
@@ -76,6 +115,8 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours()) if (b.started) Call(b, "Update");
 			RunInvokes();
 			RunCoroutines(c => !(c.wait is WaitForFixedUpdate || c.wait is WaitForEndOfFrame));
+			foreach (Animator a in Object.FindObjectsOfType<Animator>())
+				if (a.enabled && !a.destroyed) a.Tick(a.updateMode == AnimatorUpdateMode.UnscaledTime ? unscaledDeltaTime : deltaTime);
 			foreach (MonoBehaviour b in Behaviours()) if (b.started) Call(b, "LateUpdate");
 			foreach (MonoBehaviour b in Behaviours()) if (b.started) Call(b, "OnGUI");
 			RunCoroutines(c => c.wait is WaitForEndOfFrame);
