@@ -68,6 +68,10 @@ namespace Tests
 			game.Until(() => game.Scene == "Menu" && game.Shows("5,000"), "the Menu");
 			Assert.Equal("FB", PlayerPrefs.GetString("SSN"));
 			Assert.Contains(game.Server.State.UsersSnapshot(), u => u.Ult == "fb" && u.FbId == "100001");
+
+			game.Start();
+			game.Until(() => game.Scene == "Menu" && game.Shows("5,000"), "the Menu from the saved Facebook session");
+			Assert.Equal(2, game.Server.State.ReceivedSnapshot().Count(r => r.En == "LOGIN" && r.Data.Contains("\"fid\":\"100001\"")));
 		}
 
 		[Fact]
