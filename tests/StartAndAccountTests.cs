@@ -86,15 +86,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AnotherLoginOfTheAccountLogsOut()
+		public async System.Threading.Tasks.Task AnotherLoginOfTheAccountLogsOut()
 		{
 			using var game = new Game();
 			game.GuestLogin();
 			using (var other = new System.Net.WebSockets.ClientWebSocket())
 			{
-				other.ConnectAsync(new Uri("wss://127.0.0.1:" + game.Server.SocketPort + "/socket.io/?EIO=4&transport=websocket"), default).Wait();
+				await other.ConnectAsync(new Uri("wss://127.0.0.1:" + game.Server.SocketPort + "/socket.io/?EIO=4&transport=websocket"), default);
 				foreach (string packet in new[] { "40", "42[\"req\",{\"en\":\"LOGIN\",\"data\":{\"ult\":\"guest\",\"did\":\"" + SystemInfo.deviceUniqueIdentifier + "\"}}]" })
-					other.SendAsync(System.Text.Encoding.UTF8.GetBytes(packet), System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
+					await other.SendAsync(System.Text.Encoding.UTF8.GetBytes(packet), System.Net.WebSockets.WebSocketMessageType.Text, true, default);
 				game.Until(() => game.Shows("You are logged in on another device."), "the other-login alert");
 				game.Until(() => game.Scene == "Login", "the Login scene");
 			}

@@ -82,8 +82,6 @@ namespace Facebook.Unity
 			}
 			if (callback != null) EngineHost.Post(() => callback(r));
 		}
-		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) =>
-			LogInWithReadPermissions(permissions, callback);
 
 		public static void LogOut() => AccessToken.CurrentAccessToken = null;
 

@@ -51,7 +51,6 @@ public class JSONObject
 	public void AddField(string name, long value) => Put(name, new JValue(value));
 	public void AddField(string name, float value) => Put(name, new JValue(value));
 	public void AddField(string name, JSONObject value) => Put(name, value == null ? JValue.CreateNull() : value.token.Parent == null ? value.token : value.token.DeepClone());
-	public void SetField(string name, JSONObject value) => AddField(name, value);
 
 	/// <summary>The field, or null when there is none.</summary>
 	public JSONObject GetField(string name) => token is JObject o && o.TryGetValue(name, out JToken v) ? new JSONObject(v) : null;

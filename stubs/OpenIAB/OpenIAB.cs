@@ -25,13 +25,12 @@ namespace OnePF
 
 	public class Purchase
 	{
-		public string Sku, OrderId, OriginalJson, Signature, Receipt, DeveloperPayload, Token;
+		public string Sku, OrderId, OriginalJson, Signature, Receipt, DeveloperPayload;
 		public override string ToString() => "Purchase " + Sku + " " + OrderId;
 	}
 
 	public class Inventory
 	{
-		public List<Purchase> GetAllPurchases() => new List<Purchase>();
 		public override string ToString() => "Inventory (empty)";
 	}
 

@@ -10,7 +10,6 @@ public class Reporter : MonoBehaviour
 
 	/// <summary>Debug.Log hands every line here.</summary>
 	internal static void Keep(string line) { lock (lines) lines.Add(line); }
-	public static string[] Lines { get { lock (lines) return lines.ToArray(); } }
 
 	public void OnGUIDraw()
 	{

@@ -11,9 +11,7 @@ namespace TMPro
 		public Color color = Color.white;
 		public float fontSize = 36;
 		public Material fontMaterial = new Material();
-		public Material fontSharedMaterial { get => fontMaterial; set => fontMaterial = value; }
 		public float alpha { get => color.a; set => color.a = value; }
-		public void SetText(string t) => text = t;
 		/// <summary>How many characters show; all of them unless the typewriter effect limits it.</summary>
 		public int maxVisibleCharacters = 99999;
 		public TMP_TextInfo textInfo => new TMP_TextInfo { characterCount = StripTags(text).Length };
@@ -23,5 +21,4 @@ namespace TMPro
 
 	public class TMP_TextInfo { public int characterCount; }
 	public class TextMeshPro : TMP_Text { }
-	public class TextMeshProUGUI : TMP_Text { }
 }

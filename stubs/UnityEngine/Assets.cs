@@ -10,7 +10,6 @@ using System.IO.Compression;
 namespace UnityEngine
 {
 	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
 	{
@@ -22,7 +21,6 @@ namespace UnityEngine
 	{
 		Color[] pixels;
 		public Texture2D(int width, int height) { Resize(width, height); }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		internal Texture2D() : this(2, 2) { }
 		void Resize(int w, int h) { base.width = w; base.height = h; pixels = new Color[w * h]; }
 		public override int width { get => base.width; set { } }
@@ -37,7 +35,6 @@ namespace UnityEngine
 			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
 			return r;
 		}
-		public void SetPixels(Color[] colors) { if (colors.Length == pixels.Length) pixels = (Color[])colors.Clone(); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 
@@ -160,7 +157,6 @@ namespace UnityEngine
 		public Material() { }
 		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
 		public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
-		public Color GetColor(string name) => color;
 	}
 
 	public class Mesh : Object { }
@@ -171,7 +167,6 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { T blank = (T)Activator.CreateInstance(typeof(T), true); blank.name = path; return blank; }
 		public static Object Load(string path) => Load<Object>(path);
 	}
-	public class Font : Object { }
 
 	public class AudioClip : Object
 	{
@@ -184,14 +179,6 @@ namespace UnityEngine
 		Material mat;
 		public Material material { get => mat ?? (mat = new Material()); set => mat = value; }
 		public Material sharedMaterial { get => material; set => material = value; }
-		public Material[] materials { get => new[] { material }; set { if (value != null && value.Length > 0) material = value[0]; } }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-	}
-	public class MeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public class LineRenderer : Renderer
@@ -199,13 +186,8 @@ namespace UnityEngine
 		Vector3[] points = new Vector3[2];
 		public float startWidth = 1, endWidth = 1, widthMultiplier = 1;
 		public Color startColor = Color.white, endColor = Color.white;
-		public bool useWorldSpace = true;
 		public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
-		public void SetVertexCount(int count) => positionCount = count;
 		public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < points.Length) points[index] = position; }
-		public Vector3 GetPosition(int index) => points[index];
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
 	public class TrailRenderer : Renderer
@@ -213,7 +195,6 @@ namespace UnityEngine
 		public float time = 1;
 		public bool autodestruct;
 		public float startWidth = 1, endWidth;
-		public bool emitting = true;
 		public void Clear() { }
 	}
 
@@ -276,13 +257,10 @@ namespace UnityEngine
 		public float speed = 1;
 		public AnimatorUpdateMode updateMode;
 		public RuntimeAnimatorController runtimeAnimatorController = new RuntimeAnimatorController();
-		public bool applyRootMotion;
 		/// <summary>The last state asked for by Play or a trigger, for whoever looks.</summary>
 		public string lastState = "";
 
 		public void SetTrigger(string name) { triggers.Add(name); lastState = name; }
-		public void ResetTrigger(string name) => triggers.Remove(name);
-		public bool IsTriggerSet(string name) => triggers.Contains(name);
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public void SetInteger(string name, int value) => parameters[name] = value;
 		public void SetFloat(string name, float value) => parameters[name] = value;
@@ -331,7 +309,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool mute, loop, playOnAwake = true;
+		public bool mute, loop;
 		public float volume = 1, pitch = 1;
 		bool playing;
 		public bool isPlaying => playing && !mute;
@@ -342,12 +320,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1;
-		public static bool pause;
-	}
-
 	public class CanvasGroup : Component
 	{
 		public float alpha = 1;
@@ -356,8 +328,6 @@ namespace UnityEngine
 
 	public class Canvas : Behaviour
 	{
-		public int sortingOrder;
-		public Camera worldCamera;
 	}
 
 	/// <summary>No Java here: every call is printed and answers the default.</summary>
@@ -379,9 +349,5 @@ namespace UnityEngine
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) : base(className) { }
-	}
-	public class AndroidJavaProxy
-	{
-		public AndroidJavaProxy(string javaInterface) { }
 	}
 }

@@ -28,13 +28,7 @@ namespace UnityEngine
 
 		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition => framePos;
-		public static bool GetMouseButton(int button) => button == 0 && isDown;
-		public static bool GetMouseButtonDown(int button) => button == 0 && pressedNow;
-		public static bool GetMouseButtonUp(int button) => button == 0 && releasedNow;
 		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-		public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => false;
-		public static bool anyKeyDown => keysDown.Count > 0 || pressedNow;
 		public static int touchCount => touches.Length;
 		public static Touch[] touches
 		{
@@ -45,12 +39,9 @@ namespace UnityEngine
 				return new[] { new Touch { fingerId = 0, position = framePos, deltaPosition = framePos - prevFramePos, phase = phase, tapCount = 1 } };
 			}
 		}
-		public static Touch GetTouch(int index) => touches[index];
 
 		/// <summary>The host's finger: a screen position while pressed, null when lifted.</summary>
 		public static void SetPointer(Vector2? position) => pointer = position;
-		/// <summary>The host presses a key for the next frame.</summary>
-		public static void PressKey(KeyCode key) => keysQueued.Add(key);
 
 		internal static void Reset()
 		{

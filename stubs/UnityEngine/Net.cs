@@ -88,7 +88,6 @@ namespace UnityEngine
 				return tex;
 			}
 		}
-		public void LoadImageIntoTexture(Texture2D t) => t.LoadImage(body);
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);

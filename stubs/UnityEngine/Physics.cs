@@ -8,13 +8,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class PhysicMaterial : Object
 	{
 		public float bounciness;
-		public float dynamicFriction, staticFriction;
 	}
 
 	public class Collider : Component
@@ -41,37 +38,14 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-	}
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public float drag;
-		public float angularDrag = 0.05f;
-		public float mass = 1;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public bool detectCollisions = true;
 		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public void MovePosition(Vector3 p) => transform.position = p;
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			float dt = Time.fixedDeltaTime;
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force * dt / mass; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				case ForceMode.VelocityChange: velocity += force; break;
-				case ForceMode.Acceleration: velocity += force * dt; break;
-			}
-		}
-		public void Sleep() { velocity = Vector3.zero; }
-		public void WakeUp() { }
 	}
 
 	public struct ContactPoint
@@ -197,21 +171,14 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
 		public float depth;
 		/// <summary>The part of the screen the camera draws into (0..1); split screen halves it.</summary>
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = Color.black;
 		public float aspect => pixelWidth / (float)pixelHeight;
 		public int pixelWidth => Mathf.Max(1, Mathf.RoundToInt(Screen.width * rect.width));
 		public int pixelHeight => Mathf.Max(1, Mathf.RoundToInt(Screen.height * rect.height));
 
 		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-		public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 
 		float TanHalf => Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
@@ -228,16 +195,6 @@ namespace UnityEngine
 			float x = (p.x / (p.z * TanHalf * aspect) + 1) / 2 * pixelWidth + rect.x * Screen.width;
 			float y = (p.y / (p.z * TanHalf) + 1) / 2 * pixelHeight + rect.y * Screen.height;
 			return new Vector3(x, y, p.z);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 pos)
-		{
-			Ray r = ScreenPointToRay(pos);
-			return r.origin + r.direction * pos.z;
-		}
-		public Vector3 WorldToViewportPoint(Vector3 world)
-		{
-			Vector3 s = WorldToScreenPoint(world);
-			return new Vector3((s.x - rect.x * Screen.width) / pixelWidth, (s.y - rect.y * Screen.height) / pixelHeight, s.z);
 		}
 	}
 }

@@ -11,13 +11,12 @@ namespace UnityEngine
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
 		public static string version => Environment.GetEnvironmentVariable("TENNIS_VERSION") ?? "1.0";
 		public static string persistentDataPath
 		{
@@ -34,8 +33,6 @@ namespace UnityEngine
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Console.WriteLine("[device] open URL " + url); }
 		public static void Quit() { EngineHost.QuitRequested = true; Console.WriteLine("[device] quit"); }
-		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
 	}
 
 	public static class SystemInfo
@@ -52,7 +49,6 @@ namespace UnityEngine
 		public static string deviceModel => "Stand-in Phone";
 		public static DeviceType deviceType => DeviceType.Handheld;
 		public static string operatingSystem => "Android OS (stand-in)";
-		public static string deviceName => "stand-in";
 	}
 
 	public static class Screen
@@ -60,7 +56,6 @@ namespace UnityEngine
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 		public static int sleepTimeout { get; set; }
-		public static float dpi => 320;
 	}
 
 	/// <summary>Kept in a file (playerprefs.json) in the data folder, written on every change.</summary>
@@ -90,7 +85,6 @@ namespace UnityEngine
 			Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
 	}
 
@@ -103,8 +97,6 @@ namespace UnityEngine
 		public static void LogError(object message) => Write("Error: " + message);
 		public static void LogException(Exception e) => EngineHost.Report(e);
 		public static void Break() { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -42,19 +42,12 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public bool sendNavigationEvents = true;
 		public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 		public bool IsPointerOverGameObject() => false;
 		public bool IsPointerOverGameObject(int pointerId) => false;
 		void Awake() { current = this; }
 	}
 
-	public class BaseEventData { }
-	public class PointerEventData : BaseEventData
-	{
-		public Vector2 position;
-		public PointerEventData(EventSystem eventSystem) { }
-	}
 }
 
 namespace UnityEngine.UI
@@ -64,52 +57,35 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		public Material material = new Material();
 		public RectTransform rectTransform => (RectTransform)transform;
 		/// <summary>Nothing is drawn, so a fade only sets the alpha it ends at.</summary>
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color.a = alpha;
-		public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) => color = target;
-		public virtual void SetAllDirty() { }
 	}
-	public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		string value = "";
 		public virtual string text { get => value; set => this.value = value ?? ""; }
 		public int fontSize = 14;
-		public Font font;
-		public TextAnchor alignment;
-		public FontStyle fontStyle;
-		public bool supportRichText = true, resizeTextForBestFit;
 		public float preferredWidth => value.Length * fontSize * 0.5f;
 		public float preferredHeight => fontSize * 1.2f * (1 + value.Split('\n').Length - 1);
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite;
-		public Sprite overrideSprite { get => sprite; set => sprite = value; }
 		public Type type;
-		public FillMethod fillMethod;
 		public float fillAmount = 1;
 		public int fillOrigin;
-		public bool preserveAspect, fillClockwise = true;
-		public void SetNativeSize() { }
 	}
 
-	public class RawImage : MaskableGraphic { public Texture texture; }
 
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
 		public void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
 	}
 
@@ -121,25 +97,13 @@ namespace UnityEngine.UI
 		public void Press() { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
 	}
 
-	public class Toggle : Selectable
-	{
-		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
-		public ToggleEvent onValueChanged = new ToggleEvent();
-		bool on;
-		public bool isOn { get => on; set { if (on != value) { on = value; onValueChanged.Invoke(value); } } }
-	}
-
 	public class InputField : Selectable
 	{
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		public int characterLimit;
-		public ContentType contentType;
-		public LineType lineType;
 		public Graphic placeholder;
 		public Text textComponent;
 		string value = "";
@@ -157,9 +121,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public void ActivateInputField() => isFocused = true;
-		public void DeactivateInputField() => isFocused = false;
-		public void MoveTextEnd(bool shift) { }
 		/// <summary>What typing does: the text is set as the player types it, then editing ends.</summary>
 		public void Type(string typed) { isFocused = true; text = typed; isFocused = false; onEndEdit.Invoke(text); }
 	}
@@ -173,9 +134,7 @@ namespace UnityEngine.UI
 		public Vector2 velocity;
 		public Vector2 normalizedPosition = new Vector2(0, 1);
 		public float verticalNormalizedPosition { get => normalizedPosition.y; set => normalizedPosition.y = value; }
-		public float horizontalNormalizedPosition { get => normalizedPosition.x; set => normalizedPosition.x = value; }
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-		public void StopMovement() => velocity = Vector2.zero;
 	}
 
 	public class Slider : Selectable
@@ -197,7 +156,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(n);
 			}
 		}
-		public float normalizedValue { get => maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue); set => this.value = minValue + value * (maxValue - minValue); }
 	}
 
 	public class Dropdown : Selectable
@@ -227,27 +185,12 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(n);
 			}
 		}
-		public void ClearOptions() { options.Clear(); v = 0; }
 		public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); }
 		public void AddOptions(List<OptionData> list) => options.AddRange(list);
-		public void RefreshShownValue() { if (captionText != null && v < options.Count) captionText.text = options[v].text; }
 	}
 
 	public class LayoutElement : UIBehaviour
 	{
-		public bool ignoreLayout;
-		public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1;
-	}
-	public class ContentSizeFitter : UIBehaviour { }
-	public abstract class LayoutGroup : UIBehaviour { }
-	public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; }
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize, spacing; }
-	public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-	public static class LayoutRebuilder
-	{
-		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-		public static void MarkLayoutForRebuild(RectTransform rect) { }
+		public float preferredWidth = -1;
 	}
 }
