@@ -123,7 +123,6 @@ namespace UnityEngine
 			foreach (var d in destroys.ToArray())
 				if (d.due <= time) { destroys.Remove(d); DestroyNow(d.obj); }
 			if (pendingScene != null) LoadNow();
-			Input.EndFrame();
 		}
 
 		/// <summary>Sends OnApplicationPause(paused) to every active behaviour, as the device would.</summary>
@@ -479,8 +478,6 @@ namespace UnityEngine
 	{
 		internal bool done;
 		public bool isDone => done;
-		public float progress => done ? 1f : 0f;
-		public bool allowSceneActivation = true;
 		internal void Finish() => done = true;
 	}
 

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static Vector2? pointer, lastPointer;
+		static Vector2? pointer;
 		static bool wasDown, isDown, pressedNow, releasedNow;
 		static Vector2 framePos, prevFramePos;
 		static readonly HashSet<KeyCode> keysQueued = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			pointer = lastPointer = null; wasDown = isDown = pressedNow = releasedNow = false;
+			pointer = null; wasDown = isDown = pressedNow = releasedNow = false;
 			keysQueued.Clear(); keysDown.Clear(); mouseTarget = null;
 		}
 
@@ -58,7 +58,6 @@ namespace UnityEngine
 			pressedNow = isDown && !wasDown;
 			releasedNow = !isDown && wasDown;
 			wasDown = isDown;
-			lastPointer = pointer;
 			if (pressedNow)
 			{
 				Camera cam = Camera.main;
@@ -74,7 +73,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void EndFrame() { }
 
 		static void Send(GameObject target, string message)
 		{

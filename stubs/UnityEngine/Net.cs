@@ -47,10 +47,8 @@ namespace UnityEngine
 		public string url { get; }
 		public string error { get; private set; }
 		public bool isDone => done;
-		public float progress => done ? 1 : 0;
 		public byte[] bytes => body;
 		public string text => Encoding.UTF8.GetString(body);
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 		public override bool keepWaiting => !done;
 
 		public WWW(string url) : this(url, (HttpContent)null) { }
@@ -67,7 +65,6 @@ namespace UnityEngine
 				{
 					using HttpResponseMessage r = post == null ? await client.GetAsync(url) : await client.PostAsync(url, post);
 					body = await r.Content.ReadAsByteArrayAsync();
-					foreach (var h in r.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 					if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
 				}
 				catch (Exception e) { error = e.Message; }
