@@ -7,6 +7,8 @@ cd "$(dirname "$0")/.."
 dotnet build Tennis.sln -nologo -v q > /dev/null
 export TENNIS_DATA="${TENNIS_DATA:-$HOME/.tennis}"
 mkdir -p "$TENNIS_DATA"
+# A second game joins a running server: given its TENNIS_LOCAL_SERVER and SSL_CERT_FILE, it starts none.
+[ -z "${TENNIS_LOCAL_SERVER:-}" ] || exec dotnet run/bin/Debug/net10.0/Run.dll 2>> "$TENNIS_DATA/game-errors.log"
 export GAMESERVER_HTTP_PORT="${GAMESERVER_HTTP_PORT:-4040}" GAMESERVER_SOCKET_PORT="${GAMESERVER_SOCKET_PORT:-4041}"
 export GAMESERVER_CERT_FILE="$TENNIS_DATA/gameserver-cert.pem"
 export SSL_CERT_FILE="$GAMESERVER_CERT_FILE"
