@@ -1,7 +1,7 @@
 // The host's part of the start: it registers the scene builders, loads Splash, steps frames and
 // carries out the player's typed input:
 //   Type.Method args   calls that method on the live instance, as a button's onClick would
-//   Type.field = text  types the text into that InputField
+//   Type.field = text  types the text into that InputField, or moves that Slider to the number
 //   drag x1 y1 x2 y2   a finger pressed at one screen point, moved to the other and lifted
 //   screen             the texts now visible (active, not scaled to 0)
 //   pause, resume      the app sent to the background and back (OnApplicationPause, as Android does)
@@ -119,7 +119,8 @@ namespace TennisHost
 			Component owner = Live(target.Substring(0, dot));
 			FieldInfo f = owner.GetType().GetField(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				?? throw new ArgumentException("no field " + target);
-			((InputField)f.GetValue(owner)).Type(text);
+			if (f.GetValue(owner) is Slider slider) slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+			else ((InputField)f.GetValue(owner)).Type(text);
 		}
 
 		void Call(string line)

@@ -72,12 +72,7 @@ namespace TennisHost
 			Set(dash, "MoreGamesPopup", moreGames);
 
 			Hidden(Add<SettingScreen>("Setting", canvas));
-			Transform store = Hidden(Add<Store>("Store", canvas)).transform;
-			foreach (Component list in new Component[] { List<CoinStoreController>("CoinStore", store), List<RacketStoreController>("RacketStore", store) })
-			{
-				Cell<StoreCell>(list, "lower_cellPrefab", prefabs);
-				Cell<StoreCell>(list, "upper_cellPrefeb", prefabs);
-			}
+			StoreScreen(canvas, prefabs);
 			Transform buddies = Hidden(Add<Buddies>("Buddies", canvas)).transform;
 			List<FBBuddiesController>("FBBuddies", buddies);
 			List<GlobBuddiesController>("GlobBuddies", buddies);
@@ -119,7 +114,7 @@ namespace TennisHost
 			Hidden(Add<AvatarScreen>("AvatarScreen", canvas)).CellPrefeb = Cell<AvatarCell>(null, null, prefabs).gameObject;
 			Hidden(Add<Chat>("Chat", canvas));
 			Hidden(Add<AdminChat>("AdminChat", canvas));
-			Hidden(Add<CointoRacket>("CointoRacket", canvas));
+			CointoRacketScreen(canvas);
 			BackToLobby back = Add<BackToLobby>("BackToLobby", canvas);
 			back.message = Add<Text>("Message", back.AlertBox = Hidden(Go("AlertBox", back.transform).transform as RectTransform));
 			Hidden(Add<UIAlert>("UIAlert", canvas));

@@ -43,6 +43,20 @@ public sealed partial class ServerState
             case "COINS_STORE": Send(u.Id, "COINS_STORER", StoreList(u, true)); break;
             case "RACKETS_STORE": Send(u.Id, "RACKETS_STORER", StoreList(u, false)); break;
             case "STORE_ORDER": StoreOrder(u, d); break;
+            case "PR":
+            case "FPR":
+            case "AFPR":
+                // A bet above the player's coins starts nothing: OFR tells him his coins and whether
+                // even the lowest bet (100) is out of reach; a friend whose challenge he took is told.
+                if (N(d["coins"], 100) <= u.Coins) { HandleMatch(u, en, d); break; }
+                Send(u.Id, "OFR", O(("coins", u.Coins), ("table", u.Coins < 100)));
+                if (en == "AFPR")
+                {
+                    var cid = S(d["rUserId"]);
+                    challenges.RemoveAll(c => c.From == cid && c.To == u.Id);
+                    Send(cid, "CFPRR", O(("cancel", true)));
+                }
+                break;
 
             case "BL": Send(u.Id, "BLR", BuddyList(u, u.Friends, true)); break;
             case "FFL": Send(u.Id, "FFLR", BuddyList(u, u.Friends.Where(f => Users.TryGetValue(f, out var fu) && fu.Ult == "fb"), true)); break;
