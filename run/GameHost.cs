@@ -1,6 +1,7 @@
 // The host's part of the start: it registers the scene builders, loads Splash, steps frames and
 // carries out the player's typed input:
 //   Type.Method args   calls that method on the live instance, as a button's onClick would
+//                      (Type#3.Method: the third live one, as a list's third row)
 //   Type.field = text  types the text into that InputField
 //   drag x1 y1 x2 y2   a finger pressed at one screen point, moved to the other and lifted
 //   screen             the texts now visible (active, not scaled to 0)
@@ -104,13 +105,14 @@ namespace TennisHost
 			pointer.Enqueue(null);
 		}
 
-		/// <summary>The live instance of a game class, active ones first.</summary>
+		/// <summary>The live instance of a game class, active ones first; "Type#3" is the third active one, as a list's third row.</summary>
 		public static Component Live(string typeName)
 		{
-			System.Type type = typeof(GS).Assembly.GetType(typeName) ?? typeof(Text).Assembly.GetType(typeName)
-				?? throw new ArgumentException("no class " + typeName);
-			return (Component)(UnityEngine.Object.FindObjectOfType(type) ?? EngineHost.FindAny(type))
-				?? throw new ArgumentException("no live " + typeName);
+			string[] name = typeName.Split('#');
+			System.Type type = typeof(GS).Assembly.GetType(name[0]) ?? typeof(Text).Assembly.GetType(name[0])
+				?? throw new ArgumentException("no class " + name[0]);
+			return (Component)(name.Length > 1 ? UnityEngine.Object.FindObjectsOfType<Component>().Where(type.IsInstanceOfType).ElementAtOrDefault(int.Parse(name[1]) - 1)
+				: UnityEngine.Object.FindObjectOfType(type) ?? EngineHost.FindAny(type)) ?? throw new ArgumentException("no live " + typeName);
 		}
 
 		void Type(string target, string text)

@@ -52,7 +52,7 @@ namespace TennisHost
 			Part<Text>(header, "InboxBuzzCount", header.InboxBuzz.transform);
 			header.NotifBuzz = Go("NotifBuzz", h);
 			Part<Text>(header, "NotifBuzzCount", header.NotifBuzz.transform);
-			Hidden(Part<RectTransform>(header, "FBLoginAlertBox", h));
+			Label("Login with Facebook to invite your friends.", Hidden(Part<RectTransform>(header, "FBLoginAlertBox", h)));
 
 			MainDashBoard dash = Add<MainDashBoard>("DashBoard", canvas);
 			Transform d = dash.transform;
@@ -67,9 +67,7 @@ namespace TennisHost
 			dash.Offlinealert = Hidden(Go("Offlinealert", d).transform as RectTransform);
 			RectTransform split = Hidden(Part<RectTransform>(dash, "splitOptionSelector", d));
 			foreach (string sets in new[] { "ONE SET", "THREE SET", "FIVE SET", "CANCEL" }) Label(sets, split);
-			GameObject moreGames = Go("MoreGamesPopup", prefabs);
-			moreGames.AddComponent<MoreGames>();
-			Set(dash, "MoreGamesPopup", moreGames);
+			DashboardPopups(dash, prefabs);
 
 			Hidden(Add<SettingScreen>("Setting", canvas));
 			Transform store = Hidden(Add<Store>("Store", canvas)).transform;
@@ -116,7 +114,7 @@ namespace TennisHost
 			Hidden(Add<NotEnough>("NotEnough", canvas));
 			Hidden(Add<RejoinAlert>("RejoinMatch", canvas));
 			Hidden(Add<ProfileScreen>("ProfileScreen", canvas));
-			Hidden(Add<AvatarScreen>("AvatarScreen", canvas)).CellPrefeb = Cell<AvatarCell>(null, null, prefabs).gameObject;
+			EditProfile(canvas, prefabs);
 			Hidden(Add<Chat>("Chat", canvas));
 			Hidden(Add<AdminChat>("AdminChat", canvas));
 			Hidden(Add<CointoRacket>("CointoRacket", canvas));

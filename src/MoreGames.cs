@@ -55,6 +55,7 @@ public class MoreGames : MonoBehaviour {
                 {
                     MoreGameCell cell = Instantiate(_cell);
                     cell.transform.SetParent(ListParent,false);
+                    cell.TopParent = gameObject;
                     cell.SetTitle(JsonFrndList[i].GetField("n").ToString().Trim('\"'));
                     StartCoroutine(cell.LoadIcon(JsonFrndList[i].GetField("i").ToString().Trim('\"')));
                     cell.bundleId = JsonFrndList[i].GetField("pn").ToString().Trim('\"');

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook sign-in SDK (Facebook.Unity): no Facebook here. It signs in a local
-// user given by settings and grants the permissions asked: FB_USER_ID (default 100001) and
-// FB_LOGIN ("cancel" answers cancelled, "error" answers an error). Callbacks arrive on the next
+// user given by settings and grants the permissions asked: FB_USER_ID (default 100001),
+// FB_LOGIN ("cancel" answers cancelled, "error" answers an error) and FB_DECLINE (permissions the
+// user declines in the dialog, comma-separated, e.g. user_friends). Callbacks arrive on the next
 // frame, as the SDK's do after its dialog.
 using System;
 using System.Collections.Generic;
@@ -73,7 +74,7 @@ namespace Facebook.Unity
 				{
 					UserId = id,
 					TokenString = "standin-" + id + "-" + Guid.NewGuid().ToString("N"),
-					Permissions = (permissions ?? new string[0]).ToArray(),
+					Permissions = (permissions ?? new string[0]).Except((Environment.GetEnvironmentVariable("FB_DECLINE") ?? "").Split(',')).ToArray(),
 					ExpirationTime = DateTime.UtcNow.AddDays(60)
 				};
 				AccessToken.CurrentAccessToken = token;

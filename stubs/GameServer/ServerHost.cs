@@ -289,7 +289,7 @@ public sealed class ServerHost
 
     // ---------------------------------------------------------------- commands
 
-    /// <summary>mmn S, mmr S, rc, co, version X, stop-socket, start-socket, quit.</summary>
+    /// <summary>mmn S, mmr S, rc, co, version X, referral ID, stop-socket, start-socket, quit.</summary>
     public void Command(string line)
     {
         var parts = (line ?? "").Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -310,6 +310,10 @@ public sealed class ServerHost
             case "co": State.Broadcast("CO", new JsonObject()); break;
             case "version":
                 if (arg.Length > 0) lock (State.Sync) State.Version = arg;
+                break;
+            case "referral": // a friend installed the game from that player's share link: REFBAT pays it
+                var referrer = State.FindUser(arg);
+                if (referrer != null) lock (State.Sync) referrer.RefCoins += ServerState.RefCoins;
                 break;
             case "stop-socket": Task.Run(StopSocketAsync).GetAwaiter().GetResult(); break;
             case "start-socket": Task.Run(() => RestartSocketAsync()).GetAwaiter().GetResult(); break;

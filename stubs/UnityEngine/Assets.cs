@@ -336,7 +336,8 @@ namespace UnityEngine
 		readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; Console.WriteLine("[android] new " + className); }
 		public void Call(string method, params object[] args) => Console.WriteLine("[android] " + className + "." + method + "(" + string.Join(", ", args) + ")");
-		public T Call<T>(string method, params object[] args) { Call(method, args); return Default<T>(className + "." + method); }
+		/// <summary>No other app is installed on the stand-in phone, so a package has no launch intent.</summary>
+		public T Call<T>(string method, params object[] args) { Call(method, args); return method == "getLaunchIntentForPackage" ? default : Default<T>(className + "." + method); }
 		public void CallStatic(string method, params object[] args) => Call(method, args);
 		public T CallStatic<T>(string method, params object[] args) => Call<T>(method, args);
 		public T Get<T>(string field) => Default<T>(className + "." + field);
