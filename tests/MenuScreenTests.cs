@@ -28,7 +28,7 @@ namespace Tests
 			game.Until(() => Leaderboard.Inst.isCanSwitchList && LBFriendWeekController.Inst.cells.Count == 1, "the friends rows");
 			game.Do("Leaderboard.OnSwitchList glob");
 			game.Until(() => Leaderboard.Inst.isCanSwitchList && LBGlobWeekController.Inst.cells.Any(c => c.Name.text == name), "the global rows");
-			LBGlobWeekController.Inst.cells.First(c => c.Name.text == name).BtnAction("Profile");
+			game.Do("LBGlobWeekCell#" + (LBGlobWeekController.Inst.cells.FindIndex(c => c.Name.text == name) + 1) + ".BtnAction Profile");
 			game.Until(() => ProfileScreen.Inst.Name.text == name, name + "'s profile");
 		}
 
