@@ -87,7 +87,7 @@ namespace TennisHost
 			List<LBGlobAlltimeController>("GlobalAllTime", board);
 			List<LBFriendWeekController>("FriendsWeekly", board);
 			List<LBFriendAlltimeController>("FriendsAllTime", board);
-			List<InboxListController>("InboxList", Hidden(Add<Inbox>("Inbox", canvas)).transform);
+			InboxScreen(canvas, prefabs);
 			List<NotificationListController>("NotificationList", Hidden(Add<NotificationScreen>("Notification", canvas)).transform);
 			Hidden(Add<FeedBackScreen>("FeedBack", canvas));
 			SelectCoin selectCoin = Hidden(Add<SelectCoin>("SelectCoin", canvas));
