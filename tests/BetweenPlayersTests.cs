@@ -12,7 +12,7 @@ namespace Tests
 		static string[] Bubbles(RectTransform content) => Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ChatMsgCell>())
 			.Where(c => c).Select(c => (c.name.StartsWith("MsgCellUser") ? "me: " : "them: ") + c.MsgTxt.text).ToArray();
 
-		static string Chat(string to, string msg) => "{\"rUserId\":\"" + to + "\",\"msg\":\"" + msg + "\"}";
+		static string ChatData(string to, string msg) => "{\"rUserId\":\"" + to + "\",\"msg\":\"" + msg + "\"}";
 
 		static string Me => GS.Inst.userInfo.ID;
 
@@ -22,25 +22,25 @@ namespace Tests
 			using var game = new Game();
 			game.GuestLogin();
 			using var other = new Peer(game, "chat-peer");
-			other.Send("SM", Chat(Me, "hi"));
-			other.Send("SM", Chat(Me, "there"));
+			other.Send("SM", ChatData(Me, "hi"));
+			other.Send("SM", ChatData(Me, "there"));
 			game.Until(() => UIHeader.Inst.InboxBuzz.activeSelf && GS.Inst.userInfo.Inbox == "2", "the inbox badge while the chat is closed");
 
 			game.Do("Buddies.OnMessageBtnClick " + other.Id);
-			game.Until(() => Bubbles(global::Chat.Inst.ContentRect).SequenceEqual(new[] { "them: hi", "them: there" }), "the history, newest last");
+			game.Until(() => Bubbles(Chat.Inst.ContentRect).SequenceEqual(new[] { "them: hi", "them: there" }), "the history, newest last");
 			game.Until(() => !UIHeader.Inst.InboxBuzz.activeSelf, "the badge cleared once read");
 
 			game.Do("Chat.MsgField = hello");
 			game.Do("Chat.OnSendMsg");
 			game.Do("Chat.OnSendMsg");
-			game.Until(() => Bubbles(global::Chat.Inst.ContentRect).LastOrDefault() == "me: hello"
+			game.Until(() => Bubbles(Chat.Inst.ContentRect).LastOrDefault() == "me: hello"
 				&& other.Got("SMR").Any(m => (string)m["type"] == "receiver" && (string)m["data"] == "hello"), "the bubble in both games");
 			Assert.Single(game.Server.State.ReceivedSnapshot(), r => r.UserId == Me && r.En == "SM");
 
-			other.Send("SM", Chat(Me, "bye"));
-			game.Until(() => Bubbles(global::Chat.Inst.ContentRect).LastOrDefault() == "them: bye" && game.Got("RMC") == 1, "their bubble, marked read");
+			other.Send("SM", ChatData(Me, "bye"));
+			game.Until(() => Bubbles(Chat.Inst.ContentRect).LastOrDefault() == "them: bye" && game.Got("RMC") == 1, "their bubble, marked read");
 			game.Do("Chat.OnBack");
-			game.Until(() => global::Chat.Inst.ContentRect.childCount == 0 && global::Chat.Inst.transform.localScale.x == 0, "the chat closed");
+			game.Until(() => Chat.Inst.ContentRect.childCount == 0 && Chat.Inst.transform.localScale.x == 0, "the chat closed");
 		}
 
 		[Fact]
@@ -74,8 +74,8 @@ namespace Tests
 			game.GuestLogin();
 			using var first = new Peer(game, "inbox-peer-1");
 			using var second = new Peer(game, "inbox-peer-2");
-			first.Send("SM", Chat(Me, "one"));
-			second.Send("SM", Chat(Me, "two"));
+			first.Send("SM", ChatData(Me, "one"));
+			second.Send("SM", ChatData(Me, "two"));
 			game.Until(() => GS.Inst.userInfo.Inbox == "2", "both messages");
 			var cells = InboxListController.Inst.cells;
 
@@ -85,7 +85,7 @@ namespace Tests
 			var opened = (InboxCell)GameHost.Live("InboxCell");
 			string openedId = opened.rUserID;
 			game.Do("InboxCell.BtnAction 0");
-			game.Until(() => Bubbles(global::Chat.Inst.ContentRect).Length == 1, "the thread in the chat");
+			game.Until(() => Bubbles(Chat.Inst.ContentRect).Length == 1, "the thread in the chat");
 			Assert.False(opened.BG.enabled);
 			game.Do("Chat.OnBack");
 			game.Do("UIHeader.OnButtonClick 1");
