@@ -128,7 +128,8 @@ public sealed class ServerHost
     WebApplication BuildHttp(int port)
     {
         var app = NewApp(k => k.Listen(IPAddress.Loopback, port));
-        app.MapGet("/check", () => Results.Text("true", "text/plain"));
+        // The health check answers true while the game server (its socket) runs.
+        app.MapGet("/check", () => Results.Text(socket != null ? "true" : "false", "text/plain"));
         app.MapGet("/chooseServer", () => Results.Text(ChooseServer(), "application/json"));
         app.MapPost("/upload", Upload);
         app.MapGet("/moregames", () =>
@@ -303,7 +304,8 @@ public sealed class ServerHost
                 State.Broadcast("Mmn", ServerState.O(("RemoveAfter", secs)));
                 break;
             case "mmr":
-                lock (State.Sync) State.MmrEnd = DateTime.UtcNow.AddSeconds(secs);
+                // The maintenance starts: its notice is over.
+                lock (State.Sync) { State.MmrEnd = DateTime.UtcNow.AddSeconds(secs); State.MmnEnd = DateTime.MinValue; }
                 State.Broadcast("Mmr", ServerState.O(("RemoveAfter", secs)));
                 break;
             case "rc": State.Broadcast("RC", new JsonObject()); break;
