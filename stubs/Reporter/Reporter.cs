@@ -1,5 +1,5 @@
-// Replacement for the Reporter log viewer: it keeps every Debug log line and, when ReporterGUI
-// draws it (OnGUIDraw), prints the lines not yet shown.
+// Replacement for the Reporter log viewer: it keeps every Debug log line and error and, when
+// ReporterGUI draws it (OnGUIDraw), prints the lines not yet shown.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,7 +8,7 @@ public class Reporter : MonoBehaviour
 	static readonly List<string> lines = new List<string>();
 	int shown;
 
-	/// <summary>Debug.Log hands every line here.</summary>
+	/// <summary>Debug.Log hands every line here, and the engine every error.</summary>
 	internal static void Keep(string line) { lock (lines) lines.Add(line); }
 
 	public void OnGUIDraw()

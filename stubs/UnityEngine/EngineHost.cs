@@ -331,6 +331,7 @@ namespace UnityEngine
 		{
 			Errors.Add(e);
 			Console.Error.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+			Reporter.Keep("Exception: " + e.GetType().Name + ": " + e.Message);
 		}
 		#endregion
 
