@@ -846,7 +846,7 @@ public class BasicStuff : MonoBehaviour
 		if (PlayerPrefs.HasKey("OfflineResult"))
 		{
 			// A repeated result extends its streak and resets the opposite one. A changed result
-			// starts the opposite count from its current value and does not reset it to 1.
+			// counts the new result from its current value and resets the other streak.
 			if (text == "win")
 			{
 				if (PlayerPrefs.GetString("OfflineResult") == text)
@@ -856,8 +856,8 @@ public class BasicStuff : MonoBehaviour
 				}
 				else
 				{
-					Constant.offlineWinCount = 0;
-					Constant.offlineLossCount++;
+					Constant.offlineWinCount++;
+					Constant.offlineLossCount = 0;
 				}
 			}
 			else if (PlayerPrefs.GetString("OfflineResult") == text)
@@ -867,8 +867,8 @@ public class BasicStuff : MonoBehaviour
 			}
 			else
 			{
-				Constant.offlineWinCount++;
-				Constant.offlineLossCount = 0;
+				Constant.offlineWinCount = 0;
+				Constant.offlineLossCount++;
 			}
 		}
 		else if (text == "lose")

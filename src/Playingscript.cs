@@ -32,6 +32,8 @@ public class Playingscript : MonoBehaviour {
     internal List<GameObject> tmp_tennis_ball_list = new List<GameObject>();
     string centertxt;
 	internal IEnumerator _coroutine,out_coroutine;
+	// The point-end gestures StateEvent started, stopped when the next point starts.
+	List<Coroutine> gestures = new List<Coroutine>();
 	internal int collide_count;
 	bool running;
 
@@ -280,7 +282,7 @@ public class Playingscript : MonoBehaviour {
 	/// </summary>
 	internal IEnumerator _gameStart(){
 
-		StopCoroutine ("waitingEventTrigger");
+		gestures.ForEach (StopCoroutine); gestures.Clear ();
 		SoundManager.Inst.StopBG();
 		Constant.FirstServe = 0;
 		Constant.First_Hit = true;
@@ -713,7 +715,7 @@ public class Playingscript : MonoBehaviour {
 		if (isUser) {
 			isValidPos = GS.Inst.Turnid == 0 ? (_CurrentUser.position.x < 2f) : (_CurrentUser.position.x > -2f);
 		} else {
-			isValidPos = (GS.Inst.Turnid == 0 ? (_OppUser.position.x > -2f) : (_CurrentUser.position.x < 2f)) && !Constant.First_Service;
+			isValidPos = (GS.Inst.Turnid == 0 ? (_OppUser.position.x > -2f) : (_OppUser.position.x < 2f)) && !Constant.First_Service;
 		}
 		yield return new WaitForSecondsRealtime (.5f);
 		anim.SetFloat ("turn", !isUser ? (isValidPos?GS.Inst.Turnid:2) : 2);
@@ -726,7 +728,7 @@ public class Playingscript : MonoBehaviour {
 	}
 	internal void StateEvent(bool isUser,int resultId,float Id)
 	{
-		StartCoroutine (waitingEventTrigger(isUser,resultId,Id));
+		gestures.Add (StartCoroutine (waitingEventTrigger(isUser,resultId,Id)));
 	}
 	internal void SetPlayerspositions(Vector3 user,Vector3 opp){
 		HUDManager.Inst.FlipPlayerPositionView ();

@@ -98,7 +98,7 @@ public class SplitTennisBall : MonoBehaviour
 			// On the serve only (no net touch, no earlier bounce), a bounce past either service
 			// line or on the wrong side of the centre line for the current service side is a
 			// fault.
-			if (!this.net_touch && !this.first_pitch && (point.x >= CourtBoundary.z_OppServiceDeadline || point.x <= CourtBoundary.z_UserServiceDeadline || ((!Constant.Serviceside) ? (point.x <= -CourtBoundary.x_CenterDeadline) : (point.x >= CourtBoundary.x_CenterDeadline))))
+			if (!this.net_touch && !this.first_pitch && (point.z >= CourtBoundary.z_OppServiceDeadline || point.z <= CourtBoundary.z_UserServiceDeadline || ((!Constant.Serviceside) ? (point.x <= -CourtBoundary.x_CenterDeadline) : (point.x >= CourtBoundary.x_CenterDeadline))))
 			{
 				Constant.Ace_Check = false;
 				Constant.who_out = !Constant.Turn;
@@ -165,14 +165,14 @@ public class SplitTennisBall : MonoBehaviour
 			Constant.user_translate_duration = false;
 			Constant.user_routine_running = true;
 			Constant.opp_routine_running = false;
-			// Without a valid swipe, a ball still at least one unit short of the opponent is left
-			// in play and flagged as a late hit instead of being judged.
+			// Without a valid swipe, a ball less than one unit past the opponent is left in play
+			// and flagged as a late hit instead of being judged.
 			if (!Constant.First_Hit && !Constant.isOppValidSwipe)
 			{
 				Vector3 position2 = base.transform.position;
 				float z = position2.z;
 				Vector3 position3 = SplitPlayerMovement.Inst.oppTransform.position;
-				if (z <= position3.z - 1f)
+				if (z <= position3.z + 1f)
 				{
 					Constant.latehit = true;
 					return;
