@@ -218,6 +218,9 @@ public static class Constant {
 		movecount = 0;
 		prev_pos = Vector3.zero;
 		next_pos = Vector3.zero;
+
+		// The score, games and statistics of a match on this device are kept in GS's gameInfo.
+		GS.Inst.gameInfo = new GameInfo();
 	}
 
 	/// <summary>
