@@ -5,6 +5,7 @@
 //   drag x1 y1 x2 y2   a finger pressed at one screen point, moved to the other and lifted
 //   screen             the texts now visible (active, not scaled to 0)
 //   pause, resume      the app sent to the background and back (OnApplicationPause, as Android does)
+//   back               the device's back key (Escape)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,6 +46,7 @@ namespace TennisHost
 			{
 				if (line == "screen") return string.Join("\n", VisibleTexts().Select(t => "| " + t));
 				if (line == "pause" || line == "resume") { EngineHost.ApplicationPause(line == "pause"); return null; }
+				if (line == "back") { Input.PressKey(KeyCode.Escape); return null; }
 				if (line.StartsWith("drag "))
 				{
 					float[] p = line.Substring(5).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();

@@ -64,7 +64,7 @@ namespace TennisHost
 			Part<Text>(dash, "MMNTimerTxt", Hidden(Part<RectTransform>(dash, "MMNTimerBox", d)));
 			Part<RectTransform>(dash, "EnoughBetScreenPopup", Part<RectTransform>(dash, "EnoughBetScreen", d));
 			dash.TossSelectionDetailTxt = Add<Text>("TossSelectionDetailTxt", dash.TossSelectionScreen = Go("TossSelectionScreen", d).transform as RectTransform);
-			dash.Offlinealert = Hidden(Go("Offlinealert", d).transform as RectTransform);
+			dash.Offlinealert = OfflineAlert(d);
 			RectTransform split = Hidden(Part<RectTransform>(dash, "splitOptionSelector", d));
 			foreach (string sets in new[] { "ONE SET", "THREE SET", "FIVE SET", "CANCEL" }) Label(sets, split);
 			GameObject moreGames = Go("MoreGamesPopup", prefabs);

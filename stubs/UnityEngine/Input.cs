@@ -42,6 +42,8 @@ namespace UnityEngine
 
 		/// <summary>The host's finger: a screen position while pressed, null when lifted.</summary>
 		public static void SetPointer(Vector2? position) => pointer = position;
+		/// <summary>The host presses a key for the next frame (the device's back key is Escape).</summary>
+		public static void PressKey(KeyCode key) => keysQueued.Add(key);
 
 		internal static void Reset()
 		{
