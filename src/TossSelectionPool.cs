@@ -592,14 +592,14 @@ public class TossSelectionPool : MonoBehaviour
         // at this point, or a stale value picks the wrong face.
         if (MySelection.Equals("head"))
         {
-            if( flag != "1" )
+            if( flag == "1" )
                 anim.SetTrigger("Head");
             else
                 anim.SetTrigger("Tails");
         }
         else
         {
-            if (flag != "1")
+            if (flag == "1")
                 anim.SetTrigger("Tails");
             else
                 anim.SetTrigger("Head");
