@@ -1,6 +1,7 @@
 // The host's part of the start: it registers the scene builders, loads Splash, steps frames and
 // carries out the player's typed input:
-//   Type.Method args   calls that method on the live instance, as a button's onClick would
+//   Type.Method args   calls that method on the live instance, as a button's onClick would (a
+//                      button argument is named by its object)
 //   Type.field = text  types the text into that InputField
 //   drag x1 y1 x2 y2   a finger pressed at one screen point, moved to the other and lifted
 //   screen             the texts now visible (active, not scaled to 0)
@@ -142,7 +143,8 @@ namespace TennisHost
 				string word = i == ps.Length - 1 && ps.Length > 0 ? string.Join(" ", words.Skip(i)) : i < words.Length ? words[i] : null;
 				System.Type pt = ps[i].ParameterType;
 				args[i] = word == null || word.Length == 0 ? (ps[i].HasDefaultValue ? ps[i].DefaultValue : pt == typeof(string) ? "" : Activator.CreateInstance(pt))
-					: pt.IsEnum ? Enum.Parse(pt, word) : Convert.ChangeType(word, pt, CultureInfo.InvariantCulture);
+					: pt.IsEnum ? Enum.Parse(pt, word) : typeof(Component).IsAssignableFrom(pt) ? GameObject.Find(word)?.GetComponent(pt)
+					: Convert.ChangeType(word, pt, CultureInfo.InvariantCulture);
 			}
 			object r = m.Invoke(owner, args);
 			if (r is System.Collections.IEnumerator routine && owner is MonoBehaviour b) b.StartCoroutine(routine);

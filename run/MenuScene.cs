@@ -93,26 +93,9 @@ namespace TennisHost
 			SelectCoin selectCoin = Hidden(Add<SelectCoin>("SelectCoin", canvas));
 			Cell<SelectCoinCell>(selectCoin, "Coin_cell", prefabs);
 			Set(selectCoin, "CoinIcons", Sprites(5));
-			TossSelectionPool toss = Hidden(Add<TossSelectionPool>("TossSelection", canvas));
-			GameObject coin = Go("Coin3D", toss.transform);
-			coin.AddComponent<Animator>();
-			Set(toss, "Coin3D", coin);
+			TossSelection(canvas);
 			Set(Hidden(Add<OnLineFBFrndz>("OnLineFBFrndz", canvas)), "FrndCellPrefb", Cell<OnlineFrndCell>(null, null, prefabs).gameObject);
-			Tournament tournament = Hidden(Add<Tournament>("TournamentScreen", canvas));
-			// The bracket's 14 slots: 8 in the first round, 4 in the second, 2 in the final.
-			tournament.ProfileLoader = new RectTransform[14];
-			tournament.CoutryLoader = new RectTransform[14];
-			for (int i = 0; i < 14; i++)
-			{
-				Transform slot = Go("Slot" + i, tournament.transform).transform;
-				tournament.ProfileLoader[i] = Go("Profile", slot).transform as RectTransform;
-				tournament.CoutryLoader[i] = Go("Country", slot).transform as RectTransform;
-				tournament.users.Add(new user_Tournament
-				{
-					user_obj = Add<Image>("User", slot), user_name = Add<Text>("Name", slot),
-					url_loader = Add<IMGLoader>("Picture", tournament.ProfileLoader[i]), country_url_loader = Add<IMGLoader>("Flag", tournament.CoutryLoader[i])
-				});
-			}
+			TournamentScreen(canvas);
 			Hidden(Add<NotEnough>("NotEnough", canvas));
 			Hidden(Add<RejoinAlert>("RejoinMatch", canvas));
 			Hidden(Add<ProfileScreen>("ProfileScreen", canvas));
