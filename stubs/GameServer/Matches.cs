@@ -48,6 +48,8 @@ public sealed partial class ServerState
     internal readonly Dictionary<string, Match> MatchOf = new();
     /// <summary>Seconds a player may take to call the toss or to choose serve or pass before it is done for him.</summary>
     public double TossWait = 30;
+    /// <summary>Seconds from a round's bracket to its matches (the clients count 3-2-1-GO); a round's end waits 2 more.</summary>
+    public double RoundPause = 4;
     readonly List<Tourney> tourneys = new();
 
     public Match CurrentMatch(string userId) { lock (Sync) return userId != null && MatchOf.TryGetValue(userId, out var m) ? m : null; }
@@ -180,6 +182,9 @@ public sealed partial class ServerState
         if (t.IsRobot || !Online.ContainsKey(tid) || Busy(tid) || t.Blocked.Contains(u.Id) || u.Blocked.Contains(tid))
         {
             Send(u.Id, "BFRR", O(("ID", tid), ("un", t.Name)));
+            // A friend in a match still sees the challenge, as an alert over the match.
+            if (!t.IsRobot && Online.ContainsKey(tid) && Active(tid) != null && !t.Blocked.Contains(u.Id) && !u.Blocked.Contains(tid))
+                Send(tid, "FPRR", O(("comp", O(("_id", u.Id), ("un", u.Name), ("pp", PpOf(u)))), ("type", type), ("coins", coins)));
             return;
         }
         challenges.RemoveAll(c => c.From == u.Id && c.To == tid);
@@ -193,6 +198,8 @@ public sealed partial class ServerState
         if (ch.From != null) { type = SetsOf(ch.Type); coins = (long)N(ch.Coins, coins); }
         challenges.RemoveAll(c => c.From == cid && c.To == u.Id);
         ReleaseOver(u.Id);
+        // Accepted from the alert over a running match: the player has left that match.
+        if (Playing(u.Id) is Match left) { if (left.T != null) left.T.Out.Add(u.Id); EndMatch(left, left.Other(u.Id), "2", u.Id); }
         if (!Users.ContainsKey(cid) || !Online.ContainsKey(cid) || Active(cid) != null || InTourney(cid) != null || Active(u.Id) != null)
         {
             Send(u.Id, "CFPRR", O(("cancel", true)));
@@ -622,7 +629,7 @@ public sealed partial class ServerState
             SendTop(h, "ROUND_TIME_START", O(("st", RoundSeconds)));
         }
         int round = t.Round;
-        After(4, () =>
+        After(RoundPause, () =>
         {
             if (t.Round != round) return;
             for (int i = 0; i < slots.Length; i += 2)
@@ -658,7 +665,7 @@ public sealed partial class ServerState
         if (!IsBot(winner) && t.Round < 3)
         {
             int round = t.Round;
-            After(4, () => { if (t.Round == round && !t.Out.Contains(winner)) Send(winner, "TUD", Bracket(t, round + 1, false, Math.Max(1, Remaining(t.RoundEnd)))); });
+            After(RoundPause, () => { if (t.Round == round && !t.Out.Contains(winner)) Send(winner, "TUD", Bracket(t, round + 1, false, Math.Max(1, Remaining(t.RoundEnd)))); });
         }
         RoundDone(t);
     }
@@ -671,6 +678,6 @@ public sealed partial class ServerState
         // With no player left in it, the tournament just stops.
         if (!next.Any(p => !IsBot(p) && !t.Out.Contains(p))) { t.Champion = next[0]; t.Round = 4; return; }
         int round = ++t.Round;
-        After(6, () => { if (t.Round == round) StartRound(t); });
+        After(RoundPause + 2, () => { if (t.Round == round) StartRound(t); });
     }
 }
