@@ -1,0 +1,203 @@
+// J7, J8, J10, J12: online play. The other players speak the protocol to the server stand-in (Peer).
+using System.Linq;
+using GameServer;
+using TennisHost;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class OnlineTests
+	{
+		static string Me => GS.Inst.userInfo.ID;
+
+		static User UserOf(Game game, string id) => game.Server.State.UsersSnapshot().Single(u => u.Id == id);
+
+		static void MakeFriends(Game game, Peer friend)
+		{
+			lock (game.Server.State.Sync)
+			{
+				game.Server.State.Users[Me].Friends.Add(friend.Id);
+				game.Server.State.Users[friend.Id].Friends.Add(Me);
+			}
+		}
+
+		/// <summary>A live one-set match on the dashboard, the first bet (100 coins), up to the options.</summary>
+		static void Bet(Game game)
+		{
+			game.Do("MainDashBoard.OnButtonClick OL");
+			game.Until(() => game.Shows("2,500"), "the bets");
+			game.Do("SelectCoinCell.BtnAction 0");
+			game.Until(() => game.Shows("Select any option to play"), "the options");
+		}
+
+		/// <summary>"Glob" pairs the game with the peer; whoever wins the toss has the peer serve; both enter the match.</summary>
+		static void PlayLive(Game game, Peer peer)
+		{
+			Bet(game);
+			peer.Send("PR", "{\"speed\":1,\"type\":\"1\",\"coins\":\"100\"}");
+			game.Do("TossSelectionPool.OnButtonClick Glob");
+			if ((string)peer.Next("TSR")["data"]["ID"] == peer.Id) peer.Send("TSP", "{\"select\":\"head\"}");
+			else
+			{
+				game.Until(() => game.Shows("it's your choice"), "the toss call");
+				game.Do("TossSelectionPool.OnButtonClick head");
+			}
+			if ((string)peer.Next("TSPR")["data"]["ID"] == peer.Id) peer.Send("FINALTABLE", "{\"select\":\"service\"}");
+			else
+			{
+				game.Until(() => game.Shows("SERVICE"), "serve or pass");
+				game.Do("TossSelectionPool.OnButtonClick pass");
+			}
+			peer.Next("GCR");
+			game.Until(() => game.Scene == "Tennis", "the match");
+		}
+
+		static bool Tossing(Game game) => game.Scene == "Menu" && (game.Shows("it's your choice") || game.Shows("is selecting the Toss"));
+
+		/// <summary>The peer places the players, waits for its shot clock, serves and reports the point lost.</summary>
+		static void Concede(Game game, Peer peer)
+		{
+			peer.Send("CLR", "{\"up\":\"(0.5, -4.7, 7.0)\",\"op\":\"(-1.0, -4.7, -7.0)\"}");
+			peer.Next("TIME_START");
+			game.Wait(0.5);
+			peer.Send("FT", "{\"FT\":true}");
+			peer.Send("SLR", "{\"UID\":\"" + Me + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
+			peer.Next("SLRR");
+		}
+
+		[Fact]
+		public void LiveMatchIsPlayedToItsResultAndARematchGoesBackToTheToss()
+		{
+			using var game = new Game(s => s.RobotWaitSeconds = 60);
+			game.GuestLogin();
+			using var peer = new Peer(game, "second-player");
+			PlayLive(game, peer);
+			game.Until(() => game.Shows(UserOf(game, peer.Id).Name) && game.Shows("50%"), "the overview");
+			for (int point = 0; point < 3; point++) Concede(game, peer);
+			peer.Send("CLR", "{\"up\":\"(0.5, -4.7, 7.0)\",\"op\":\"(-1.0, -4.7, -7.0)\"}");
+			peer.Next("TIME_START");
+			game.Until(() => GameHost.VisibleTexts().Contains("40") && game.Shows("MATCH POINT YOU"), "40-0 on the scoreboard");
+			peer.Send("FT", "{\"FT\":true}");
+			peer.Send("SLR", "{\"UID\":\"" + Me + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
+			Assert.Equal("lose", (string)peer.Next("HTHR")["data"]["type"]);
+			game.Until(() => game.Shows("YOU WON") && game.Shows("REMATCH"), "the result");
+			Assert.Equal(5100, UserOf(game, Me).Coins);
+			Assert.Equal(4900, UserOf(game, peer.Id).Coins);
+
+			game.Do("ReMatch.OnReplay BtnUserRematch");
+			peer.Send("REMATCH");
+			peer.Next("REMATCHR");
+			game.Until(() => Tossing(game), "the rematch's toss");
+		}
+
+		[Fact]
+		public void AloneAgainstTheRobotTheCoinLandsOnThePickWhenTheTossIsWon()
+		{
+			using var game = new Game();
+			game.GuestLogin();
+			Bet(game);
+			game.Do("TossSelectionPool.OnButtonClick Glob");
+			game.Until(() => game.Shows("it's your choice"), "the toss call");
+			game.Do("TossSelectionPool.OnButtonClick head");
+			game.Until(() => game.Shows("you won the toss") || game.Shows("is selecting for service or pass"), "the toss result");
+			string face = GameObject.Find("Coin3D").GetComponent<Animator>().lastState;
+			Assert.Equal(game.Shows("you won the toss") ? "Head" : "Tails", face);
+		}
+
+		[Fact]
+		public void AFriendChallengedFromTheOnlineListDeclinesAndTheirChallengeIsAccepted()
+		{
+			using var game = new Game(s => s.RobotWaitSeconds = 60);
+			game.GuestLogin();
+			using var friend = new Peer(game, "friend");
+			MakeFriends(game, friend);
+			Bet(game);
+			game.Do("TossSelectionPool.OnButtonClick FB");
+			game.Until(() => game.Shows(UserOf(game, friend.Id).Name), "the online friend");
+			game.Do("OnlineFrndCell.OnButtonClick");
+			Assert.Equal(Me, (string)friend.Next("FPRR")["data"]["comp"]["_id"]);
+			friend.Send("CFPR", "{\"rUserId\":\"" + Me + "\",\"type\":\"1\"}");
+			game.Until(() => game.Shows("Request Cancelled"), "the declined challenge");
+
+			friend.Send("FPR", "{\"rUserId\":\"" + Me + "\",\"type\":\"3\",\"coins\":\"500\",\"speed\":1}");
+			game.Until(() => game.Shows("3 Set."), "the friend's challenge");
+			game.Do("FrndReqAlertBox.OnButtonCLicke Accept");
+			friend.Next("TSR");
+			game.Until(() => Tossing(game) && game.Shows("500"), "the toss of the accepted challenge");
+		}
+
+		[Fact]
+		public void AChallengeDuringAMatchIsBusyForTheChallengerAndAnAlertOverTheMatch()
+		{
+			using var game = new Game(s => s.RobotWaitSeconds = 60);
+			game.GuestLogin();
+			using var peer = new Peer(game, "second-player");
+			using var friend = new Peer(game, "friend");
+			MakeFriends(game, friend);
+			PlayLive(game, peer);
+			friend.Send("FPR", "{\"rUserId\":\"" + Me + "\",\"type\":\"1\",\"coins\":\"100\",\"speed\":1}");
+			Assert.Equal(Me, (string)friend.Next("BFRR")["data"]["ID"]);
+			game.Until(() => game.Shows("1 Set."), "the challenge over the match");
+			game.Do("AlertBox.OnAlertBtnClick Accept");
+			Assert.Equal("2", (string)peer.Next("HTHR")["data"]["reason"]);
+			friend.Next("TSR");
+			game.Until(() => Tossing(game), "the toss with the friend");
+		}
+
+		[Fact]
+		public void TournamentRoundsAreWonToTheChampionScreen()
+		{
+			using var game = new Game();
+			game.Server.State.RoundPause = 0.5;
+			game.GuestLogin();
+			var peers = Enumerable.Range(1, 7).Select(i => new Peer(game, "tournament-player-" + i)).ToList();
+			game.Do("MainDashBoard.OnButtonClick TOURNAMENT");
+			foreach (Peer p in peers) p.Send("TPR");
+			game.Until(() => game.Shows(UserOf(game, peers[6].Id).Name), "the bracket");
+			// Each peer concedes its match against the game, and a peer facing a peer concedes to the lower id.
+			var played = peers.ToDictionary(p => p, p => 0);
+			game.Until(() =>
+			{
+				foreach (Peer p in peers)
+				{
+					var starts = p.Got("GCR");
+					if (starts.Count <= played[p]) continue;
+					var d = starts[played[p]]["data"];
+					string opp = (string)d["userDetail"]["id"] == p.Id ? (string)d["compUserDetail"]["id"] : (string)d["userDetail"]["id"];
+					if (opp == Me && game.Scene != "Tennis") continue;
+					played[p]++;
+					if (opp != Me && string.CompareOrdinal(p.Id, opp) < 0) continue;
+					for (int point = 0; point < 4; point++)
+					{
+						p.Send("FT", "{\"FT\":true}");
+						p.Send("SLR", "{\"UID\":\"" + opp + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
+					}
+				}
+				return game.Scene == "Tennis" && game.Shows("5000");
+			}, "the champion screen", 60);
+			Assert.True(game.Shows(UserOf(game, Me).Name));
+			Assert.Equal(10000, UserOf(game, Me).Coins);
+			game.Do("Scorecard.OnTournamentBtnClicks home");
+			game.Until(() => game.Scene == "Menu" && game.Shows("10,000"), "the Menu with the prize");
+			peers.ForEach(p => p.Dispose());
+		}
+
+		[Fact]
+		public void QuittingMidMatchAndStartingAgainRejoinsWithTheScoreKept()
+		{
+			using var game = new Game(s => s.RobotWaitSeconds = 60);
+			game.GuestLogin();
+			using var peer = new Peer(game, "second-player");
+			PlayLive(game, peer);
+			Concede(game, peer);
+			Concede(game, peer);
+			game.Start();
+			game.Until(() => game.Scene == "Tennis" && game.Shows("Your game will resume"), "the rejoined match");
+			peer.Next("SLRR");
+			peer.Send("CLR", "{\"up\":\"(0.5, -4.7, 7.0)\",\"op\":\"(-1.0, -4.7, -7.0)\"}");
+			peer.Next("TIME_START");
+			game.Until(() => GameHost.VisibleTexts().Contains("30") && GameHost.VisibleTexts().Contains("0"), "30-0 on the scoreboard");
+		}
+	}
+}
