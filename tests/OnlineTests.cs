@@ -92,6 +92,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AfterLeavingAMatchTheNextMatchsResultIsShown()
+		{
+			using var game = new Game(s => s.RobotWaitSeconds = 60);
+			game.GuestLogin();
+			using var peer = new Peer(game, "second-player");
+			PlayLive(game, peer);
+			game.Do("HUDManager.OnOpenPauseScreen");
+			game.Do("PauseScreen.OnPauseOptionSelect Menu");
+			game.Do("HUDManager.OnClickAlertBtn OK");
+			game.Until(() => game.Scene == "Menu" && game.Shows("4,900"), "the Menu after leaving");
+			PlayLive(game, peer);
+			peer.Send("PRC", "{\"ID\":\"" + peer.Id + "\"}");
+			game.Until(() => game.Shows("YOU WON") && game.Shows("LEFT"), "the result of the match the opponent left");
+		}
+
+		[Fact]
 		public void AloneAgainstTheRobotTheCoinLandsOnThePickWhenTheTossIsWon()
 		{
 			using var game = new Game();

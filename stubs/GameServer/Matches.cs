@@ -418,15 +418,13 @@ public sealed partial class ServerState
         {
             var h = m.P[i];
             if (IsBot(h)) continue;
-            if (h != leaver)
-            {
-                var me = Who(h); var op = Who(m.Other(h));
-                var data = O(("tournament", m.T != null), ("type", h == winner ? "win" : "lose"), ("dpf", true), ("reason", reason),
-                    ("isBuddy", me.Friends.Contains(op.Id)), ("status", status[i] ?? "0"), ("coins", m.T != null ? prize : m.Bet),
-                    ("rUserId", op.Id), ("totalset", m.Type),
-                    ("userInfo", ResultInfo(m, i)), ("compInfo", ResultInfo(m, 1 - i)));
-                Send(h, "HTHR", data);
-            }
+            // The leaver's result is not shown (dpf false); it clears his client's back-to-lobby flag.
+            var me = Who(h); var op = Who(m.Other(h));
+            var data = O(("tournament", m.T != null), ("type", h == winner ? "win" : "lose"), ("dpf", h != leaver), ("reason", reason),
+                ("isBuddy", me.Friends.Contains(op.Id)), ("status", status[i] ?? "0"), ("coins", m.T != null ? prize : m.Bet),
+                ("rUserId", op.Id), ("totalset", m.Type),
+                ("userInfo", ResultInfo(m, i)), ("compInfo", ResultInfo(m, 1 - i)));
+            Send(h, "HTHR", data);
             if (m.T == null ? m.Bet > 0 : prize > 0 && h == winner) UpdateCoins(Users[h]);
         }
         if (m.T != null)
