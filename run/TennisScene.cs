@@ -76,6 +76,7 @@ namespace TennisHost
 			RectTransform tournament = Hidden(Part<RectTransform>(score, "TournamentScrn", s));
 			foreach (string f in new[] { "T_UserName", "T_OppName", "T_coins_add", "T_tournament_time" }) Part<Text>(score, f, tournament);
 			foreach (string f in new[] { "T_userProfile", "T_oppProfile", "T_userflag", "T_oppflag" }) Part<IMGLoader>(score, f, tournament);
+			foreach (string button in new[] { "HOME", "TOURNAMENT", "SHARE" }) Label(button, tournament);
 
 			GameResult result = Hidden(Add<GameResult>("GameResult", canvas));
 			result.gameObject.AddComponent<ReMatch>();
