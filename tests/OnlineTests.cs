@@ -200,6 +200,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WithoutARacketTheTournamentSaysNotEnough()
+		{
+			using var game = new Game();
+			game.GuestLogin();
+			lock (game.Server.State.Sync) game.Server.State.Users[Me].Rackets = 0;
+			game.Do("MainDashBoard.OnButtonClick TOURNAMENT");
+			game.Until(() => game.Shows("Don't Have Enough Racket!!"), "the not-enough screen");
+			Assert.Equal(1, game.Got("TPR"));
+		}
+
+		[Fact]
 		public void QuittingMidMatchAndStartingAgainRejoinsWithTheScoreKept()
 		{
 			using var game = new Game(s => s.RobotWaitSeconds = 60);
