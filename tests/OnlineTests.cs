@@ -55,15 +55,26 @@ namespace Tests
 
 		static bool Tossing(Game game) => game.Scene == "Menu" && (game.Shows("it's your choice") || game.Shows("is selecting the Toss"));
 
-		/// <summary>The peer places the players, waits for its shot clock, serves and reports the point lost.</summary>
-		static void Concede(Game game, Peer peer)
+		/// <summary>The peer, to serve, places the players and waits for its shot clock.</summary>
+		static void PlacePlayers(Peer peer)
 		{
 			peer.Send("CLR", "{\"up\":\"(0.5, -4.7, 7.0)\",\"op\":\"(-1.0, -4.7, -7.0)\"}");
 			peer.Next("TIME_START");
-			game.Wait(0.5);
+		}
+
+		/// <summary>The peer serves and reports the point lost.</summary>
+		static void LosePoint(Peer peer)
+		{
 			peer.Send("FT", "{\"FT\":true}");
 			peer.Send("SLR", "{\"UID\":\"" + Me + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
 			peer.Next("SLRR");
+		}
+
+		static void Concede(Game game, Peer peer)
+		{
+			PlacePlayers(peer);
+			game.Wait(0.5);
+			LosePoint(peer);
 		}
 
 		[Fact]
@@ -75,11 +86,9 @@ namespace Tests
 			PlayLive(game, peer);
 			game.Until(() => game.Shows(UserOf(game, peer.Id).Name) && game.Shows("50%"), "the overview");
 			for (int point = 0; point < 3; point++) Concede(game, peer);
-			peer.Send("CLR", "{\"up\":\"(0.5, -4.7, 7.0)\",\"op\":\"(-1.0, -4.7, -7.0)\"}");
-			peer.Next("TIME_START");
+			PlacePlayers(peer);
 			game.Until(() => GameHost.VisibleTexts().Contains("40") && game.Shows("MATCH POINT YOU"), "40-0 on the scoreboard");
-			peer.Send("FT", "{\"FT\":true}");
-			peer.Send("SLR", "{\"UID\":\"" + Me + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
+			LosePoint(peer);
 			Assert.Equal("lose", (string)peer.Next("HTHR")["data"]["type"]);
 			game.Until(() => game.Shows("YOU WON") && game.Shows("REMATCH"), "the result");
 			Assert.Equal(5100, UserOf(game, Me).Coins);
@@ -222,8 +231,7 @@ namespace Tests
 			game.Start();
 			game.Until(() => game.Scene == "Tennis" && game.Shows("Your game will resume"), "the rejoined match");
 			peer.Next("SLRR");
-			peer.Send("CLR", "{\"up\":\"(0.5, -4.7, 7.0)\",\"op\":\"(-1.0, -4.7, -7.0)\"}");
-			peer.Next("TIME_START");
+			PlacePlayers(peer);
 			game.Until(() => GameHost.VisibleTexts().Contains("30") && GameHost.VisibleTexts().Contains("0"), "30-0 on the scoreboard");
 		}
 	}
