@@ -179,16 +179,18 @@ public sealed partial class ServerState
         ReleaseOver(u.Id);
         var t = Who(tid);
         if (t == null) return;
-        if (t.IsRobot || !Online.ContainsKey(tid) || Busy(tid) || t.Blocked.Contains(u.Id) || u.Blocked.Contains(tid))
+        bool reachable = !t.IsRobot && Online.ContainsKey(tid) && !t.Blocked.Contains(u.Id) && !u.Blocked.Contains(tid);
+        if (!reachable || Busy(tid))
         {
             Send(u.Id, "BFRR", O(("ID", tid), ("un", t.Name)));
             // A friend in a match still sees the challenge, as an alert over the match.
-            if (!t.IsRobot && Online.ContainsKey(tid) && Active(tid) != null && !t.Blocked.Contains(u.Id) && !u.Blocked.Contains(tid))
-                Send(tid, "FPRR", O(("comp", O(("_id", u.Id), ("un", u.Name), ("pp", PpOf(u)))), ("type", type), ("coins", coins)));
-            return;
+            if (!reachable || Active(tid) == null) return;
         }
-        challenges.RemoveAll(c => c.From == u.Id && c.To == tid);
-        challenges.Add((u.Id, tid, type, coins));
+        else
+        {
+            challenges.RemoveAll(c => c.From == u.Id && c.To == tid);
+            challenges.Add((u.Id, tid, type, coins));
+        }
         Send(tid, "FPRR", O(("comp", O(("_id", u.Id), ("un", u.Name), ("pp", PpOf(u)))), ("type", type), ("coins", coins)));
     }
 
