@@ -31,8 +31,8 @@ namespace Tests
 			game.Until(() => game.Shows("Select any option to play"), "the options");
 		}
 
-		/// <summary>"Glob" pairs the game with the peer; whoever wins the toss has the peer serve; both enter the match.</summary>
-		static void PlayLive(Game game, Peer peer)
+		/// <summary>"Glob" pairs the game with the peer; whoever wins the toss has the peer serve (or the game); both enter the match.</summary>
+		static void PlayLive(Game game, Peer peer, bool gameServes = false)
 		{
 			Bet(game);
 			peer.Send("PR", "{\"speed\":1,\"type\":\"1\",\"coins\":\"100\"}");
@@ -43,11 +43,11 @@ namespace Tests
 				game.Until(() => game.Shows("it's your choice"), "the toss call");
 				game.Do("TossSelectionPool.OnButtonClick head");
 			}
-			if ((string)peer.Next("TSPR")["data"]["ID"] == peer.Id) peer.Send("FINALTABLE", "{\"select\":\"service\"}");
+			if ((string)peer.Next("TSPR")["data"]["ID"] == peer.Id) peer.Send("FINALTABLE", gameServes ? "{\"select\":\"pass\"}" : "{\"select\":\"service\"}");
 			else
 			{
 				game.Until(() => game.Shows("SERVICE"), "serve or pass");
-				game.Do("TossSelectionPool.OnButtonClick pass");
+				game.Do(gameServes ? "TossSelectionPool.OnButtonClick service" : "TossSelectionPool.OnButtonClick pass");
 			}
 			peer.Next("GCR");
 			game.Until(() => game.Scene == "Tennis", "the match");
@@ -69,6 +69,18 @@ namespace Tests
 			peer.Send("SLR", "{\"UID\":\"" + Me + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
 			peer.Next("SLRR");
 		}
+
+		/// <summary>The game serves with the README's drag from its side of the centre mark (or wide of the box), and the peer gets the serve.</summary>
+		static void Serve(Game game, Peer peer, bool fault = false)
+		{
+			peer.Next("TIME_START");
+			game.Wait(0.3);
+			bool right = Playingscript.Inst._CurrentUser.position.x > 0;
+			game.Do(right ? (fault ? "drag 667 150 800 300" : "drag 667 150 537 300") : (fault ? "drag 613 150 480 300" : "drag 613 150 743 300"));
+			while (!peer.Next("CLR").ContainsKey("FS")) { }
+		}
+
+		static void ReportPointEnd(Peer peer, string winner) => peer.Send("SLR", "{\"UID\":\"" + winner + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
 
 		static void Concede(Game game, Peer peer)
 		{
@@ -98,6 +110,35 @@ namespace Tests
 			peer.Send("REMATCH");
 			peer.Next("REMATCHR");
 			game.Until(() => Tossing(game), "the rematch's toss");
+		}
+
+		[Fact]
+		public void WhenTheTwoGamesCallAServeDifferentlyTheServerSettlesItAndTheMatchGoesOn()
+		{
+			using var game = new Game(s => s.RobotWaitSeconds = 60);
+			game.GuestLogin();
+			using var peer = new Peer(game, "second-player");
+			PlayLive(game, peer, true);
+			// The game saw its serve in and waits for a return; the peer calls a fault: the unreturned serve is the game's.
+			Serve(game, peer);
+			peer.Send("FAULT", "{}");
+			var ace = peer.Next("SLRR");
+			Assert.Equal((Me, "ACE"), ((string)ace["ID"], (string)ace["data1"]["text"]));
+			// The game calls a fault; the peer saw the serve in and ends the point: it is brought back to the fault, the score kept.
+			Serve(game, peer, true);
+			peer.Next("FAULTR");
+			ReportPointEnd(peer, peer.Id);
+			var fault = peer.Next("SLRR");
+			Assert.Equal(("FAULT", 15, 0), ((string)fault["data1"]["text"], (int)fault["u_score"], (int)fault["o_score"]));
+			for (int point = 0; point < 3; point++)
+			{
+				Serve(game, peer);
+				ReportPointEnd(peer, Me);
+				peer.Next("SLRR");
+			}
+			Assert.Equal("lose", (string)peer.Next("HTHR")["data"]["type"]);
+			game.Until(() => game.Shows("YOU WON") && game.Shows("1  -  0"), "the result");
+			Assert.Equal(5100, UserOf(game, Me).Coins);
 		}
 
 		[Fact]

@@ -15,8 +15,8 @@ public sealed class Match
     public string Phase = "toss"; // toss, play, ending, over
     public string Caller, TossWinner, Server;
     public int[] Games = new int[2], Pts = new int[2];
-    public int PtsInGame, Chances, ClockGen, Gen, Pair;
-    public bool ServeSeen;
+    public int PtsInGame, Chances, ClockGen, Gen, Pair, Serve;
+    public bool ServeSeen, FaultCalled;
     public DateTime LastPointAt = DateTime.MinValue;
     public int[] Aces = new int[2], Df = new int[2], Na = new int[2], Tp = new int[2];
     public readonly Dictionary<string, DateTime> Gone = new();
@@ -50,6 +50,8 @@ public sealed partial class ServerState
     public double TossWait = 30;
     /// <summary>Seconds from a round's bracket to its matches (the clients count 3-2-1-GO); a round's end waits 2 more.</summary>
     public double RoundPause = 4;
+    /// <summary>Seconds the receiving game's call of a serve fault waits for the server's game to call it too.</summary>
+    public double FaultWait = 1.5;
     readonly List<Tourney> tourneys = new();
 
     public Match CurrentMatch(string userId) { lock (Sync) return userId != null && MatchOf.TryGetValue(userId, out var m) ? m : null; }
@@ -283,6 +285,8 @@ public sealed partial class ServerState
         switch (en)
         {
             case "CLR":
+                // A shot of a serve already settled is stale.
+                if (top.ContainsKey("hit") && !top.ContainsKey("FS") && !m.Robot && !m.ServeSeen) { Stale(m, u.Id, false); return; }
                 SendBoth(m, "CLR", top);
                 // The server of the point has placed the players: his shot clock starts.
                 if (top.ContainsKey("up") && m.Phase == "play" && !m.ServeSeen)
@@ -293,20 +297,31 @@ public sealed partial class ServerState
                 break;
             case "FT":
                 m.ServeSeen = true;
+                m.FaultCalled = false;
+                m.Serve++;
                 m.Chances = 0;
                 StopClock(m);
                 SendBoth(m, "TIME_STOP", new JsonObject());
                 SendBoth(m, "FTR", top);
                 break;
             case "FAULT":
-                if (!FreshPointEnd(m)) return;
+                if (!m.Robot && u.Id != m.Server && m.ServeSeen)
+                {
+                    // The receiving game's call waits for the server's game: not called there in a moment, the serve
+                    // was in for it and it waits for a return, so the unreturned serve is the server's point.
+                    int serve = m.Serve;
+                    After(FaultWait, () => { if (m.Serve == serve && m.Phase == "play" && m.ServeSeen) Point(m, m.Server, "ACE", false); });
+                    return;
+                }
+                if (!FreshPointEnd(m)) { Stale(m, u.Id, true); return; }
                 StopClock(m);
                 m.ServeSeen = false;
+                m.FaultCalled = !m.Robot;
                 SendBoth(m, "FAULTR", top);
                 break;
             case "SLR":
                 {
-                    if (!FreshPointEnd(m)) return;
+                    if (!FreshPointEnd(m)) { Stale(m, u.Id, false); return; }
                     var winner = S(d["UID"]);
                     if (!m.P.Contains(winner)) winner = u.Id;
                     var d1 = d["data1"] as JsonObject;
@@ -316,15 +331,26 @@ public sealed partial class ServerState
         }
     }
 
-    /// <summary>Both clients may report the same point end: only the first report after a serve counts.</summary>
+    /// <summary>
+    /// Each game judges the ball on its own, so near a line two calls of one serve can differ: the first report after
+    /// its FT settles it (the receiving game's fault call waits for the server's game), a later one is dropped.
+    /// </summary>
     bool FreshPointEnd(Match m)
     {
         if (m.Phase != "play") return false;
-        bool fresh = m.ServeSeen || (DateTime.UtcNow - m.LastPointAt).TotalSeconds > 2;
+        bool fresh = m.ServeSeen || m.Robot && (DateTime.UtcNow - m.LastPointAt).TotalSeconds > 2;
         if (!fresh) return false;
         m.ServeSeen = false;
         m.LastPointAt = DateTime.UtcNow;
         return true;
+    }
+
+    /// <summary>A receiving game that played on after the server's game called a fault is brought to that call: SLRR with the score as it stands.</summary>
+    void Stale(Match m, string from, bool agrees)
+    {
+        if (!m.FaultCalled || from == m.Server) return;
+        m.FaultCalled = false;
+        if (!agrees) SendTop(from, "SLRR", Score(m, m.Server, false, "FAULT", false));
     }
 
     /// <summary>Tennis counting: 0, 15, 30, 40, game (AD shown as 50; deuce back to 40-40); a "set" is one game.</summary>
