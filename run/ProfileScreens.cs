@@ -18,14 +18,16 @@ namespace TennisHost
 			Set(dash, "MissingPerAlertPrefb", missing);
 		}
 
-		/// <summary>The edit-profile screen: a cell shows its avatar on the picture it loads, and the name field updates the name.</summary>
+		/// <summary>The edit-profile screen: a cell shows its avatar on the picture it loads, and the name field (up to 10 letters) updates the name.</summary>
 		static void EditProfile(Transform canvas, Transform prefabs)
 		{
 			AvatarScreen avatar = Hidden(Add<AvatarScreen>("AvatarScreen", canvas));
 			AvatarCell cell = Cell<AvatarCell>(null, null, prefabs);
 			cell.Icon = (cell.loader = Add<IMGLoader>("Picture", cell.transform)).GetComponent<Image>();
 			avatar.CellPrefeb = cell.gameObject;
-			Part<InputField>(avatar, "TxtFieldUserName", avatar.transform).onValueChanged.AddListener(name => avatar.OnUpdateUserName());
+			InputField name = Part<InputField>(avatar, "TxtFieldUserName", avatar.transform);
+			name.characterLimit = 10;
+			name.onValueChanged.AddListener(text => avatar.OnUpdateUserName());
 		}
 	}
 }

@@ -127,11 +127,11 @@ namespace Tests
 			Assert.Equal(0, game.Got("UPDATEAPROFILE"));
 
 			game.Do("AvatarCell.OnSelect");
-			game.Do("AvatarScreen.TxtFieldUserName = Rafael");
+			game.Do("AvatarScreen.TxtFieldUserName = RafaelNadal");
 			game.Do("AvatarScreen.OnChangeAndContinueButtonClick");
-			game.Until(() => game.Shows("Rafael") && game.Shows("PLAY"), "the header's new name");
+			game.Until(() => game.Shows("RafaelNada") && game.Shows("PLAY"), "the header's new name, cut to the field's 10 letters");
 			User me = Me(game);
-			Assert.Equal("Rafael", me.Name);
+			Assert.Equal("RafaelNada", me.Name);
 			Assert.Contains("/images/avatar", me.Pp);
 			Assert.Equal(me.Pp, GS.Inst.userInfo.PicUrl);
 			Assert.NotNull(AvatarScreen.Inst.userpp.sprite);
