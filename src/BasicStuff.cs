@@ -732,13 +732,13 @@ public class BasicStuff : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sets rotation from the position's components and not from the current rotation. With t equal
-	/// to 1, LerpAngle returns y_angle directly.
+	/// Turns the player to y_angle and keeps the current rotation's x and z. With t equal to 1,
+	/// LerpAngle returns y_angle directly.
 	/// </summary>
 	public static void runnigwithangle(Transform _trans, Animator _anim, float y_angle, float speed, float direction, float run)
 	{
-		Vector3 localPosition = _trans.localPosition;
-		_trans.localRotation = Quaternion.Euler(localPosition.x, Mathf.LerpAngle(localPosition.y, y_angle, 1f), localPosition.z);
+		Vector3 localEulerAngles = _trans.localEulerAngles;
+		_trans.localRotation = Quaternion.Euler(localEulerAngles.x, Mathf.LerpAngle(localEulerAngles.y, y_angle, 1f), localEulerAngles.z);
 		BasicStuff.PlayerMoveAnimation(_anim, speed, direction, run);
 	}
 

@@ -64,6 +64,7 @@ public class OverView : MonoBehaviour {
 		// running while Time.timeScale is 0.
 		yield return new WaitForSecondsRealtime (3);
 		SetHUD (1f, 0f);
+		yield return new WaitForSecondsRealtime (0.5f);
 		isShow (false);
 	}
 

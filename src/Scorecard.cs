@@ -371,8 +371,8 @@ public class Scorecard : MonoBehaviour {
                 // After a short pause the "SERVICE CHANGE" message moves on to the normal serving
                 // text.
                 yield return new WaitForSecondsRealtime(0.5f);
-                ServiceChangeMsg("SERVE");
                 text_anim_routine = null;
+                ServiceChangeMsg("SERVE");
                 yield break;
             }
             count += 1;

@@ -23,8 +23,6 @@ public class SmoothFollow : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// deltaTime is read once at start and reused every frame, so the damping does not follow
-		// frame-time changes.
 		delta_time=Time.deltaTime;
 	}
 
@@ -33,6 +31,7 @@ public class SmoothFollow : MonoBehaviour {
 		if (!target){
 			return;
 		}
+		delta_time=Time.deltaTime;
 		target_x = Referencetarget.position.x;
 		target_z = Referencetarget.position.z;
 

@@ -917,11 +917,14 @@ public class SocketEventReceiver : MonoBehaviour
 			GS.Inst.PauseTime = Time.realtimeSinceStartup - pt;
 
 			// An online match cannot simply continue after a pause, so the client moves to the
-			// Wait scene and closes the socket, while a local match only shows its pause screen.
-			if (GS.Inst.GetCurrentScene.Equals ("Tennis")) {
+			// Wait scene and closes the socket, while a local match only shows its pause screen
+			// (a split-screen match its own).
+			if (GS.Inst.GetCurrentScene.Contains ("Tennis")) {
 				if (GS.Inst.gameMode == GameMode.Online) {
 					GS.Inst.LoadNextScene ("Wait");
 					SocketHandler.Inst.Close ();
+				} else if (GS.Inst.gameMode == GameMode.SpliteMode) {
+					SplitHUDManager.Inst.OnOpenPauseScreen ();
 				} else {                    
 					HUDManager.Inst.OnOpenPauseScreen ();
 				}

@@ -6,13 +6,13 @@ public class SocketSenderReceiver : MonoBehaviour
     internal static JSONObject BroadcastBallHitData(float drag, Vector3 position1)
     {
         // Builds the shot payload only; the caller decides how it is sent. Vectors go as their
-        // ToString text and are parsed back on the receiving side, so the format must match
-        // getVector3fromString.
+        // ToString text with five decimals, so the other side replays the same shot, and are
+        // parsed back on the receiving side, so the format must match getVector3fromString.
         JSONObject obj = new JSONObject();
         obj.AddField("hit", Constant._able_to_hit);
-        obj.AddField("vel", Constant.ballVelocity.ToString());
-        obj.AddField("pos", position1.ToString());
-        obj.AddField("rps", Constant.reset_pos.ToString());
+        obj.AddField("vel", Constant.ballVelocity.ToString("F5"));
+        obj.AddField("pos", position1.ToString("F5"));
+        obj.AddField("rps", Constant.reset_pos.ToString("F5"));
         obj.AddField("spd", Constant._speed);
         obj.AddField("drag", drag);
         return obj;

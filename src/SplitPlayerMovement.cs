@@ -236,6 +236,7 @@ public class SplitPlayerMovement : MonoBehaviour
         // match while serving. This check is bypassed in help mode for the user only.
         if (!GS.Inst._isHelp) {
             if ((tmp_run && start.x.Equals(end.x)) || BasicStuff.FindDifference(start.x, end.x) <= 0.3f) {
+                SplitPlayingscript.Inst._currentuser[Constant._usergender]._ball.SetActive(tmp_run);
                 Constant.user_routine_running = false;
                 yield break;
             }
@@ -295,6 +296,7 @@ public class SplitPlayerMovement : MonoBehaviour
         }
 
         if ((tmp_run && start.x.Equals(end.x)) || BasicStuff.FindDifference(start.x, end.x) <= 0.3f) {
+            SplitPlayingscript.Inst._oppuser[Constant._oppgender]._ball.SetActive(tmp_run);
             Constant.opp_routine_running = false;
             yield break;
         }

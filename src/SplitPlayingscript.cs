@@ -55,9 +55,8 @@ public class SplitPlayingscript : MonoBehaviour
         _oppuser[1]._animator.gameObject.SetActive(false);
 
 
-        // Integer division runs before the compare, so 1920/1080 gives 1 and any screen narrower
-        // than 2:1 gets the wider 77 field of view.
-        if (Screen.width / Screen.height < 1.5f)
+        // A screen narrower than 3:2, such as 4:3, gets the wider 77 field of view.
+        if ((float)Screen.width / Screen.height < 1.5f)
         {
             LeftCamObj.GetComponent<Camera>().fieldOfView = 77;
             RightCamObj.GetComponent<Camera>().fieldOfView = 77;

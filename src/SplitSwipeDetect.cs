@@ -51,9 +51,12 @@ public class SplitSwipeDetect : MonoBehaviour
         {
             int touchCount = Input.touchCount;
             // All touches are handled in turn through the shared mouseState and TapVector fields,
-            // so a later touch in the same frame overwrites an earlier one's state.
+            // so a later touch in the same frame overwrites an earlier one's state. A finger on the
+            // other player's half is theirs and leaves this half's swipe alone.
             foreach (Touch touch in Input.touches)
             {
+                if (isLeftCam ? touch.position.x > Screen.width / 2 : touch.position.x < Screen.width / 2)
+                    continue;
                 if (touch.phase == TouchPhase.Began)
                     mouseState = MouseState.Down;
                 else if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)

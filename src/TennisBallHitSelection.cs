@@ -84,7 +84,7 @@ public class TennisBallHitSelection
 		float x2 = pos.x;
 		if (x2 <= 0f)
 		{
-			return TennisBallHitSelection.UpdatedVelocity(dir, target, (x > 0f) ? TouchDirection.LEFT : TouchDirection.RIGHT);
+			return TennisBallHitSelection.UpdatedVelocity(dir, target, (x > 0f) ? TouchDirection.RIGHT : TouchDirection.LEFT);
 		}
 		return TennisBallHitSelection.UpdatedVelocity(dir, target, (x >= 0f) ? TouchDirection.LEFT : TouchDirection.RIGHT);
 	}

@@ -116,12 +116,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AShotFromTheLeftHalfAimedPastTheDoublesLineGoesWide()
+		{
+			// The ball at x -1 is sent to the right (direction x 0.5) toward x 5, past the doubles line.
+			Vector3 shot = TennisBallHitSelection.re_Changedirectionvector(new Vector3(-1, 0, 0), new Vector3(0.5f, 0, 10), 5);
+			Assert.InRange(shot.x, CourtBoundary.x_RightDoublesideline, CourtBoundary.x_RightDoublesideline + 1);
+		}
+
+		[Fact]
 		public void TutorialEndsWithTheCompleteAlert()
 		{
 			using var game = new Game();
 			game.GuestLogin();
 			game.Do("MainDashBoard.OnHelpClick");
-			// The player follows the hand: taps beside the player, serves toward the far court, returns.
+			// The player follows the hand: taps beside the player, serves toward the far court, returns;
+			// the player runs there upright.
+			float tilt = 0;
+			void Watch()
+			{
+				for (int frame = 0; frame < 30; frame++, game.Host.Step(1f / 30))
+					tilt = Mathf.Max(tilt, Mathf.Abs(Mathf.DeltaAngle(0, Playingscript.Inst._CurrentUser.localEulerAngles.z)));
+			}
 			game.Until(() =>
 			{
 				string hint = Scorecard.Inst != null && SwipeDetect.Inst.hand_obj.gameObject.activeSelf ? Scorecard.Inst.Show_help_text.text : "";
@@ -131,9 +146,10 @@ namespace Tests
 				else if (hint.Contains("Swipe in the highlighted")) Drag(game, Camera.main, user, user + new Vector3(-Side(user.x) * 1.5f, 0, 5));
 				else if (hint.Contains("return the ball")) Drag(game, Camera.main, user + new Vector3(0, 0, 2), user + new Vector3(0, 0, 5));
 				else return game.Shows("Tutorial Complete");
-				game.Wait(1);
+				Watch();
 				return false;
 			}, "the tutorial-complete alert", 90);
+			Assert.True(tilt < 1, "tilted by " + tilt);
 			game.Do("HUDManager.OnClickAlertBtn Play");
 			game.Until(() => game.Scene == "Menu", "the Menu");
 		}
@@ -150,6 +166,11 @@ namespace Tests
 			game.Do("SplitHUDManager.OnOpenPauseScreen");
 			game.Until(() => game.Shows("RESUME"), "the pause screen");
 			Assert.Equal(0, Time.timeScale);
+			game.Do("PauseScreen.OnPauseOptionSelect Resume");
+			game.Until(() => !game.Shows("RESUME"), "the pause screen to close");
+			// The app sent to the background and back (the first return after the start is not counted) pauses the match.
+			foreach (string app in new[] { "pause", "resume", "pause", "resume" }) game.Do(app);
+			game.Until(() => game.Shows("RESUME"), "the pause screen after the app came back");
 			game.Do("PauseScreen.OnPauseOptionSelect Resume");
 			// Two switches bring the views round to the third: the scoreboard numbered 0 comes to the front.
 			game.Do("SplitPlayingscript.SwitchCamera");

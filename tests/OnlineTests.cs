@@ -1,5 +1,6 @@
 // J7, J8, J10, J12: online play. The other players speak the protocol to the server stand-in (Peer).
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using TennisHost;
 using UnityEngine;
@@ -71,13 +72,15 @@ namespace Tests
 		}
 
 		/// <summary>The game serves with the README's drag from its side of the centre mark (or wide of the box), and the peer gets the serve.</summary>
-		static void Serve(Game game, Peer peer, bool fault = false)
+		static JsonObject Serve(Game game, Peer peer, bool fault = false)
 		{
 			peer.Next("TIME_START");
 			game.Wait(0.3);
 			bool right = Playingscript.Inst._CurrentUser.position.x > 0;
 			game.Do(right ? (fault ? "drag 667 150 800 300" : "drag 667 150 537 300") : (fault ? "drag 613 150 480 300" : "drag 613 150 743 300"));
-			while (!peer.Next("CLR").ContainsKey("FS")) { }
+			JsonObject serve;
+			while (!(serve = peer.Next("CLR")).ContainsKey("FS")) { }
+			return serve;
 		}
 
 		static void ReportPointEnd(Peer peer, string winner) => peer.Send("SLR", "{\"UID\":\"" + winner + "\",\"data1\":{\"text\":\"OUT\",\"net\":false}}");
@@ -120,7 +123,9 @@ namespace Tests
 			using var peer = new Peer(game, "second-player");
 			PlayLive(game, peer, true);
 			// The game saw its serve in and waits for a return; the peer calls a fault: the unreturned serve is the game's.
-			Serve(game, peer);
+			// The peer gets the serve's velocity as the game hit it, to replay the same shot.
+			Vector3 velocity = BasicStuff.getVector3fromString((string)Serve(game, peer)["vel"]);
+			Assert.True((velocity - Constant.ballVelocity).magnitude < 1e-4f, velocity + " against " + Constant.ballVelocity);
 			peer.Send("FAULT", "{}");
 			var ace = peer.Next("SLRR");
 			Assert.Equal((Me, "ACE"), ((string)ace["ID"], (string)ace["data1"]["text"]));
