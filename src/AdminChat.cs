@@ -41,6 +41,7 @@ public class AdminChat : MonoBehaviour {
   }
 
   public void OnDisable() {
+    MsgField.onValueChanged.RemoveAllListeners();
   }
   #endregion
 

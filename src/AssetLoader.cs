@@ -50,6 +50,7 @@ public class AssetLoader : MonoBehaviour {
         } else
         {
             SetSlogans();
+            DisplaySlogan();
         }
     }
 

@@ -27,7 +27,7 @@ public class BusyAlertBox : MonoBehaviour
     {
         float from, to;
         // In the Menu scene the box scales between 0 and 1. In other scenes, opening scales it
-        // from 0.5 down to 0 and closing from 0 to 0.5.
+        // from 0 up to 0.5 and closing from 0.5 to 0.
         if (GS.Inst.GetCurrentScene.Equals("Menu"))
         {
             from = IN ? 0 : 1;
@@ -35,8 +35,8 @@ public class BusyAlertBox : MonoBehaviour
         }
         else
         {
-            from = IN ? 0.5f : 0;
-            to = IN ? 0 : 0.5f;
+            from = IN ? 0 : 0.5f;
+            to = IN ? 0.5f : 0;
         }
 
         iTween.ValueTo(gameObject, iTween.Hash("from", from, "to", to, "time", 0.5f, "easetype", iTween.EaseType.easeOutExpo, "onupdate", "OnAnimate", "onupdatetarget", gameObject));

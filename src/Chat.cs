@@ -31,7 +31,7 @@ public class Chat : MonoBehaviour
 
     public void OnEnable()
     {
-        // Adds a new listener on every enable, and OnDisable removes none, so listeners pile up.
+        // Adds a listener on every enable; OnDisable removes it.
         MsgField.onValueChanged.AddListener(delegate
         {
             OnTypeMsg();
@@ -40,7 +40,7 @@ public class Chat : MonoBehaviour
 
     public void OnDisable()
     {
-
+        MsgField.onValueChanged.RemoveAllListeners();
     }
 
     private void OnTypeMsg()

@@ -69,8 +69,7 @@ public class FeedBackScreen : MonoBehaviour {
         {
             GS.Inst.ScaleObj(_rectTrans, Vector3.one);
             String str1 = PlayerPrefs.GetString("Email");
-            // Listeners are added on each open and never removed, so opening several times runs
-            // OnUpdate several times per edit.
+            // Listeners are added on each open and removed on close.
             EmailIDTxt.onValueChanged.AddListener(delegate
             { OnUpdate(); });
 
@@ -93,6 +92,8 @@ public class FeedBackScreen : MonoBehaviour {
             AlertMsg.text = string.Empty;
             // Closing clears the typed text, including an email that was filled in from prefs.
             DescriptionTxt.text = EmailIDTxt.text = string.Empty;
+            EmailIDTxt.onValueChanged.RemoveAllListeners();
+            DescriptionTxt.onValueChanged.RemoveAllListeners();
         }
     }
 
@@ -111,13 +112,11 @@ public class FeedBackScreen : MonoBehaviour {
 
         if (val.Equals("REPORT"))
         {
-            options.onValueChanged.AddListener(delegate (int arg0)
-            { OnOptionSelect(arg0); });
+            options.onValueChanged.AddListener(OnOptionSelect);
         }
         else
         {
-            options.onValueChanged.RemoveListener(delegate (int arg0)
-            { OnOptionSelect(arg0); });
+            options.onValueChanged.RemoveListener(OnOptionSelect);
         }
     }
 

@@ -142,8 +142,7 @@ public class FrndReqAlertBox : MonoBehaviour
             data2.AddField("type", GS.Inst.HthChallange.Set);
             data1.AddField("data", data2);
             SocketHandler.Inst.SendData(data1);
+            TossSelectionPool.Inst.ShowWaitingProcess(false);
         }
-        // Runs for both buttons, so after Accept the waiting state set above is turned off again.
-        TossSelectionPool.Inst.ShowWaitingProcess(false);
     }
 }

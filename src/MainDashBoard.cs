@@ -558,8 +558,8 @@ public class MainDashBoard : MonoBehaviour
             UIHeader.Inst.HighLightOption(0);
             if (GS.Inst.userInfo.RateUs > 0)
             {
-                StopCoroutine(BlinkRateUsButtion());
-                StartCoroutine(BlinkRateUsButtion());
+                StopCoroutine("BlinkRateUsButtion");
+                StartCoroutine("BlinkRateUsButtion");
             }
         }
         else

@@ -38,7 +38,7 @@ public class MoreGameCell : MonoBehaviour {
         yield return www;
 
         // On a failed download the preloader stays and keeps spinning in Update.
-        if (www.texture!=null)
+        if (string.IsNullOrEmpty(www.error))
         {
             isLoaded = true;
             Texture2D texture = www.texture;

@@ -36,15 +36,15 @@ public class MoreGames : MonoBehaviour {
 
         // Each game entry needs "n" (title), "i" (icon URL) and "pn" (package id); "schema" is
         // optional. Quotes are trimmed because ToString keeps JSON string quotes.
-        if (w.text != null)
+        if (string.IsNullOrEmpty(w.error))
         {
             Loading.Inst.HideLodingIndicator();
             JSONObject jsonObject = new JSONObject(w.text);
             JSONObject gamesList = jsonObject.GetField("games");
             JSONObject JsonFrndList = new JSONObject(JSONObject.Type.ARRAY);
 
-            // A response without a "games" field makes gamesList null and this loop throws.
-            for (int i = 0; i < gamesList.Count; i++)
+            // A response without a "games" field gives no cells.
+            for (int i = 0; gamesList != null && i < gamesList.Count; i++)
             {
                 JsonFrndList.Add(gamesList[i]);
             }

@@ -250,7 +250,7 @@ public class SelectCoin : GenericWindow, IRequestDataToServer
         
         Loading.Inst.ShowLodingIndicator();
 
-		Inst.isCanClick = true;
+		Inst.isCanClick = false;
 
         JSONObject SendObj = new JSONObject();
 		JSONObject data = new JSONObject();

@@ -25,13 +25,17 @@ public class SelectCoinCell : MonoBehaviour
         GameObject.Destroy(gameObject);
     }
 
+    void OnDestroy()
+    {
+        SelectCoin.Inst.OnDestroyAll -= HandleOnDestroyAll;
+    }
+
     #region Button Actions
 
     public void BtnAction(string BtnID)
     {
 
-        // Shared guard across all cells; it is re-armed by NewPlayStart and again by the server
-        // reply.
+        // Shared guard across all cells; the server reply re-arms it.
         if (!SelectCoin.Inst.isCanClick) return;
 
         SelectCoin.Inst.isCanClick = false;

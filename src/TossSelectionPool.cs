@@ -478,7 +478,7 @@ public class TossSelectionPool : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		// Ping-pongs a value between 120 and -120, and AnimateSearchIcon moves the two icons in
 		// mirror: at 120 the serve icon sits at x -120 and the pass icon at x 120.
-		iTween.ValueTo(SearchingOpp, iTween.Hash("from", 120, "to", -120, "timer", 0.7f, "easetype", iTween.EaseType.easeInOutExpo, "looptype", iTween.LoopType.pingPong, "onupdate", "AnimateSearchIcon", "onupdatetarget", gameObject));
+		iTween.ValueTo(SearchingOpp, iTween.Hash("from", 120, "to", -120, "time", 0.7f, "easetype", iTween.EaseType.easeInOutExpo, "looptype", iTween.LoopType.pingPong, "onupdate", "AnimateSearchIcon", "onupdatetarget", gameObject));
 	}
 
     void AnimateSearchIcon(float val)

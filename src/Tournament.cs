@@ -127,11 +127,10 @@ public class Tournament : MonoBehaviour {
 		// in the same round does not restart the countdown.
 		if(T_waiting_countdown.transform.localScale.x != 1){
 
-			// The same remainTime is parsed as float for the test and as int for the timer, so a
-			// fractional value such as 4.5 passes the test and then fails int.Parse.
+			// The timer counts whole seconds, so a fractional remainTime such as 4.5 starts it at 4.
 			if(float.Parse(_obj.GetField("remainTime").ToString().Trim(BasicStuff.trim_char_arry)) > 0){	
 
-				int seconds_remainning = int.Parse(_obj.GetField("remainTime").ToString().Trim(BasicStuff.trim_char_arry));
+				int seconds_remainning = (int)float.Parse(_obj.GetField("remainTime").ToString().Trim(BasicStuff.trim_char_arry));
 				TimerController.Inst.StartTournamentWaitTimer(seconds_remainning);
 			}
 		}
@@ -227,15 +226,16 @@ public class Tournament : MonoBehaviour {
 						{
 							int Index = FetchIndex (round,_obj[j].GetField("group_name").ToString().Trim(BasicStuff.trim_char_arry));
 
+							ProfileLoader[Index].localScale = Vector3.one;
+							CoutryLoader[Index].localScale = Vector3.one;
+
 							// A slot is filled only while its name is empty, so a repeated player
-							// in a later payload does not reload images or add a second highlight.
+							// in a later payload does not reload images or add a second highlight;
+							// its picture and flag are shown again above, after HideLoaders.
 							if(users[Index].user_name.text == string.Empty)
 							{
 								string userId = _obj[j].GetField("userId").ToString().Trim(BasicStuff.trim_char_arry);
 
-								ProfileLoader[Index].localScale = Vector3.one;
-								CoutryLoader[Index].localScale = Vector3.one;
-								
 								users[Index].user_name.text = _obj[j].GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
 								users[Index].url_loader.LoadIMG(_obj[j].GetField("pp").ToString().Trim(BasicStuff.trim_char_arry),false);
 								users[Index].country_url_loader.LoadIMG(_obj[j].GetField("countryFlag").ToString().Trim(BasicStuff.trim_char_arry),false);

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Facebook.Unity;
 
 public class UIHeader : MonoBehaviour {
@@ -62,9 +63,9 @@ public class UIHeader : MonoBehaviour {
 		TxtFrndz.text = GS.Inst.userInfo.Frndz;
 		
 		// Coins and rackets arrive as strings; float.Parse then "#,##0" shows 12345.6 as "12,346".
-		TxtCoin.text = float.Parse(GS.Inst.userInfo.Coins).ToString("#,##0");
+		TxtCoin.text = float.Parse(GS.Inst.userInfo.Coins, CultureInfo.InvariantCulture).ToString("#,##0");
 		
-		TxtRacket.text = float.Parse(GS.Inst.userInfo.Rackets).ToString("#,##0");
+		TxtRacket.text = float.Parse(GS.Inst.userInfo.Rackets, CultureInfo.InvariantCulture).ToString("#,##0");
 		
 		TxtName.text = Constant.FilterTxt( GS.Inst.userInfo.Name);
 		
@@ -86,12 +87,12 @@ public class UIHeader : MonoBehaviour {
 
 	internal void UpdateCoins()
 	{
-		TxtCoin.text = float.Parse(GS.Inst.userInfo.Coins).ToString("#,##0");
+		TxtCoin.text = float.Parse(GS.Inst.userInfo.Coins, CultureInfo.InvariantCulture).ToString("#,##0");
 	}
 	
 	internal void UpdateRackets()
 	{
-		TxtRacket.text = float.Parse(GS.Inst.userInfo.Rackets).ToString("#,##0");
+		TxtRacket.text = float.Parse(GS.Inst.userInfo.Rackets, CultureInfo.InvariantCulture).ToString("#,##0");
 	}
 	
 	internal void SetNotificationBuzz()
@@ -114,7 +115,7 @@ public class UIHeader : MonoBehaviour {
 		
 		loader.LoadIMG(sprite);
 		
-		TxtName.text = GS.Inst.userInfo.Name;
+		TxtName.text = Constant.FilterTxt(GS.Inst.userInfo.Name);
 	}
 	
 	public void OnButtonClick(int id){

@@ -43,7 +43,7 @@ public class VersionUpdate : MonoBehaviour
             Msg.text = "New version with exciting features is available, you must upgrade to play this game!";
         }
 
-        laterBtn.gameObject.SetActive(!val);
+        laterBtn.gameObject.SetActive(val);
         UpdateBtn.anchoredPosition = new Vector2(val ? 0 : 100, 40);
         // Root goes to full scale first; only the inner popup is tweened, and HideParent collapses
         // the root once Hide ends.

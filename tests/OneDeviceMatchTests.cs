@@ -13,6 +13,8 @@ namespace Tests
 		{
 			game.Do("MainDashBoard.OnButtonClick ONE");
 			game.Until(() => game.Shows("10,000"), "the bet list");
+			// A quick second tap before the server answers asks for nothing more.
+			game.Host.Command("SelectCoinCell.BtnAction 0");
 			game.Do("SelectCoinCell.BtnAction 0");
 			game.Until(() => game.Shows("select head or tails"), "the toss");
 			game.Do("TossSelectionPool.OnButtonClick head");
@@ -53,6 +55,7 @@ namespace Tests
 			using var game = new Game();
 			game.GuestLogin();
 			StartPractice(game);
+			Assert.Equal(1, game.Got("CHECKCOINS"));
 			Assert.Contains(game.Server.State.TrackReports, r => r.Data.Contains("\"end\":0"));
 			game.Until(() => FaultServe(game) && game.Shows(" WON"), "the result", 120);
 			Assert.True(game.Shows(GS.Inst.OppInfo.Name + " WON") && game.Shows("0  -  1"));

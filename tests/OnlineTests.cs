@@ -194,6 +194,7 @@ namespace Tests
 			friend.Send("FPR", "{\"rUserId\":\"" + Me + "\",\"type\":\"3\",\"coins\":\"500\",\"speed\":1}");
 			game.Until(() => game.Shows("3 Set."), "the friend's challenge");
 			game.Do("FrndReqAlertBox.OnButtonCLicke Accept");
+			Assert.True(game.Shows("Waiting for opponent response"));
 			friend.Next("TSR");
 			game.Until(() => Tossing(game) && game.Shows("500"), "the toss of the accepted challenge");
 		}
@@ -228,8 +229,13 @@ namespace Tests
 			game.Until(() => game.Shows(UserOf(game, peers[6].Id).Name), "the bracket");
 			// Each peer concedes its match against the game, and a peer facing a peer concedes to the lower id.
 			var played = peers.ToDictionary(p => p, p => 0);
+			bool pictureHidden = false;
 			game.Until(() =>
 			{
+				// The bracket shows each filled slot's picture.
+				Tournament bracket = Tournament.instance;
+				if (bracket != null && bracket.transform.localScale.x > 0)
+					pictureHidden |= Enumerable.Range(0, 14).Any(i => bracket.users[i].user_name.text != "" && bracket.ProfileLoader[i].localScale.x == 0);
 				foreach (Peer p in peers)
 				{
 					var starts = p.Got("GCR");
@@ -247,6 +253,7 @@ namespace Tests
 				}
 				return game.Scene == "Tennis" && game.Shows("5000");
 			}, "the champion screen", 60);
+			Assert.False(pictureHidden);
 			Assert.True(game.Shows(UserOf(game, Me).Name));
 			Assert.Equal(10000, UserOf(game, Me).Coins);
 			game.Do("Scorecard.OnTournamentBtnClicks home");

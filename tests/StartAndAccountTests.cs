@@ -27,6 +27,7 @@ namespace Tests
 		{
 			using var game = new Game(s => s.Version = "2.0");
 			game.Until(() => game.Shows("Mandatory Version Update"), "the update prompt");
+			Assert.False(game.Shows("LATER"));
 			game.Do("TennisConfig.OnButtonClick update");
 			Assert.Contains(Application.OpenedURLs, u => u.Contains("play.google.com"));
 			Assert.Equal(0, game.Got("LOGIN"));

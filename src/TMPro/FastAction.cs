@@ -36,12 +36,13 @@ namespace TMPro
         public void Call()
         {
             var node = delegates.First;
-            // Next is read after the callback returns. A callback that removes its own node ends
-            // the loop early, because a removed node's Next is null.
+            // Next is read before the callback runs, so a callback that removes its own node (whose
+            // Next then becomes null) does not end the loop early.
             while (node != null)
             {
+                var next = node.Next;
                 node.Value();
-                node = node.Next;
+                node = next;
             }
         }
     }
@@ -78,8 +79,9 @@ namespace TMPro
             var node = delegates.First;
             while (node != null)
             {
+                var next = node.Next;
                 node.Value(a);
-                node = node.Next;
+                node = next;
             }
         }
     }
@@ -116,8 +118,9 @@ namespace TMPro
             var node = delegates.First;
             while (node != null)
             {
+                var next = node.Next;
                 node.Value(a, b);
-                node = node.Next;
+                node = next;
             }
         }
     }
