@@ -79,8 +79,8 @@ public class SplitSwipeDetect : MonoBehaviour
             {
                 case MouseState.Down:
                     isValid = false;
-                    // A touch that begins on the other player's half is rejected. isValid then
-                    // stays false, so its drag and release are ignored too.
+                    // A touch that begins on the other player's half is rejected; Update already
+                    // skips every touch there, so this check only backs that up.
                     if (isLeftCam ? TapVector.x > Screen.width / 2 : TapVector.x < Screen.width / 2)
                     {
                         return;

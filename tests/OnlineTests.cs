@@ -235,7 +235,7 @@ namespace Tests
 				// The bracket shows each filled slot's picture.
 				Tournament bracket = Tournament.instance;
 				if (bracket != null && bracket.transform.localScale.x > 0)
-					pictureHidden |= Enumerable.Range(0, 14).Any(i => bracket.users[i].user_name.text != "" && bracket.ProfileLoader[i].localScale.x == 0);
+					pictureHidden |= Enumerable.Range(0, bracket.ProfileLoader.Length).Any(i => bracket.users[i].user_name.text != "" && bracket.ProfileLoader[i].localScale.x == 0);
 				foreach (Peer p in peers)
 				{
 					var starts = p.Got("GCR");
