@@ -15,11 +15,11 @@ public class BasicStuff : MonoBehaviour
 
 	public static Vector2 get_canvas_point(RectTransform canvas, Camera camera, Vector3 position)
 	{
-		Vector2 result = Vector2.zero;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas, position, camera, out result);
-		Vector3 vector = canvas.transform.TransformPoint(result);
-		vector.z = 0f;
-		return vector;
+		Vector2 localPoint = Vector2.zero;
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas, position, camera, out localPoint);
+		Vector3 worldPoint = canvas.transform.TransformPoint(localPoint);
+		worldPoint.z = 0f;
+		return worldPoint;
 	}
 
 	/// <summary>
@@ -29,36 +29,36 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static Vector3 GetDirectionVector(Vector3 Direction, float angle)
 	{
-		Vector3 vector = Direction;
-		float y = vector.y;
-		vector.y = 0f;
+		Vector3 heading = Direction;
+		float height = heading.y;
+		heading.y = 0f;
 		// A horizontal reach beyond 13 has its z reset to a random 13 to 14 in the same sign, so
 		// long shots land near one depth. x is left alone, so a wide target can still exceed 13.
-		if (vector.magnitude > 13f)
+		if (heading.magnitude > 13f)
 		{
-			if (vector.z < 0f)
+			if (heading.z < 0f)
 			{
-				vector.z = UnityEngine.Random.Range(-13f, -14f);
+				heading.z = UnityEngine.Random.Range(-13f, -14f);
 			}
-			if (vector.z > 0f)
+			if (heading.z > 0f)
 			{
-				vector.z = UnityEngine.Random.Range(13f, 14f);
+				heading.z = UnityEngine.Random.Range(13f, 14f);
 			}
 		}
-		float num = vector.magnitude;
-		float num2 = angle * 0.017453292f;
+		float range = heading.magnitude;
+		float radians = angle * Mathf.Deg2Rad;
 		// Tilts the flat vector up by the launch angle. Because only the normalized direction is
 		// kept, this sets the pitch and not the speed.
-		vector.y = num * Mathf.Tan(num2);
-		num += y / Mathf.Tan(num2);
+		heading.y = range * Mathf.Tan(radians);
+		range += height / Mathf.Tan(radians);
 		// The sine factor is 2.5 to 2.8 for low angles and 4 to 4.2 above 20 degrees, in place of
 		// the plain 2. Example: at angle 15 and factor 2.6, sin(39 degrees) is about 0.63, so a
 		// range of 10 gives a speed of about sqrt(10 * 9.81 / 0.63), roughly 12.5.
-		float num3 = (!(angle > 20f)) ? UnityEngine.Random.Range(2.5f, 2.8f) : UnityEngine.Random.Range(4f, 4.2f);
-		// When sin(num3 * num2) is zero or negative, for example at angles near 90 or near 0, the
-		// square root yields NaN or infinity.
-		float d = Mathf.Sqrt(num * Physics.gravity.magnitude / Mathf.Sin(num3 * num2));
-		return vector.normalized * d;
+		float sineFactor = (angle > 20f) ? UnityEngine.Random.Range(4f, 4.2f) : UnityEngine.Random.Range(2.5f, 2.8f);
+		// When sin(sineFactor * radians) is zero or negative, for example at angles near 90 or near
+		// 0, the square root yields NaN or infinity.
+		float speed = Mathf.Sqrt(range * Physics.gravity.magnitude / Mathf.Sin(sineFactor * radians));
+		return heading.normalized * speed;
 	}
 
 	/// <summary>
@@ -71,19 +71,19 @@ public class BasicStuff : MonoBehaviour
 		{
 		case 1:
 			_trail.time = UnityEngine.Random.Range(0.32f, 0.34f);
-			_trail.material.color = BasicStuff.HexToColor("00FF006C");
+			_trail.material.color = HexToColor("00FF006C");
 			break;
 		case 2:
 			_trail.time = UnityEngine.Random.Range(0.3f, 0.32f);
-			_trail.material.color = BasicStuff.HexToColor("FFFF0067");
+			_trail.material.color = HexToColor("FFFF0067");
 			break;
 		case 3:
 			_trail.time = UnityEngine.Random.Range(0.28f, 0.3f);
-			_trail.material.color = BasicStuff.HexToColor("FF000049");
+			_trail.material.color = HexToColor("FF000049");
 			break;
 		case 4:
 			_trail.time = UnityEngine.Random.Range(0.27f, 0.29f);
-			_trail.material.color = BasicStuff.HexToColor("FF00FF55");
+			_trail.material.color = HexToColor("FF00FF55");
 			break;
 		}
 	}
@@ -126,9 +126,9 @@ public class BasicStuff : MonoBehaviour
 	public static Vector3 get_updated_ballTarget(Vector3 pos, Vector3 startVelocity, float limit, bool check)
 	{
 		Vector3 result = pos;
-		while ((!check) ? (result.z > limit) : (result.z < limit))
+		while (check ? (result.z < limit) : (result.z > limit))
 		{
-			if ((!check) ? (result.z > CourtBoundary.z_UserServiceline) : (result.z < CourtBoundary.z_OppServiceline))
+			if (check ? (result.z < CourtBoundary.z_OppServiceline) : (result.z > CourtBoundary.z_UserServiceline))
 			{
 				result += startVelocity * (Time.fixedDeltaTime * 8f);
 			}
@@ -147,53 +147,53 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static Vector3 target_Positionchanged(Vector3 _target, Vector3 Init)
 	{
-		float num = _target.x;
-		float num2;
-		float num3 = Mathf.Abs(BasicStuff.FindDifference(num, Init.x));
-		if (num3 >= 3.5f)
+		float startX = _target.x;
+		float margin;
+		float distance = Mathf.Abs(FindDifference(startX, Init.x));
+		if (distance >= 3.5f)
 		{
-			num2 = 0.42f;
+			margin = 0.42f;
 		}
-		else if (num3 >= 3f)
+		else if (distance >= 3f)
 		{
-			num2 = 0.44f;
+			margin = 0.44f;
 		}
-		else if (num3 >= 2.5f)
+		else if (distance >= 2.5f)
 		{
-			num2 = 0.48f;
+			margin = 0.48f;
 		}
-		else if (num3 >= 2f)
+		else if (distance >= 2f)
 		{
-			num2 = 0.5f;
+			margin = 0.5f;
 		}
-		else if (num3 >= 1.5f)
+		else if (distance >= 1.5f)
 		{
-			num2 = 0.52f;
+			margin = 0.52f;
 		}
 		else
 		{
-			num2 = 0.54f;
+			margin = 0.54f;
 		}
-		if (num3 >= 0.5f)
+		if (distance >= 0.5f)
 		{
 			// Example: with a target 2.2 right of Init the margin is 0.5, so x moves left by 0.5.
-			_target.x += ((_target.x > Init.x) ? (Constant.First_Hit ? -0.54f : -num2) : (Constant.First_Hit ? 0.54f : num2));
+			_target.x += ((_target.x > Init.x) ? (Constant.First_Hit ? -0.54f : -margin) : (Constant.First_Hit ? 0.54f : margin));
 		}
 		else
 		{
 			// Under 0.5 apart, the margin is reduced by a tenth of the gap. The sign test here
 			// uses < instead of >, so it pushes the target away from Init instead of toward it.
-			_target.x = _target.x + ((_target.x < Init.x) ? (Constant.First_Hit ? (-(0.54f - num3 / 10f)) : (-(num2 - num3 / 10f))) : ((!Constant.First_Hit) ? (num2 - num3 / 10f) : (0.54f - num3 / 10f)));
+			_target.x = _target.x + ((_target.x < Init.x) ? (Constant.First_Hit ? (-(0.54f - distance / 10f)) : (-(margin - distance / 10f))) : (Constant.First_Hit ? (0.54f - distance / 10f) : (margin - distance / 10f)));
 		}
 		if (Constant.Turn)
 		{
 			// Forehand and backhand swap sides depending on whose turn it is, so the comparison
 			// flips between the two branches.
-			Constant.anim_clip_name = ((num <= _target.x) ? "Backhand" : "Forehand");
+			Constant.anim_clip_name = ((startX <= _target.x) ? "Backhand" : "Forehand");
 		}
 		else
 		{
-			Constant.anim_clip_name = ((num >= _target.x) ? "Backhand" : "Forehand");
+			Constant.anim_clip_name = ((startX >= _target.x) ? "Backhand" : "Forehand");
 		}
 		return _target;
 	}
@@ -278,34 +278,34 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static float GetClipId(int score)
 	{
-		bool flag = false;
-		int num = 0;
-		int num2 = UnityEngine.Random.Range(0, 5);
+		bool longRally = false;
+		int clipId = 0;
+		int chance = UnityEngine.Random.Range(0, 5);
 		if (TennisBall.Inst != null)
 		{
-			flag = (TennisBall.Inst.HitCount >= 10);
+			longRally = (TennisBall.Inst.HitCount >= 10);
 		}
 		if (SplitTennisBall.Inst != null)
 		{
-			flag = (SplitTennisBall.Inst.HitCount >= 10);
+			longRally = (SplitTennisBall.Inst.HitCount >= 10);
 		}
 		switch (score)
 		{
 		case 0:
-			num = ((!flag) ? ((num2 <= 1) ? UnityEngine.Random.Range(1, 4) : 0) : UnityEngine.Random.Range(1, 4));
+			clipId = (longRally ? UnityEngine.Random.Range(1, 4) : ((chance <= 1) ? UnityEngine.Random.Range(1, 4) : 0));
 			break;
 		case 15:
-			num = ((!flag) ? ((num2 <= 2) ? UnityEngine.Random.Range(2, 5) : 0) : UnityEngine.Random.Range(2, 5));
+			clipId = (longRally ? UnityEngine.Random.Range(2, 5) : ((chance <= 2) ? UnityEngine.Random.Range(2, 5) : 0));
 			break;
 		case 30:
-			num = ((!flag) ? ((num2 <= 3) ? UnityEngine.Random.Range(4, 7) : 0) : UnityEngine.Random.Range(4, 7));
+			clipId = (longRally ? UnityEngine.Random.Range(4, 7) : ((chance <= 3) ? UnityEngine.Random.Range(4, 7) : 0));
 			break;
 		case 40:
 		case 50:
-			num = ((!flag) ? ((num2 <= 4) ? UnityEngine.Random.Range(6, 8) : 0) : 8);
+			clipId = (longRally ? 8 : ((chance <= 4) ? UnityEngine.Random.Range(6, 8) : 0));
 			break;
 		}
-		return (float)num;
+		return clipId;
 	}
 
 	/// <summary>
@@ -342,15 +342,15 @@ public class BasicStuff : MonoBehaviour
 		Texture2D texture2D = new Texture2D(h, w);
 		for (int i = 0; i < h * w; i++)
 		{
-			int num = Mathf.FloorToInt((float)i / (float)w);
-			int num2 = Mathf.FloorToInt((float)i - (float)(num * w));
-			if (r * r >= (float)((num2 - cx) * (num2 - cx)) + (float)((num - cy) * (num - cy)))
+			int row = Mathf.FloorToInt((float)i / w);
+			int col = Mathf.FloorToInt((float)i - (float)(row * w));
+			if (r * r >= (col - cx) * (col - cx) + (row - cy) * (row - cy))
 			{
-				texture2D.SetPixel(num2, num, texture2dPixelList[i]);
+				texture2D.SetPixel(col, row, texture2dPixelList[i]);
 			}
 			else
 			{
-				texture2D.SetPixel(num2, num, Color.clear);
+				texture2D.SetPixel(col, row, Color.clear);
 			}
 		}
 		texture2D.Apply();
@@ -363,14 +363,14 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static Vector3 getVector3fromString(string rString)
 	{
-		string[] array = rString.Substring(1, rString.Length - 2).Split(new char[]
+		string[] parts = rString.Substring(1, rString.Length - 2).Split(new char[]
 		{
 			','
 		});
 		Vector3 result;
-		result.x = float.Parse(array[0]);
-		result.y = float.Parse(array[1]);
-		result.z = float.Parse(array[2]);
+		result.x = float.Parse(parts[0]);
+		result.y = float.Parse(parts[1]);
+		result.z = float.Parse(parts[2]);
 		return result;
 	}
 
@@ -453,9 +453,9 @@ public class BasicStuff : MonoBehaviour
 
 	public static float get_re_Angle(Vector3 source, Vector3 target)
 	{
-		Vector3 a = target - source;
-		float angle = Mathf.Atan2(a.z, a.x) * 57.29578f;
-		return BasicStuff.Get_angle(angle);
+		Vector3 move = target - source;
+		float angle = Mathf.Atan2(move.z, move.x) * Mathf.Rad2Deg;
+		return Get_angle(angle);
 	}
 
 	/// <summary>
@@ -464,27 +464,27 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static float Get_angle(float angle)
 	{
-		float num;
+		float heading;
 		if (angle >= 0f)
 		{
 			if (angle <= 90f)
 			{
-				num = 90f - angle;
+				heading = 90f - angle;
 			}
 			else
 			{
-				num = 360f - ((angle % 90f != 0f) ? (angle % 90f) : 90f);
+				heading = 360f - ((angle % 90f != 0f) ? (angle % 90f) : 90f);
 			}
 		}
 		else if (angle >= -90f)
 		{
-			num = 90f + Mathf.Abs(angle);
+			heading = 90f + Mathf.Abs(angle);
 		}
 		else
 		{
-			num = 180f + Mathf.Abs((angle % 90f != 0f) ? (angle % 90f) : 90f);
+			heading = 180f + Mathf.Abs((angle % 90f != 0f) ? (angle % 90f) : 90f);
 		}
-		return num;
+		return heading;
 	}
 
 	/// <summary>
@@ -495,8 +495,7 @@ public class BasicStuff : MonoBehaviour
 	{
 		if (GS.Inst.gameInfo.UserScore == 40 || GS.Inst.gameInfo.UserScore == 50)
 		{
-			int num = GS.Inst.gameInfo.UserFinalPoint + 1;
-			if (num.Equals(GS.Inst.gameInfo.Gameset / 2 + 1))
+			if ((GS.Inst.gameInfo.UserFinalPoint + 1).Equals(GS.Inst.gameInfo.Gameset / 2 + 1))
 			{
 				return true;
 			}
@@ -510,15 +509,12 @@ public class BasicStuff : MonoBehaviour
 
 	public static bool InValid_Shot(float x_point, float x_pos, float limit)
 	{
-		float num = Mathf.Abs(BasicStuff.FindDifference(x_pos, x_point));
-		return num >= limit;
+		return Mathf.Abs(FindDifference(x_pos, x_point)) >= limit;
 	}
 
 	public static bool findRightDistance(Vector3 pos1, Vector3 pos2)
 	{
-		float num = 0f;
-		num = Mathf.Abs(BasicStuff.FindDifference(pos1.z, pos2.z));
-		return num <= Constant.z_dist;
+		return Mathf.Abs(FindDifference(pos1.z, pos2.z)) <= Constant.z_dist;
 	}
 
 	/// <summary>
@@ -526,15 +522,15 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static bool isPointInCircle(double centerX, double centerY, double radius, double x, double y)
 	{
-		if (BasicStuff.isInCircle(centerX, centerY, radius, x, y))
+		if (isInCircle(centerX, centerY, radius, x, y))
 		{
-			double num = centerX - x;
-			double num2 = centerY - y;
-			num *= num;
-			num2 *= num2;
-			double num3 = num + num2;
-			double num4 = radius * radius;
-			return num3 <= num4;
+			double dx = centerX - x;
+			double dy = centerY - y;
+			dx *= dx;
+			dy *= dy;
+			double distanceSquared = dx + dy;
+			double radiusSquared = radius * radius;
+			return distanceSquared <= radiusSquared;
 		}
 		return false;
 	}
@@ -561,172 +557,171 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static void movementAnimation(string objname, Vector3 startPos, Vector3 endPos, bool running)
 	{
-		Vector3 a = Vector3.zero;
-		float num = Mathf.Abs(startPos.z - endPos.z);
-		a = endPos - startPos;
-		float num2 = Mathf.Atan2(a.z, a.x) * 57.29578f;
-		num2 = BasicStuff.Get_angle(num2);
-        float num3 = 0f;
+		float zDistance = Mathf.Abs(startPos.z - endPos.z);
+		Vector3 move = endPos - startPos;
+		float heading = Mathf.Atan2(move.z, move.x) * Mathf.Rad2Deg;
+		heading = Get_angle(heading);
+        float run = 0f;
         Animator animator;
-		Transform transform;
+		Transform player;
 		if (objname.Equals("User"))
 		{
 			if (Playingscript.Inst != null)
 			{
 				animator = Playingscript.Inst._currentuser[Constant._usergender]._animator;
-				transform = Playingscript.Inst._CurrentUser;
+				player = Playingscript.Inst._CurrentUser;
 			}
 			else
 			{
 				animator = SplitPlayingscript.Inst._currentuser[Constant._usergender]._animator;
-				transform = SplitPlayingscript.Inst._CurrentUser;
+				player = SplitPlayingscript.Inst._CurrentUser;
 			}
-			if (BasicStuff.isPointInCircle((double)startPos.x, (double)startPos.z, 0.30000001192092896, (double)endPos.x, (double)endPos.z))
+			if (isPointInCircle(startPos.x, startPos.z, 0.3f, endPos.x, endPos.z))
 			{
-				BasicStuff.PlayerMoveAnimation(animator, -1f, -1f, -1f);
+				PlayerMoveAnimation(animator, -1f, -1f, -1f);
 				return;
 			}
 			// The headings that set Run to 0.5 and to 1 are swapped between the user and the
 			// opponent, because the two face opposite ends.
-			if (num2 >= 50f && num2 <= 90f)
+			if (heading >= 50f && heading <= 90f)
 			{
-				num3 = 0.5f;
+				run = 0.5f;
 			}
-			else if (num2 >= 270f && num2 <= 310f)
+			else if (heading >= 270f && heading <= 310f)
 			{
-				num3 = 1f;
+				run = 1f;
 			}
 			else
 			{
-				num3 = 0f;
+				run = 0f;
 			}
 			// The user runs only when the heading is not within 10 degrees of straight back,
 			// around 180; the opponent has no such exclusion.
-			if (running && (num2 <= 170f || num2 >= 190f))
+			if (running && (heading <= 170f || heading >= 190f))
 			{
-				BasicStuff.runnigwithangle(transform, animator, num2, 0.01f, 1.5f, num3);
+				runnigwithangle(player, animator, heading, 0.01f, 1.5f, run);
 				return;
 			}
             if (startPos.z >= endPos.z)
             {
                 if (startPos.x < endPos.x)
                 {
-                    if (num <= 0.2f)
+                    if (zDistance <= 0.2f)
                     {
-                        BasicStuff.PlayerMoveAnimation(animator, 1f, 3f, num3);
+                        PlayerMoveAnimation(animator, 1f, 3f, run);
                     }
                     else
                     {
-                        BasicStuff.PlayerMoveAnimation(animator, 1f, 2.8f, num3);
+                        PlayerMoveAnimation(animator, 1f, 2.8f, run);
                     }
                 }
                 else
                 {
-                    BasicStuff.PlayerMoveAnimation(animator, 1f, 0.1f, num3);
+                    PlayerMoveAnimation(animator, 1f, 0.1f, run);
                 }
             }
             else
             {
                 if (startPos.x < endPos.x)
                 {
-                    if (num <= 0.2f)
+                    if (zDistance <= 0.2f)
                     {
-                        BasicStuff.PlayerMoveAnimation(animator, 1f, 3f, num3);
+                        PlayerMoveAnimation(animator, 1f, 3f, run);
                     }
                     else
                     {
-                        BasicStuff.PlayerMoveAnimation(animator, 0.4f, 2.7f, num3);
+                        PlayerMoveAnimation(animator, 0.4f, 2.7f, run);
                     }
                 }
                 else
                 {
-                    if (num <= 0.2f)
+                    if (zDistance <= 0.2f)
                     {
-                        BasicStuff.PlayerMoveAnimation(animator, 1f, 0.1f, num3);
+                        PlayerMoveAnimation(animator, 1f, 0.1f, run);
                     }
                     else
                     {
-                        BasicStuff.PlayerMoveAnimation(animator, 0.2f, 0.3f, num3);
+                        PlayerMoveAnimation(animator, 0.2f, 0.3f, run);
                     }
                 }
             }
 		}
 		else if (objname.Equals("Opp"))
 		{
-			UnityEngine.MonoBehaviour.print("---------Skidding-----------------");
+			print("---------Skidding-----------------");
 			if (Playingscript.Inst != null)
 			{
 				animator = Playingscript.Inst._oppuser[Constant._oppgender]._animator;
-				transform = Playingscript.Inst._OppUser;
+				player = Playingscript.Inst._OppUser;
 			}
 			else
 			{
 				animator = SplitPlayingscript.Inst._oppuser[Constant._oppgender]._animator;
-				transform = SplitPlayingscript.Inst._OppUser;
+				player = SplitPlayingscript.Inst._OppUser;
 			}
-			if (BasicStuff.isPointInCircle((double)startPos.x, (double)startPos.z, 0.30000001192092896, (double)endPos.x, (double)endPos.z))
+			if (isPointInCircle(startPos.x, startPos.z, 0.3f, endPos.x, endPos.z))
 			{
-				BasicStuff.PlayerMoveAnimation(animator, -1f, -1f, -1f);
+				PlayerMoveAnimation(animator, -1f, -1f, -1f);
 				return;
 			}
-			if (num2 >= 50f && num2 <= 90f)
+			if (heading >= 50f && heading <= 90f)
 			{
-				num3 = 1f;
+				run = 1f;
 			}
-			else if (num2 >= 270f && num2 <= 310f)
+			else if (heading >= 270f && heading <= 310f)
 			{
-				num3 = 0.5f;
+				run = 0.5f;
 			}
 			else
 			{
-				num3 = 0f;
+				run = 0f;
 			}
 			if (running)
 			{
-				BasicStuff.runnigwithangle(transform, animator, num2, 0.01f, 1.5f, num3);
+				runnigwithangle(player, animator, heading, 0.01f, 1.5f, run);
 				return;
 			}
-			UnityEngine.MonoBehaviour.print("---------Skidding----2-------------");
+			print("---------Skidding----2-------------");
 			if (startPos.z <= endPos.z)
 			{
                 if (startPos.x > endPos.x)
                 {
-                    if (num <= 0.2f)
+                    if (zDistance <= 0.2f)
                     {
-						BasicStuff.PlayerMoveAnimation(animator, 1f, 3f, num3);
+						PlayerMoveAnimation(animator, 1f, 3f, run);
 					}
                     else
 					{
-						BasicStuff.PlayerMoveAnimation(animator, 1f, 2.8f, num3);
+						PlayerMoveAnimation(animator, 1f, 2.8f, run);
 					}
 				}
-				else if (num <= 0.2f)
+				else if (zDistance <= 0.2f)
 				{
-					BasicStuff.PlayerMoveAnimation(animator, 1f, 0.1f, num3);
+					PlayerMoveAnimation(animator, 1f, 0.1f, run);
 				}
 				else
 				{
-					BasicStuff.PlayerMoveAnimation(animator, 0.9f, 0.1f, num3);
+					PlayerMoveAnimation(animator, 0.9f, 0.1f, run);
 				}
 			}
 			else if (startPos.x > endPos.x)
 			{
-                if (num <= 0.2f)
+                if (zDistance <= 0.2f)
                 {
-					BasicStuff.PlayerMoveAnimation(animator, 1f, 3f, num3);
+					PlayerMoveAnimation(animator, 1f, 3f, run);
 				}
                 else
 				{
-					BasicStuff.PlayerMoveAnimation(animator, 0.1f, 2.8f, num3);
+					PlayerMoveAnimation(animator, 0.1f, 2.8f, run);
 				}
 			}
-			else if (num <= 0.2f)
+			else if (zDistance <= 0.2f)
 			{
-				BasicStuff.PlayerMoveAnimation(animator, 1f, 0.1f, num3);
+				PlayerMoveAnimation(animator, 1f, 0.1f, run);
 			}
 			else
 			{
-				BasicStuff.PlayerMoveAnimation(animator, 0.1f, 0.1f, num3);
+				PlayerMoveAnimation(animator, 0.1f, 0.1f, run);
 			}
 		}
 	}
@@ -739,7 +734,7 @@ public class BasicStuff : MonoBehaviour
 	{
 		Vector3 localEulerAngles = _trans.localEulerAngles;
 		_trans.localRotation = Quaternion.Euler(localEulerAngles.x, Mathf.LerpAngle(localEulerAngles.y, y_angle, 1f), localEulerAngles.z);
-		BasicStuff.PlayerMoveAnimation(_anim, speed, direction, run);
+		PlayerMoveAnimation(_anim, speed, direction, run);
 	}
 
 	public static void PlayerMoveAnimation(Animator anim, float speed, float direction, float run)
@@ -810,9 +805,9 @@ public class BasicStuff : MonoBehaviour
 
 	public static void SetCamera(string str)
 	{
-		if (BasicStuff.OnSetCamera != null)
+		if (OnSetCamera != null)
 		{
-			BasicStuff.OnSetCamera(str);
+			OnSetCamera(str);
 		}
 	}
 
@@ -823,33 +818,33 @@ public class BasicStuff : MonoBehaviour
 	/// </summary>
 	public static JSONObject GettempdataOffline()
 	{
-		JSONObject jsonobject = new JSONObject();
-		string text = (!Constant.win_loss) ? "lose" : "win";
-		jsonobject.AddField("isBuddy", false);
-		jsonobject.AddField("totalset", GS.Inst.gameInfo.Gameset);
-		jsonobject.AddField("dpf", true);
-		jsonobject.AddField("reason", "4");
-		jsonobject.AddField("type", text);
-		JSONObject jsonobject2 = new JSONObject();
-		jsonobject2.AddField("un", GS.Inst.gameInfo.Username);
-		jsonobject2.AddField("pp", GS.Inst.userInfo.PicUrl);
-		jsonobject2.AddField("df", GS.Inst.gameInfo._oppofflinedata.DoubleFault);
-		jsonobject2 = BasicStuff.TempOfflineDataAdd(GS.Inst.gameInfo._userofflinedata, jsonobject2);
-		jsonobject.AddField("userInfo", jsonobject2);
-		jsonobject2 = new JSONObject();
-		jsonobject2.AddField("un", GS.Inst.gameInfo.Oppname);
-		jsonobject2.AddField("pp", GS.Inst.OppInfo.PicUrl);
-		jsonobject2.AddField("df", GS.Inst.gameInfo._userofflinedata.DoubleFault);
-		jsonobject2 = BasicStuff.TempOfflineDataAdd(GS.Inst.gameInfo._oppofflinedata, jsonobject2);
-		jsonobject.AddField("compInfo", jsonobject2);
-		jsonobject.AddField("rUserId", GS.Inst.OppInfo.ID);
+		JSONObject payload = new JSONObject();
+		string outcome = Constant.win_loss ? "win" : "lose";
+		payload.AddField("isBuddy", false);
+		payload.AddField("totalset", GS.Inst.gameInfo.Gameset);
+		payload.AddField("dpf", true);
+		payload.AddField("reason", "4");
+		payload.AddField("type", outcome);
+		JSONObject sideInfo = new JSONObject();
+		sideInfo.AddField("un", GS.Inst.gameInfo.Username);
+		sideInfo.AddField("pp", GS.Inst.userInfo.PicUrl);
+		sideInfo.AddField("df", GS.Inst.gameInfo._oppofflinedata.DoubleFault);
+		sideInfo = TempOfflineDataAdd(GS.Inst.gameInfo._userofflinedata, sideInfo);
+		payload.AddField("userInfo", sideInfo);
+		sideInfo = new JSONObject();
+		sideInfo.AddField("un", GS.Inst.gameInfo.Oppname);
+		sideInfo.AddField("pp", GS.Inst.OppInfo.PicUrl);
+		sideInfo.AddField("df", GS.Inst.gameInfo._userofflinedata.DoubleFault);
+		sideInfo = TempOfflineDataAdd(GS.Inst.gameInfo._oppofflinedata, sideInfo);
+		payload.AddField("compInfo", sideInfo);
+		payload.AddField("rUserId", GS.Inst.OppInfo.ID);
 		if (PlayerPrefs.HasKey("OfflineResult"))
 		{
 			// A repeated result extends its streak and resets the opposite one. A changed result
 			// counts the new result from its current value and resets the other streak.
-			if (text == "win")
+			if (outcome == "win")
 			{
-				if (PlayerPrefs.GetString("OfflineResult") == text)
+				if (PlayerPrefs.GetString("OfflineResult") == outcome)
 				{
 					Constant.offlineWinCount++;
 					Constant.offlineLossCount = 0;
@@ -860,7 +855,7 @@ public class BasicStuff : MonoBehaviour
 					Constant.offlineLossCount = 0;
 				}
 			}
-			else if (PlayerPrefs.GetString("OfflineResult") == text)
+			else if (PlayerPrefs.GetString("OfflineResult") == outcome)
 			{
 				Constant.offlineWinCount = 0;
 				Constant.offlineLossCount++;
@@ -871,7 +866,7 @@ public class BasicStuff : MonoBehaviour
 				Constant.offlineLossCount++;
 			}
 		}
-		else if (text == "lose")
+		else if (outcome == "lose")
 		{
 			Constant.offlineLossCount++;
 		}
@@ -880,8 +875,8 @@ public class BasicStuff : MonoBehaviour
 			Constant.offlineWinCount++;
 		}
 		// Must run after the comparison above; otherwise the next match compares against itself.
-		PlayerPrefs.SetString("OfflineResult", text);
-		return jsonobject;
+		PlayerPrefs.SetString("OfflineResult", outcome);
+		return payload;
 	}
 
 	public static JSONObject TempOfflineDataAdd(offlineWindata OfflineData, JSONObject obj)
@@ -900,11 +895,11 @@ public class BasicStuff : MonoBehaviour
 	{
 		return new IningStatus
 		{
-			Aces = jdata.GetField("aces").ToString().Trim(BasicStuff.trim_char_arry),
-			Doublefault = jdata.GetField("df").ToString().Trim(BasicStuff.trim_char_arry),
-			Netapproaches = jdata.GetField("na").ToString().Trim(BasicStuff.trim_char_arry),
-			Totalpoint = jdata.GetField("tp").ToString().Trim(BasicStuff.trim_char_arry),
-			Winner = jdata.GetField("winset").ToString().Trim(BasicStuff.trim_char_arry)
+			Aces = jdata.GetField("aces").ToString().Trim(trim_char_arry),
+			Doublefault = jdata.GetField("df").ToString().Trim(trim_char_arry),
+			Netapproaches = jdata.GetField("na").ToString().Trim(trim_char_arry),
+			Totalpoint = jdata.GetField("tp").ToString().Trim(trim_char_arry),
+			Winner = jdata.GetField("winset").ToString().Trim(trim_char_arry)
 		};
 	}
 
