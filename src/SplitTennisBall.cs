@@ -32,34 +32,34 @@ public class SplitTennisBall : MonoBehaviour
 
 	private void Awake()
 	{
-		SplitTennisBall.Inst = this;
-		this._BallTrail.autodestruct = false;
+		Inst = this;
+		_BallTrail.autodestruct = false;
 		Constant._destroyball = false;
 	}
 
 	private void Start()
 	{
 		Constant.Ace_Check = true;
-		this.BallBody.drag = 1f;
+		BallBody.drag = 1f;
 		SplitPlayingscript.Inst.NetCollider.enabled = false;
-		this._BallTrail.material.color = BasicStuff.HexToColor("FFFFFF64");
+		_BallTrail.material.color = BasicStuff.HexToColor("FFFFFF64");
 	}
 
 	private void FixedUpdate()
 	{
-		this.Ball_Movement();
-		this.Re_Positionusers();
+		Ball_Movement();
+		Re_Positionusers();
 	}
 
 	private void OnCollisionEnter(Collision collisioninfo)
 	{
-		this._Check_Pitch = true;
+		_Check_Pitch = true;
 		SplitPlayingscript.Inst.ballRenderdir.enabled = false;
 		// Bounces after a net touch are only recorded, since the point was already ended by the
 		// net hit below.
-		if (this.net_touch)
+		if (net_touch)
 		{
-			this.ball_pitch_list.Add(collisioninfo.contacts[0].point);
+			ball_pitch_list.Add(collisioninfo.contacts[0].point);
 		}
 		// Once the ball is marked for destruction, later collisions must not judge the rally
 		// again.
@@ -71,7 +71,7 @@ public class SplitTennisBall : MonoBehaviour
 		{
 			SplitPlayingscript.Inst.NetCollider.enabled = false;
 			Constant.Ace_Check = false;
-			this.net_touch = true;
+			net_touch = true;
 			// The player who did not last hit loses the point on a net touch; the net-approach
 			// tally goes to that side.
 			Constant.who_out = !Constant.Turn;
@@ -83,26 +83,26 @@ public class SplitTennisBall : MonoBehaviour
 			{
 				GS.Inst.gameInfo._oppofflinedata.NetApproach++;
 			}
-			this.DestoySplitBall("OUT");
-			this.BallBody.drag = UnityEngine.Random.Range(1f, 1.2f);
+			DestroySplitBall("OUT");
+			BallBody.drag = UnityEngine.Random.Range(1f, 1.2f);
 			return;
 		}
-		base.StartCoroutine(SplitPlayingscript.Inst.Add_Remove_Pitch_Mark(collisioninfo.contacts[0].point));
+		StartCoroutine(SplitPlayingscript.Inst.Add_Remove_Pitch_Mark(collisioninfo.contacts[0].point));
 		if (collisioninfo.collider.CompareTag("RayCourt"))
 		{
 			SoundManager.Inst.PlaySFX(3);
 			// Lower drag after the first bounce than on the serve bounce, so the ball keeps
 			// carrying toward the receiver.
-			this.BallBody.drag = !this.first_pitch ? 0.17f : 0.47f;
+			BallBody.drag = first_pitch ? 0.47f : 0.17f;
 			Vector3 point = collisioninfo.contacts[0].point;
 			// On the serve only (no net touch, no earlier bounce), a bounce past either service
 			// line or on the wrong side of the centre line for the current service side is a
 			// fault.
-			if (!this.net_touch && !this.first_pitch && (point.z >= CourtBoundary.z_OppServiceDeadline || point.z <= CourtBoundary.z_UserServiceDeadline || ((!Constant.Serviceside) ? (point.x <= -CourtBoundary.x_CenterDeadline) : (point.x >= CourtBoundary.x_CenterDeadline))))
+			if (!net_touch && !first_pitch && (point.z >= CourtBoundary.z_OppServiceDeadline || point.z <= CourtBoundary.z_UserServiceDeadline || (Constant.Serviceside ? (point.x >= CourtBoundary.x_CenterDeadline) : (point.x <= -CourtBoundary.x_CenterDeadline))))
 			{
 				Constant.Ace_Check = false;
 				Constant.who_out = !Constant.Turn;
-				this.DestoySplitBall("FAULT");
+				DestroySplitBall("FAULT");
 				return;
 			}
 			// Applies to every bounce, not just the serve; a first serve landing wide still counts
@@ -113,11 +113,11 @@ public class SplitTennisBall : MonoBehaviour
 				Constant.Ace_Check = false;
 				if (Constant.ServiceCount == 1)
 				{
-					this.DestoySplitBall("FAULT");
+					DestroySplitBall("FAULT");
 				}
 				else
 				{
-					this.DestoySplitBall("WIDE");
+					DestroySplitBall("WIDE");
 				}
 				return;
 			}
@@ -126,11 +126,11 @@ public class SplitTennisBall : MonoBehaviour
 		// the pitch as valid for the next swing.
 		Constant.valid_pitch = true;
 		Constant.pitchpos = collisioninfo.contacts[0].point;
-		this.UpdateballCollisionangle();
-		this.first_pitch = true;
+		UpdateballCollisionangle();
+		first_pitch = true;
 	}
 
-	private void DestoySplitBall(string str)
+	private void DestroySplitBall(string str)
 	{
 		SplitPlayingscript.Inst.BeforeDestroyBall(str);
 	}
@@ -141,11 +141,11 @@ public class SplitTennisBall : MonoBehaviour
 		// larger one.
 		if (Constant.firstcollide != 0)
 		{
-			this.BallBody.velocity = new Vector3(this.BallBody.velocity.x, this.BallBody.velocity.y + 0.6f, this.BallBody.velocity.z);
+			BallBody.velocity = new Vector3(BallBody.velocity.x, BallBody.velocity.y + 0.6f, BallBody.velocity.z);
 		}
 		else
 		{
-			this.BallBody.velocity = new Vector3(this.BallBody.velocity.x, this.BallBody.velocity.y + 0.05f, this.BallBody.velocity.z);
+			BallBody.velocity = new Vector3(BallBody.velocity.x, BallBody.velocity.y + 0.05f, BallBody.velocity.z);
 			Constant.firstcollide = 1;
 		}
 	}
@@ -156,7 +156,7 @@ public class SplitTennisBall : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 position = base.transform.position;
+		Vector3 position = transform.position;
 		// The ball has reached the opponent's depth and the user hit last, so it is now the
 		// opponent's turn to return it.
 		if (position.z >= SplitPlayerMovement.Inst.oppTransform.position.z && !Constant.Hit)
@@ -169,10 +169,7 @@ public class SplitTennisBall : MonoBehaviour
 			// and flagged as a late hit instead of being judged.
 			if (!Constant.First_Hit && !Constant.isOppValidSwipe)
 			{
-				Vector3 position2 = base.transform.position;
-				float z = position2.z;
-				Vector3 position3 = SplitPlayerMovement.Inst.oppTransform.position;
-				if (z <= position3.z + 1f)
+				if (transform.position.z <= SplitPlayerMovement.Inst.oppTransform.position.z + 1f)
 				{
 					Constant.latehit = true;
 					return;
@@ -180,148 +177,135 @@ public class SplitTennisBall : MonoBehaviour
 			}
 			// During the serve exchange the count grows per crossing; any rally shot resets it to
 			// zero.
-			Constant.ServiceCount = ((!Constant.First_Hit) ? 0 : (Constant.ServiceCount + 1));
-			Constant.Hit = (Constant.Turn = true);
+			Constant.ServiceCount = (Constant.First_Hit ? (Constant.ServiceCount + 1) : 0);
+			Constant.Hit = Constant.Turn = true;
 			// A missing swipe, or a ball too far sideways from the player by a random reach factor
 			// of 0.9 to 1.15, ends the point.
-			if (!Constant.isOppValidSwipe || BasicStuff.InValid_Shot(base.transform.position.x, SplitPlayerMovement.Inst.oppTransform.position.x, UnityEngine.Random.Range(0.9f, 1.15f)))
+			if (!Constant.isOppValidSwipe || BasicStuff.InValid_Shot(transform.position.x, SplitPlayerMovement.Inst.oppTransform.position.x, UnityEngine.Random.Range(0.9f, 1.15f)))
 			{
-				Vector3 position6 = base.transform.position;
 				// A ball that passed the singles sideline without bouncing flips the turn, so the
 				// fault goes to the player who hit it out.
-				if (!this._Check_Pitch && (position6.x <= CourtBoundary.x_LeftSinglesideDeadline || position6.x >= CourtBoundary.x_RightSinglesideDeadline))
+				if (!_Check_Pitch && (transform.position.x <= CourtBoundary.x_LeftSinglesideDeadline || transform.position.x >= CourtBoundary.x_RightSinglesideDeadline))
 				{
 					Constant.Turn = !Constant.Turn;
 				}
 				Constant.who_out = !Constant.Turn;
-				this.DestoySplitBall("OUT");
+				DestroySplitBall("OUT");
 				return;
 			}
 			// Shot types 1 to 3 are picked at random; 5 is kept for late hits and changes the
 			// trail.
-			Constant._shotType = ((!Constant.latehit) ? UnityEngine.Random.Range(1, 4) : 5);
-			BasicStuff.changeBallTrail(this._BallTrail, Constant._shotType);
-			this.net_touch = false;
+			Constant._shotType = (Constant.latehit ? 5 : UnityEngine.Random.Range(1, 4));
+			BasicStuff.changeBallTrail(_BallTrail, Constant._shotType);
+			net_touch = false;
 			Constant._able_to_hit = true;
 			if (Constant.isOppValidSwipe)
 			{
 				if (!Constant.First_Hit)
 				{
-					this.BallBody.drag = UnityEngine.Random.Range(0.6f, 0.65f);
+					BallBody.drag = UnityEngine.Random.Range(0.6f, 0.65f);
 					Constant.Ace_Check = false;
 					SoundManager.Inst.PlaySFX(UnityEngine.Random.Range(1, 3));
 				}
-				Vector3 a = Vector3.zero;
-				Vector3 b = Vector3.zero;
+				Vector3 aim = Vector3.zero;
 				// The return aims at z = -7, the user's end, with the sideways part taken from the
 				// opponent's swipe.
-				b.z = -7f;
-				this._Direction = TennisBallHitSelection.GetNewDirection(b, base.transform.position);
-				this._Direction.x = Constant.oppSwipe.x;
-				Vector3 b2 = base.transform.position + this._Direction.normalized * this._Direction.magnitude;
-				this._Direction = TennisBallHitSelection.re_Changedirectionvector(base.transform.position, this._Direction, b2.x);
-				a = this._Direction;
-				this.BallBody.velocity = ((!Constant.First_Hit) ? TennisBallHitSelection.GetBallVelocity(a) : Constant.ballVelocity);
-				Vector3 position7 = SplitPlayerMovement.Inst.oppTransform.position;
-				Constant.reset_pos = position7;
-				Vector3 position8 = base.transform.position;
-				position7 = new Vector3(position8.x, position7.y, position7.z);
-				Constant.BallTargetLocation = position7 + this._Direction.normalized * this._Direction.magnitude;
+				aim.z = -7f;
+				_Direction = TennisBallHitSelection.GetNewDirection(aim, transform.position);
+				_Direction.x = Constant.oppSwipe.x;
+				Vector3 shotEnd = transform.position + _Direction.normalized * _Direction.magnitude;
+				_Direction = TennisBallHitSelection.re_Changedirectionvector(transform.position, _Direction, shotEnd.x);
+				BallBody.velocity = (Constant.First_Hit ? Constant.ballVelocity : TennisBallHitSelection.GetBallVelocity(_Direction));
+				Vector3 hitPos = SplitPlayerMovement.Inst.oppTransform.position;
+				Constant.reset_pos = hitPos;
+				hitPos = new Vector3(transform.position.x, hitPos.y, hitPos.z);
+				Constant.BallTargetLocation = hitPos + _Direction.normalized * _Direction.magnitude;
 				// Before the first bounce the velocity is scaled down by 1.4 to predict the
 				// target, matching the serve slowdown in AbleToHit.
-				Vector3 a2 = BasicStuff.get_updated_ballTarget(base.transform.position, (!this.first_pitch) ? (this.BallBody.velocity / 1.4f) : this.BallBody.velocity, SplitPlayerMovement.Inst.playerTransform.position.z, false);
-				a2.y = Constant.BallTargetLocation.y;
-				Constant.BallTargetLocation = a2;
-				this.AbleToHit(SplitPlayerMovement.Inst.playerTransform.gameObject, Constant.BallTargetLocation, this._Direction, true);
+				Vector3 landing = BasicStuff.get_updated_ballTarget(transform.position, first_pitch ? BallBody.velocity : (BallBody.velocity / 1.4f), SplitPlayerMovement.Inst.playerTransform.position.z, false);
+				landing.y = Constant.BallTargetLocation.y;
+				Constant.BallTargetLocation = landing;
+				AbleToHit(SplitPlayerMovement.Inst.playerTransform.gameObject, Constant.BallTargetLocation, _Direction, true);
 				// All swipe and pitch flags are cleared so the next crossing needs a fresh swipe
 				// and bounce.
 				Constant.First_Hit = false;
 				Constant.isUserValidSwipe = false;
 				Constant.isOppValidSwipe = false;
 				Constant.valid_pitch = false;
-				this._Check_Pitch = false;
+				_Check_Pitch = false;
 				Constant.latehit = false;
 			}
 		}
 		else
 		{
-			Vector3 position9 = base.transform.position;
 			// Mirror of the branch above for the user's side: the opponent hit last and the ball
 			// reached the user's depth.
-			if (position9.z <= SplitPlayerMovement.Inst.playerTransform.position.z && Constant.Hit)
+			if (position.z <= SplitPlayerMovement.Inst.playerTransform.position.z && Constant.Hit)
 			{
 				SplitPlayingscript.Inst.NetCollider.enabled = true;
 				Constant.user_routine_running = false;
 				Constant.opp_routine_running = true;
 				if (!Constant.First_Hit && !Constant.isUserValidSwipe)
 				{
-					Vector3 position10 = base.transform.position;
-					float z2 = position10.z;
-					Vector3 position11 = SplitPlayerMovement.Inst.playerTransform.position;
-					if (z2 >= position11.z - 1f)
+					if (transform.position.z >= SplitPlayerMovement.Inst.playerTransform.position.z - 1f)
 					{
 						Constant.latehit = true;
 						return;
 					}
 				}
-				Constant.ServiceCount = ((!Constant.First_Hit) ? 0 : (Constant.ServiceCount + 1));
-				Constant.Hit = (Constant.Turn = false);
-				if (!Constant.isUserValidSwipe || BasicStuff.InValid_Shot(base.transform.position.x, SplitPlayerMovement.Inst.playerTransform.position.x, UnityEngine.Random.Range(0.9f, 1.15f)))
+				Constant.ServiceCount = (Constant.First_Hit ? (Constant.ServiceCount + 1) : 0);
+				Constant.Hit = Constant.Turn = false;
+				if (!Constant.isUserValidSwipe || BasicStuff.InValid_Shot(transform.position.x, SplitPlayerMovement.Inst.playerTransform.position.x, UnityEngine.Random.Range(0.9f, 1.15f)))
 				{
-					Vector3 position14 = base.transform.position;
-					if (!this._Check_Pitch && (position14.x <= CourtBoundary.x_LeftSinglesideDeadline || position14.x >= CourtBoundary.x_RightSinglesideDeadline))
+					if (!_Check_Pitch && (transform.position.x <= CourtBoundary.x_LeftSinglesideDeadline || transform.position.x >= CourtBoundary.x_RightSinglesideDeadline))
 					{
 						Constant.Turn = !Constant.Turn;
 					}
 					Constant.who_out = !Constant.Turn;
-					this.DestoySplitBall("OUT");
+					DestroySplitBall("OUT");
 					return;
 				}
-				Constant._shotType = ((!Constant.latehit) ? UnityEngine.Random.Range(1, 4) : 5);
-				BasicStuff.changeBallTrail(this._BallTrail, Constant._shotType);
+				Constant._shotType = (Constant.latehit ? 5 : UnityEngine.Random.Range(1, 4));
+				BasicStuff.changeBallTrail(_BallTrail, Constant._shotType);
 				if (Constant.isUserValidSwipe)
 				{
 					if (!Constant.First_Hit)
 					{
-						this.BallBody.drag = UnityEngine.Random.Range(0.6f, 0.65f);
+						BallBody.drag = UnityEngine.Random.Range(0.6f, 0.65f);
 						Constant.Ace_Check = false;
 						SoundManager.Inst.PlaySFX(UnityEngine.Random.Range(1, 3));
 					}
-					Vector3 a3 = Vector3.zero;
-					Vector3 a4 = Vector3.zero;
-					a4 = SplitPlayingscript.Inst._CurrentUser.position;
+					Vector3 aim = SplitPlayingscript.Inst._CurrentUser.position;
 					// The user's return aims at z = 7, the opponent's end, starting from the
 					// current user's x.
-					a4.z = 7f;
-					this._Direction = TennisBallHitSelection.GetNewDirection(a4, base.transform.position);
-					this._Direction.x = Constant.userSwipe.x;
-					Vector3 b3 = base.transform.position + this._Direction.normalized * this._Direction.magnitude;
-					this._Direction = TennisBallHitSelection.re_Changedirectionvector(base.transform.position, this._Direction, b3.x);
-					a3 = this._Direction;
-					this.BallBody.velocity = ((!Constant.First_Hit) ? TennisBallHitSelection.GetBallVelocity(a3) : Constant.ballVelocity);
-					Vector3 position15 = SplitPlayerMovement.Inst.playerTransform.position;
-					Constant.reset_pos = position15;
-					Vector3 position16 = base.transform.position;
-					position15 = new Vector3(position16.x, position15.y, position15.z);
-					Constant.BallTargetLocation = position15 + this._Direction.normalized * this._Direction.magnitude;
-					Vector3 a5 = BasicStuff.get_updated_ballTarget(base.transform.position, (!this.first_pitch) ? (this.BallBody.velocity / 1.4f) : this.BallBody.velocity, SplitPlayerMovement.Inst.oppTransform.position.z, true);
-					a5.y = Constant.BallTargetLocation.y;
-					Constant.BallTargetLocation = a5;
-					this.AbleToHit(SplitPlayerMovement.Inst.oppTransform.gameObject, Constant.BallTargetLocation, this._Direction, false);
+					aim.z = 7f;
+					_Direction = TennisBallHitSelection.GetNewDirection(aim, transform.position);
+					_Direction.x = Constant.userSwipe.x;
+					Vector3 shotEnd = transform.position + _Direction.normalized * _Direction.magnitude;
+					_Direction = TennisBallHitSelection.re_Changedirectionvector(transform.position, _Direction, shotEnd.x);
+					BallBody.velocity = (Constant.First_Hit ? Constant.ballVelocity : TennisBallHitSelection.GetBallVelocity(_Direction));
+					Vector3 hitPos = SplitPlayerMovement.Inst.playerTransform.position;
+					Constant.reset_pos = hitPos;
+					hitPos = new Vector3(transform.position.x, hitPos.y, hitPos.z);
+					Constant.BallTargetLocation = hitPos + _Direction.normalized * _Direction.magnitude;
+					Vector3 landing = BasicStuff.get_updated_ballTarget(transform.position, first_pitch ? BallBody.velocity : (BallBody.velocity / 1.4f), SplitPlayerMovement.Inst.oppTransform.position.z, true);
+					landing.y = Constant.BallTargetLocation.y;
+					Constant.BallTargetLocation = landing;
+					AbleToHit(SplitPlayerMovement.Inst.oppTransform.gameObject, Constant.BallTargetLocation, _Direction, false);
 					Constant.First_Hit = false;
 					Constant.latehit = false;
 					Constant.isUserValidSwipe = false;
 					Constant.isOppValidSwipe = false;
-					this._Check_Pitch = false;
+					_Check_Pitch = false;
 					Constant.valid_pitch = false;
 				}
 			}
-			else if (base.transform.position.y > -2f && !this.net_touch)
+			else if (transform.position.y > -2f && !net_touch)
 			{
 				Constant.who_out = !Constant.Turn;
 				if (Constant.ServiceCount == 1)
 				{
-					this.DestoySplitBall("FAULT");
+					DestroySplitBall("FAULT");
 				}
 			}
 		}
@@ -333,7 +317,7 @@ public class SplitTennisBall : MonoBehaviour
 	/// </summary>
 	private void Re_Positionusers()
 	{
-		Vector3 position = base.transform.position;
+		Vector3 position = transform.position;
 		if ((position.z < CourtBoundary.z_NetPostline && position.z > CourtBoundary.z_UserBaseline) || (position.z < CourtBoundary.z_OppBaseline && position.z > CourtBoundary.z_NetPostline))
 		{
 			SplitPlayerMovement.Inst.Movement();
@@ -345,45 +329,43 @@ public class SplitTennisBall : MonoBehaviour
 	/// </summary>
 	private void AbleToHit(GameObject targetobj, Vector3 _target, Vector3 dir, bool usertype)
 	{
-		this.tmp_Target = _target;
-		this.tmp_Init = targetobj.transform.position;
-		Vector3 vector = this.tmp_Init - this.tmp_Target;
-		float magnitude = vector.magnitude;
-		float magnitude2 = dir.magnitude;
+		tmp_Target = _target;
+		tmp_Init = targetobj.transform.position;
+		float shotLength = dir.magnitude;
 		// A serve slows the ball by a factor of 1.4 and restores full drag.
 		if (Constant.First_Hit)
 		{
-			this.BallBody.drag = 1f;
-			this.BallBody.velocity /= 1.4f;
+			BallBody.drag = 1f;
+			BallBody.velocity /= 1.4f;
 		}
 		// The target is clamped to the court: z between both baselines, x within the doubles
 		// sidelines.
-		if (this.tmp_Target.z < CourtBoundary.z_UserBaseline)
+		if (tmp_Target.z < CourtBoundary.z_UserBaseline)
 		{
-			this.tmp_Target.z = CourtBoundary.z_UserBaseline;
+			tmp_Target.z = CourtBoundary.z_UserBaseline;
 		}
-		else if (this.tmp_Target.z > CourtBoundary.z_OppBaseline)
+		else if (tmp_Target.z > CourtBoundary.z_OppBaseline)
 		{
-			this.tmp_Target.z = CourtBoundary.z_OppBaseline;
+			tmp_Target.z = CourtBoundary.z_OppBaseline;
 		}
-		if (this.tmp_Target.x < CourtBoundary.x_LeftDoublesideline)
+		if (tmp_Target.x < CourtBoundary.x_LeftDoublesideline)
 		{
-			this.tmp_Target.x = CourtBoundary.x_LeftDoublesideline;
+			tmp_Target.x = CourtBoundary.x_LeftDoublesideline;
 		}
-		else if (this.tmp_Target.x > CourtBoundary.x_RightDoublesideline)
+		else if (tmp_Target.x > CourtBoundary.x_RightDoublesideline)
 		{
-			this.tmp_Target.x = CourtBoundary.x_RightDoublesideline;
+			tmp_Target.x = CourtBoundary.x_RightDoublesideline;
 		}
-		Constant._targetPos = BasicStuff.target_Positionchanged(this.tmp_Target, this.tmp_Init);
+		Constant._targetPos = BasicStuff.target_Positionchanged(tmp_Target, tmp_Init);
 		// Run speed scales with shot length over ball speed; for example a direction of length 6
 		// at speed 9 gives 6 * 3 / 9 = 2 when the ball can be hit.
-		Constant._speed = magnitude2 * ((!Constant._able_to_hit) ? 2f : 3f) / this.BallBody.velocity.magnitude;
+		Constant._speed = shotLength * (Constant._able_to_hit ? 3f : 2f) / BallBody.velocity.magnitude;
 		Constant.wait = 0f;
 		SplitPlayerMovement.Inst.HitShot = true;
 		SplitPlayerMovement.Inst._movetransform = targetobj.transform;
 		Vector3 position = targetobj.transform.position;
 		// True when the receiver stands more than 2 units from the clamped target.
-		Constant.hit_inside_outside = !BasicStuff.isPointInCircle(position.x, position.z, 2.0, this.tmp_Target.x, this.tmp_Target.z);
+		Constant.hit_inside_outside = !BasicStuff.isPointInCircle(position.x, position.z, 2.0, tmp_Target.x, tmp_Target.z);
 		Constant.z_dist = UnityEngine.Random.Range(2.4f, 2.6f);
 	}
 }

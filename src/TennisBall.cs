@@ -115,7 +115,7 @@ public class TennisBall : MonoBehaviour
                 GS.Inst.gameInfo._oppofflinedata.NetApproach += 1;
             }
 
-            DestoyBall("OUT");
+            DestroyBall("OUT");
             BallBody.drag = Random.Range(1f, 1.2f);
             return;
         }
@@ -137,7 +137,7 @@ public class TennisBall : MonoBehaviour
                 {
                     Constant.Ace_Check = false;
                     Constant.who_out = !Constant.Turn;
-                    DestoyBall("FAULT");
+                    DestroyBall("FAULT");
                     return;
                 }
             }
@@ -149,11 +149,11 @@ public class TennisBall : MonoBehaviour
                 // code for wide
                 if (Constant.ServiceCount == 1)
                 {
-                    DestoyBall("FAULT");
+                    DestroyBall("FAULT");
                 }
                 else
                 {
-                    DestoyBall("WIDE");
+                    DestroyBall("WIDE");
                 }
                 return;
             }
@@ -240,7 +240,7 @@ public class TennisBall : MonoBehaviour
             if (GS.Inst._isHelp && robohit_cnt >= 1)
             {
                 Constant.who_out = !Constant.Turn;
-                DestoyBall("OUT");
+                DestroyBall("OUT");
                 return;
             }
             //if we're in a fake live game with bot
@@ -265,7 +265,7 @@ public class TennisBall : MonoBehaviour
                     // Reordering these lines changes which side loses the point.
                     Constant.who_out = !Constant.Turn;
                     
-                    DestoyBall("OUT");
+                    DestroyBall("OUT");
                     return;
 
                 }
@@ -282,7 +282,7 @@ public class TennisBall : MonoBehaviour
                         }
                     }
                     Constant.who_out = !Constant.Turn;
-                    DestoyBall("OUT");
+                    DestroyBall("OUT");
                     return;
 
                 }
@@ -458,7 +458,7 @@ public class TennisBall : MonoBehaviour
                 Constant.who_out = !Constant.Turn;
                 Playingscript.Inst.Shot_slider.localScale = Vector3.one;
                 Playingscript.Inst.Define_Shot_Label(0);
-                DestoyBall("OUT");
+                DestroyBall("OUT");
                 return;
 
             }
@@ -539,7 +539,7 @@ public class TennisBall : MonoBehaviour
             // this hit.
             Constant.reset_pos = Set_Pos;
 
-            this.Set_Pos = new Vector3(transform.position.x, Set_Pos.y, Set_Pos.z);
+            Set_Pos = new Vector3(transform.position.x, Set_Pos.y, Set_Pos.z);
 
             Constant.BallTargetLocation = Set_Pos + _Direction.normalized * _Direction.magnitude;
 
@@ -607,22 +607,22 @@ public class TennisBall : MonoBehaviour
             Constant.who_out = !Constant.Turn;
             if (Constant.ServiceCount == 1)
             {
-                DestoyBall("FAULT");
+                DestroyBall("FAULT");
             }
 
         }
         //---------------------------------//////////////////////////// Robot //////////////////////////////////////
     }
-    void DestoyBall(string str)
+    void DestroyBall(string str)
     {
         Playingscript.Inst.BeforeDestroyBall(str);
     }
 
-    IEnumerator waiting(float time1, float time2)
+    IEnumerator waiting(float delay, float timeScale)
     {
-        yield return new WaitForSecondsRealtime(time1);
+        yield return new WaitForSecondsRealtime(delay);
         Constant.cameraslow = false;
-        Time.timeScale = time2;
+        Time.timeScale = timeScale;
         BasicStuff.SetCamera("MainCamera");
     }
 
@@ -802,13 +802,13 @@ public class TennisBall : MonoBehaviour
 
 
     /// <summary>
-    /// May make the receiver miss. a is a roll from 1 to 5, and each skill level misses only inside
-    /// a narrower window of a. For example, hard misses only when 2 &lt; a &lt; 2.5, which is 1
+    /// May make the receiver miss. roll is from 1 to 5, and each skill level misses only inside a
+    /// narrower window of it. For example, hard misses only when 2 &lt; roll &lt; 2.5, which is 1
     /// roll in 8.
     /// </summary>
     void Update_Smartness(float _time, bool usertype)
     {
-        float a = Random.Range(1f, 5f);
+        float roll = Random.Range(1f, 5f);
         SmartLevel level = !usertype ? GS.Inst.OppInfo.smartness : GS.Inst.userInfo.smartness;
         float back_len = 0;
         if (_time >= .3f)
@@ -818,7 +818,7 @@ public class TennisBall : MonoBehaviour
             {
                 case SmartLevel.easy_level:
                     {
-                        if (a > 1 && a < 3)
+                        if (roll > 1 && roll < 3)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.85f, .95f);
@@ -827,7 +827,7 @@ public class TennisBall : MonoBehaviour
                     break;
                 case SmartLevel.medium_level:
                     {
-                        if (a > 1 && a < 2)
+                        if (roll > 1 && roll < 2)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.7f, .8f);
@@ -836,7 +836,7 @@ public class TennisBall : MonoBehaviour
                     break;
                 case SmartLevel.hard_level:
                     {
-                        if (a > 2 && a < 2.5f)
+                        if (roll > 2 && roll < 2.5f)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.55f, .65f);
@@ -853,7 +853,7 @@ public class TennisBall : MonoBehaviour
             {
                 case SmartLevel.easy_level:
                     {
-                        if (a > 1 && a < 3)
+                        if (roll > 1 && roll < 3)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.6f, .7f);
@@ -862,7 +862,7 @@ public class TennisBall : MonoBehaviour
                     break;
                 case SmartLevel.medium_level:
                     {
-                        if (a > 1 && a < 2.5f)
+                        if (roll > 1 && roll < 2.5f)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.5f, .6f);
@@ -871,7 +871,7 @@ public class TennisBall : MonoBehaviour
                     break;
                 case SmartLevel.hard_level:
                     {
-                        if (a > 2 && a < 2.5f)
+                        if (roll > 2 && roll < 2.5f)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.45f, .55f);
@@ -887,7 +887,7 @@ public class TennisBall : MonoBehaviour
             {
                 case SmartLevel.easy_level:
                     {
-                        if (a > 1 && a < 4)
+                        if (roll > 1 && roll < 4)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.5f, .6f);
@@ -896,7 +896,7 @@ public class TennisBall : MonoBehaviour
                     break;
                 case SmartLevel.medium_level:
                     {
-                        if (a > 2 && a < 3)
+                        if (roll > 2 && roll < 3)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.45f, .5f);
@@ -905,7 +905,7 @@ public class TennisBall : MonoBehaviour
                     break;
                 case SmartLevel.hard_level:
                     {
-                        if (a > 2 && a < 2.5f)
+                        if (roll > 2 && roll < 2.5f)
                         {
                             Constant._able_to_hit = false;
                             back_len = Random.Range(.4f, .45f);

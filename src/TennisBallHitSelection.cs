@@ -8,8 +8,7 @@ public class TennisBallHitSelection
 	/// </summary>
 	public static Vector3 GetBallVelocity(Vector3 Direction)
 	{
-		Vector3 result = BasicStuff.GetDirectionVector(Direction, TennisBallHitSelection.GetBallThrowAngle());
-		return result;
+		return BasicStuff.GetDirectionVector(Direction, GetBallThrowAngle());
 	}
 
 	public static Vector3 GetNewDirection(Vector3 targetobj, Vector3 obj)
@@ -80,36 +79,34 @@ public class TennisBallHitSelection
 	/// </summary>
 	public static Vector3 re_Changedirectionvector(Vector3 pos, Vector3 dir, float target)
 	{
-		float x = dir.x;
-		float x2 = pos.x;
-		if (x2 <= 0f)
+		if (pos.x <= 0f)
 		{
-			return TennisBallHitSelection.UpdatedVelocity(dir, target, (x > 0f) ? TouchDirection.RIGHT : TouchDirection.LEFT);
+			return UpdatedVelocity(dir, target, (dir.x > 0f) ? TouchDirection.RIGHT : TouchDirection.LEFT);
 		}
-		return TennisBallHitSelection.UpdatedVelocity(dir, target, (x >= 0f) ? TouchDirection.LEFT : TouchDirection.RIGHT);
+		return UpdatedVelocity(dir, target, (dir.x >= 0f) ? TouchDirection.LEFT : TouchDirection.RIGHT);
 	}
 
 	private static Vector3 UpdatedVelocity(Vector3 re_vel, float target, TouchDirection dirType)
 	{
 		// Stored in a static field, so the last direction persists for other readers.
-		TennisBallHitSelection.swipetouch = dirType;
-		if ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? (target < 3f) : (target > -3f))
+		swipetouch = dirType;
+		if ((swipetouch == TouchDirection.LEFT) ? (target > -3f) : (target < 3f))
 		{
-			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? -0.1f : 0.1f));
+			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((swipetouch == TouchDirection.LEFT) ? 0.1f : -0.1f));
 		}
-		else if ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? (target < 3.5f) : (target > -3.5f))
+		else if ((swipetouch == TouchDirection.LEFT) ? (target > -3.5f) : (target < 3.5f))
 		{
-			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? -0.2f : 0.2f));
+			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((swipetouch == TouchDirection.LEFT) ? 0.2f : -0.2f));
 		}
-		else if ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? (target < 4f) : (target > -4f))
+		else if ((swipetouch == TouchDirection.LEFT) ? (target > -4f) : (target < 4f))
 		{
-			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? -0.3f : 0.3f));
+			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((swipetouch == TouchDirection.LEFT) ? 0.3f : -0.3f));
 		}
-		else if ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? (target < 4.5f) : (target > -4.5f))
+		else if ((swipetouch == TouchDirection.LEFT) ? (target > -4.5f) : (target < 4.5f))
 		{
-			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((TennisBallHitSelection.swipetouch != TouchDirection.LEFT) ? -0.4f : 0.4f));
+			re_vel.x = UnityEngine.Random.Range(re_vel.x, re_vel.x + ((swipetouch == TouchDirection.LEFT) ? 0.4f : -0.4f));
 		}
-		else if (TennisBallHitSelection.swipetouch == TouchDirection.LEFT)
+		else if (swipetouch == TouchDirection.LEFT)
 		{
 			re_vel.x = UnityEngine.Random.Range(CourtBoundary.x_LeftDoublesideline - 1f, CourtBoundary.x_LeftDoublesideline);
 		}
