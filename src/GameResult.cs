@@ -115,7 +115,7 @@ public class GameResult : MonoBehaviour
     /// </summary>
     internal void OnCheckFinalStatus(JSONObject status)
     {
-        bool isg = false;
+        bool isRedirected = false;
         HUDManager.Inst.LoadingInstruction.text = string.Empty;
         string WinningReason = status.GetField("reason").ToString().Trim(BasicStuff.trim_char_arry);
         buddiesBtn.SetActive(bool.Parse(status.GetField("isBuddy").ToString().Trim(BasicStuff.trim_char_arry)));
@@ -133,7 +133,7 @@ public class GameResult : MonoBehaviour
                 {
                     if (Constant.win_loss)
                     {
-                        isg = true;
+                        isRedirected = true;
                         BtnHome.gameObject.SetActive(false);
                         RedirectDashboard();
                     }
@@ -150,7 +150,7 @@ public class GameResult : MonoBehaviour
                     StartCoroutine(LoadAdAfterDelay());
                 }
                 isNaturalWin = true;
-                if (!isg)
+                if (!isRedirected)
                 {
                     OnSetFinalStatus(status, 3);
                 }
@@ -190,7 +190,7 @@ public class GameResult : MonoBehaviour
     /// </summary>
     private void SetWhenNotNaturalWin(JSONObject status, string winReason)
     {
-        bool isg = false;
+        bool isRedirected = false;
         BtnHome.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -235f);
         if (GS.Inst.isTournament)
         {
@@ -198,7 +198,7 @@ public class GameResult : MonoBehaviour
             {
                 BtnHome.gameObject.SetActive(false);
                 RedirectDashboard();
-                isg = true;
+                isRedirected = true;
             }
         }
         else
@@ -210,7 +210,7 @@ public class GameResult : MonoBehaviour
         BtnUserRematch.gameObject.SetActive(false);
         // Rejoin is disabled for timeout and left endings.
         GS.Inst.isCanRejoin = false;
-        if (!isg)
+        if (!isRedirected)
         {
             OnSetFinalStatus(status, int.Parse(winReason));
         }
@@ -242,24 +242,16 @@ public class GameResult : MonoBehaviour
     private IEnumerator FreeCoinCollectAnimation(Transform source, Transform dest)
     {
         int c = 10;
-        while (true)
+        while (--c > 0)
         {
-            c--;
-            if (c <= 0)
-            {
-                break;
-            }
-            else
-            {
-                RectTransform coins = Instantiate<RectTransform>(CoinPrefeb);
-                coins.SetParent(transform, false);
-                coins.position = source.position;
-                iTween.MoveTo(coins.gameObject, iTween.Hash("position", dest.position, "time", 0.2f, "easetype", iTween.EaseType.easeOutExpo, "ignoretimescale", true));
-                // The tweens ignore time scale. OnCoinCollectDone is found by name on this object,
-                // so renaming it leaves coins undestroyed without any error.
-                iTween.ScaleTo(coins.gameObject, iTween.Hash("scale", Vector3.one * 0.5f, "time", 0.2f, "ignoretimescale", true, "oncomplete", "OnCoinCollectDone", "oncompletetarget", gameObject, "oncompleteparams", coins));
-                yield return new WaitForSecondsRealtime(0.1f);
-            }
+            RectTransform coins = Instantiate<RectTransform>(CoinPrefeb);
+            coins.SetParent(transform, false);
+            coins.position = source.position;
+            iTween.MoveTo(coins.gameObject, iTween.Hash("position", dest.position, "time", 0.2f, "easetype", iTween.EaseType.easeOutExpo, "ignoretimescale", true));
+            // The tweens ignore time scale. OnCoinCollectDone is found by name on this object,
+            // so renaming it leaves coins undestroyed without any error.
+            iTween.ScaleTo(coins.gameObject, iTween.Hash("scale", Vector3.one * 0.5f, "time", 0.2f, "ignoretimescale", true, "oncomplete", "OnCoinCollectDone", "oncompletetarget", gameObject, "oncompleteparams", coins));
+            yield return new WaitForSecondsRealtime(0.1f);
         }
     }
     private void OnCoinCollectDone(RectTransform obj)
@@ -286,15 +278,15 @@ public class GameResult : MonoBehaviour
         LiveGameStatus = new GameStatus();
         LiveGameStatus.Reset();
         Result = status.GetField("type").ToString().Trim(BasicStuff.trim_char_arry);
-        JSONObject h = status.GetField("userInfo");
-        UserUI.Name.text = h.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
-        LiveGameStatus.playerIning = BasicStuff.ParseInningData(h);
-        JSONObject c = status.GetField("compInfo");
-        OPPUI.Name.text = c.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
-        LiveGameStatus.oppIning = BasicStuff.ParseInningData(c);
+        JSONObject userInfo = status.GetField("userInfo");
+        UserUI.Name.text = userInfo.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
+        LiveGameStatus.playerIning = BasicStuff.ParseInningData(userInfo);
+        JSONObject compInfo = status.GetField("compInfo");
+        OPPUI.Name.text = compInfo.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
+        LiveGameStatus.oppIning = BasicStuff.ParseInningData(compInfo);
         SetWinUI(wintyp);
-        UserUI.loader.LoadIMG(h.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry), false);
-        OPPUI.loader.LoadIMG(c.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry), false);
+        UserUI.loader.LoadIMG(userInfo.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry), false);
+        OPPUI.loader.LoadIMG(compInfo.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry), false);
     }
     void SetWinUI(int wintyp)
     {
@@ -350,7 +342,7 @@ public class GameResult : MonoBehaviour
                 break;
         }
         GS.Inst.ScaleObj(_trans, Vector3.one);
-        StartCoroutine(ApplyEffet(Result));
+        StartCoroutine(ApplyEffect(Result));
     }
 
     /// <summary>
@@ -381,7 +373,7 @@ public class GameResult : MonoBehaviour
         ui.Totalpoint.text = !isUser ? status.Totalpoint + "  TOTAL POINTS" : "TOTAL POINTS  " + status.Totalpoint;
         ui.Winner.text = !isUser ? status.Winner + "  WINNERS" : "WINNERS  " + status.Winner;
     }
-    private IEnumerator ApplyEffet(string Result)
+    private IEnumerator ApplyEffect(string Result)
     {
         // easeOutBack overshoots past 1 before settling, so OnScale briefly enlarges the panels.
         // OnScale is looked up by name.

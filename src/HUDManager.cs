@@ -17,7 +17,7 @@ public class HUDManager : MonoBehaviour
     public GameObject AlertBoxObj, Ok, Cancel, Play;
     public bool checkHUDstop;
     RectTransform _trans;
-    bool _isable;
+    bool _isBusy;
 
     private void Awake()
     {
@@ -113,8 +113,8 @@ public class HUDManager : MonoBehaviour
         // Above 3 the alert appears. The scale checks avoid rewriting it every frame.
         if (NetworkCheck.RespTime > 3f)
         {
-            Vector3 _s = NwConnectionAlert.localScale;
-            if (_s.x < 1f)
+            Vector3 scale = NwConnectionAlert.localScale;
+            if (scale.x < 1f)
             {
                 NwConnectionAlert.localScale = Vector3.one;
             }
@@ -134,9 +134,9 @@ public class HUDManager : MonoBehaviour
     }
     internal void ShowBusyFrndAlert(JSONObject data)
     {
-        BusyAlertBox _a = Instantiate(BusyFrndAlertPrefb);
-        _a.GetComponent<RectTransform>().SetParent(_trans, false);
-        _a.senderName = data.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
+        BusyAlertBox alert = Instantiate(BusyFrndAlertPrefb);
+        alert.GetComponent<RectTransform>().SetParent(_trans, false);
+        alert.senderName = data.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
     }
     internal void ShowAnotherLoginAlert()
     {
@@ -155,15 +155,15 @@ public class HUDManager : MonoBehaviour
         GS.Inst.LoadNextScene("Login");
     }
     /// <summary>
-    /// _isable drops repeat clicks until ResetAlertBtnFlag clears it 0.5 s later, in real time.
+    /// _isBusy drops repeat clicks until ResetAlertBtnFlag clears it 0.5 s later, in real time.
     /// </summary>
     public void OnClickAlertBtn(string arg)
     {
-        if (_isable)
+        if (_isBusy)
         {
             return;
         }
-        _isable = true;
+        _isBusy = true;
         ShowAlertBox(false);
         switch (arg)
         {
@@ -218,12 +218,12 @@ public class HUDManager : MonoBehaviour
     /// </summary>
     void TournamentExit()
     {
-        JSONObject homeRequest = new JSONObject();
+        JSONObject prcRequest = new JSONObject();
         JSONObject dhomeRequest = new JSONObject();
-        homeRequest.AddField("en", "PRC");
+        prcRequest.AddField("en", "PRC");
         dhomeRequest.AddField("ID", GS.Inst.userInfo.ID);
-        homeRequest.AddField("data", dhomeRequest);
-        SocketHandler.Inst.SendData(homeRequest);
+        prcRequest.AddField("data", dhomeRequest);
+        SocketHandler.Inst.SendData(prcRequest);
 
 
         JSONObject _home = new JSONObject();
@@ -246,7 +246,7 @@ public class HUDManager : MonoBehaviour
     private IEnumerator ResetAlertBtnFlag()
     {
         yield return new WaitForSecondsRealtime(0.5f);
-        _isable = false;
+        _isBusy = false;
     }
     void CallHOMEAfterPRC()
     {
@@ -258,8 +258,8 @@ public class HUDManager : MonoBehaviour
     }
     internal void ShowAlertBox(bool isShow)
     {
-        float _somthmg = isShow ? 1f : 0f;
-        iTween.ScaleTo(AlertBoxObj, iTween.Hash("x", _somthmg, "y", _somthmg, "z", _somthmg, "time", 0.5f, "easetype", iTween.EaseType.easeOutExpo, "ignoretimescale", true));
+        float scale = isShow ? 1f : 0f;
+        iTween.ScaleTo(AlertBoxObj, iTween.Hash("x", scale, "y", scale, "z", scale, "time", 0.5f, "easetype", iTween.EaseType.easeOutExpo, "ignoretimescale", true));
     }
 
     internal void SetupPlayingData()
@@ -280,19 +280,12 @@ public class HUDManager : MonoBehaviour
     {
         // The fraction is dropped and the count is decremented before display. For example, 5.9
         // shows 4, 3, 2, 1, 0, one per second, and then the loader hides.
-        int _N = (int)time;
-        while (true)
+        int count = (int)time;
+        while (count > 0)
         {
-            if (_N <= 0)
-            {
-                break;
-            }
-            else
-            {
-                _N--;
-                LoadingInstruction.text = "Please Wait! Your game will resume in <size=20><color=#00FFD4FF>" + _N + "</color></size> seconds. You will get back in the game.";
-                yield return new WaitForSecondsRealtime(1f);
-            }
+            count--;
+            LoadingInstruction.text = "Please Wait! Your game will resume in <size=20><color=#00FFD4FF>" + count + "</color></size> seconds. You will get back in the game.";
+            yield return new WaitForSecondsRealtime(1f);
         }
         LoadingInstruction.text = string.Empty;
         Loading.Inst.HideLodingIndicator();

@@ -79,7 +79,7 @@ public class OverView : MonoBehaviour {
 	}
 
 	internal void SetHUD (float a,float b) {
-		iTween.ValueTo (group.gameObject, iTween.Hash ("from", a, "to", b, "time", 0.5f, "onupdate", "FadeInUI", "onupdatetarget", this.gameObject, "ignoretimescale", true));
+		iTween.ValueTo (group.gameObject, iTween.Hash ("from", a, "to", b, "time", 0.5f, "onupdate", "FadeInUI", "onupdatetarget", gameObject, "ignoretimescale", true));
 	}
 
 	void FadeInUI(float val){

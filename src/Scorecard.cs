@@ -277,7 +277,7 @@ public class Scorecard : MonoBehaviour {
 		bool _anim = false;
 		// Repeats a GAME or MATCH label from the bottom bar in the center before the ball is
 		// served.
-		if(((object)_bottomscore_text.text).ToString().Contains("GAME") || ((object)_bottomscore_text.text).ToString().Contains("MATCH")){
+		if(_bottomscore_text.text.Contains("GAME") || _bottomscore_text.text.Contains("MATCH")){
 			_anim=true;
 			Centertext.text = _bottomscore_text.text;
 		}
@@ -420,13 +420,13 @@ public class Scorecard : MonoBehaviour {
 		if (GS.Inst._isHelp) {
 			// The tutorial ends after two rounds, and the serve side flips after the first.
 			if (Constant.Help_Season_length >= 2) {
-				RelodGame ();
+				ReloadGame ();
 				return;
 			} else if (Constant.Help_Season_length >= 1) {
 				Constant.First_Service = !Constant.First_Service;
 			}
 		}
-		isResultDeclare=win_deaclaration ();
+		isResultDeclare=win_declaration ();
 		if (!isResultDeclare) {
 			if(Constant.Service_Change){
 				ServiceChangeMsg("SERVICE CHANGE");
@@ -441,7 +441,7 @@ public class Scorecard : MonoBehaviour {
             Playingscript.Inst.Invoke("Start_New_Set",0.5f);
 
         } else {
-			RelodGame ();
+			ReloadGame ();
 		}
 	}
 
@@ -462,7 +462,7 @@ public class Scorecard : MonoBehaviour {
 		}
 	}
 
-	private bool win_deaclaration(){
+	private bool win_declaration(){
 		// The match ends when either side reaches a majority of Gameset, e.g. Gameset 3 needs 2
 		// games and Gameset 5 needs 3.
 		if (GS.Inst.gameInfo.UserFinalPoint.Equals (GS.Inst.gameInfo.Gameset / 2 + 1) || GS.Inst.gameInfo.OppFinalPoint.Equals (GS.Inst.gameInfo.Gameset / 2 + 1)) {
@@ -472,7 +472,7 @@ public class Scorecard : MonoBehaviour {
 		}
 	}
 
-	internal void RelodGame(){
+	internal void ReloadGame(){
 		_bottomscore.gameObject.SetActive (false);
 		_score_board.localScale = Vector3.zero;
 		Playingscript.Inst.ResetPlayerAnimator(true,true);
@@ -608,8 +608,8 @@ public class Scorecard : MonoBehaviour {
 			GS.Inst.LoadNextScene ("Menu");
 			break;
 		case "share":
-			string str1 = "Join me on Most Popular & Traditional Tennis in Multiplayer Mode and compete with your friends and real players from all around the World!";
-			AndroidNativeAccessor.Inst.ShowSharingPopups (str1 + "\n" + GS.Inst.ShareURL, 1);
+			string shareText = "Join me on Most Popular & Traditional Tennis in Multiplayer Mode and compete with your friends and real players from all around the World!";
+			AndroidNativeAccessor.Inst.ShowSharingPopups (shareText + "\n" + GS.Inst.ShareURL, 1);
 			break;
 		}
 	}

@@ -39,18 +39,18 @@ public class SplitGameResult : MonoBehaviour
         // they were.
         Result = status.GetField("type").ToString().Trim(BasicStuff.trim_char_arry);
 
-        JSONObject obj1 = status.GetField("userInfo");
-        UserUI.Name.text = obj1.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
-        LiveGameStatus.playerIning = BasicStuff.ParseInningData(obj1);
+        JSONObject userInfo = status.GetField("userInfo");
+        UserUI.Name.text = userInfo.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
+        LiveGameStatus.playerIning = BasicStuff.ParseInningData(userInfo);
 
-        JSONObject obj2 = status.GetField("compInfo");
-        OPPUI.Name.text = obj2.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
-        LiveGameStatus.oppIning = BasicStuff.ParseInningData(obj2);
+        JSONObject compInfo = status.GetField("compInfo");
+        OPPUI.Name.text = compInfo.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
+        LiveGameStatus.oppIning = BasicStuff.ParseInningData(compInfo);
 
         SetWinUI();
 
-        UserUI.loader.LoadIMG(obj1.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry),false);
-        OPPUI.loader.LoadIMG(obj2.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry),false);
+        UserUI.loader.LoadIMG(userInfo.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry),false);
+        OPPUI.loader.LoadIMG(compInfo.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry),false);
     }
 
     private void SetWinUI()

@@ -28,7 +28,7 @@ public class SplitHUDManager : MonoBehaviour
 	public bool checkHUDstop;
 
 	//--> Delay
-	bool _isable;
+	bool _isBusy;
 	#endregion
 
 	#region Region Unity Implmentation
@@ -189,10 +189,10 @@ public class SplitHUDManager : MonoBehaviour
 	public void OnClickAlertBtn(string arg)
 	{
 		// Blocks repeated taps for 0.5 s real time, which still counts while timeScale is 0.
-		if (_isable)
+		if (_isBusy)
 			return;
 
-		_isable = true;
+		_isBusy = true;
 		ShowAlertBox(false);
 		switch (arg)
 		{
@@ -247,13 +247,13 @@ public class SplitHUDManager : MonoBehaviour
 		obj.AddField("data", data);
 		SocketHandler.Inst.SendData(obj);
 
-		JSONObject obj1 = new JSONObject();
+		JSONObject home = new JSONObject();
 		// The same data object is cleared and reused, so the PRC payload has already been handed
 		// to SendData before this point.
 		data.Clear();
-		obj1.AddField("en", "HOME");
-		obj1.AddField("data", data);
-		SocketHandler.Inst.SendData(obj1);
+		home.AddField("en", "HOME");
+		home.AddField("data", data);
+		SocketHandler.Inst.SendData(home);
 		SocketEventReceiver.instance.CheckPrefebRemove("SAVEDATA");
 
 		// The tournament flag has already been cleared by the OK handler before the delayed call
@@ -267,7 +267,7 @@ public class SplitHUDManager : MonoBehaviour
 	IEnumerator ResetAlertBtnFlag()
 	{
 		yield return new WaitForSecondsRealtime(0.5f);
-		_isable = false;
+		_isBusy = false;
 	}
 
 	void CallHOMEAfterPRC()

@@ -118,9 +118,8 @@ public class SplitScorecard : MonoBehaviour
         Show_Score_Point(str);
         if (isInFront)
         {
-            string str1 = str;
-            rightSide.centerCamText.text = str1;
-            leftSide.centerCamText.text = str1;
+            rightSide.centerCamText.text = str;
+            leftSide.centerCamText.text = str;
             print(leftSide.centerCamText.text + "  :  " + rightSide.centerCamText.text);
             // Only the left text's animation carries a follow-up (centerText), so the next step
             // runs once and not once per side. The hold time is 0.8s for six characters or fewer
@@ -139,7 +138,7 @@ public class SplitScorecard : MonoBehaviour
     /// </summary>
     private void centerText(TextMeshPro txt)
     {
-        bool flag = false;
+        bool animate = false;
         txt.color = Color.white;
         leftSide.centerCamText.color = Color.white;
         rightSide.centerCamText.color = Color.white;
@@ -148,7 +147,7 @@ public class SplitScorecard : MonoBehaviour
         {
             leftSide.centerCamText.text = "DEUCE";
             rightSide.centerCamText.text = "DEUCE";
-            flag = true;
+            animate = true;
         }
         else if (GS.Inst.gameInfo.UserScore == 0 && GS.Inst.gameInfo.OppScore == 0)
         {
@@ -157,7 +156,7 @@ public class SplitScorecard : MonoBehaviour
         }
         else if (!leftSide.centerCamText.text.Equals("FAULT"))
         {
-            flag = true;
+            animate = true;
 
             // Each side lists its own player's score first, so these two branches build the same
             // strings. A score of 50 or more stands for advantage and is shown as "AD", e.g. 50
@@ -186,7 +185,7 @@ public class SplitScorecard : MonoBehaviour
 
         // Only the left animation chains to initiate_Ball, so the ball is served once after both
         // texts have finished.
-        if (flag)
+        if (animate)
         {
             StartCoroutine(AnimateTextWithNextAnim(leftSide.centerCamText, 0.04f,
                 leftSide.centerCamText.text.Length <= 6 ? 0.8f : 0.6f, "initiate_Ball"));
@@ -326,7 +325,7 @@ public class SplitScorecard : MonoBehaviour
     /// 5/2+1 = 3. Equals is an exact match, so a total that skipped past the target would not end
     /// the match.
     /// </summary>
-    private bool win_deaclaration()
+    private bool win_declaration()
     {
         if (GS.Inst.gameInfo.UserFinalPoint.Equals(GS.Inst.gameInfo.Gameset / 2 + 1) ||
             GS.Inst.gameInfo.OppFinalPoint.Equals(GS.Inst.gameInfo.Gameset / 2 + 1))
@@ -340,7 +339,7 @@ public class SplitScorecard : MonoBehaviour
     {
         // Either this schedules the next rally 2s later, or it records the final sets and opens
         // the result screen.
-        isResultDeclare = win_deaclaration();
+        isResultDeclare = win_declaration();
         if (!isResultDeclare)
         {
             if (Constant.Service_Change)
