@@ -5,7 +5,7 @@ using UnityEngine;
 public class AnimateTrigger : MonoBehaviour {
     internal Animator anim;
     bool InitBall = false;
-    IEnumerator enable_diable_Touch;
+    IEnumerator enable_disable_Touch;
     // Use this for initialization
     void Start() {
         anim = GetComponent<Animator>();
@@ -98,20 +98,20 @@ public class AnimateTrigger : MonoBehaviour {
                     // The served ball appears to the server's side and above them. For a male user
                     // with Flip off, the offset is (+0.4, +0.9, 0) from the current user. For a
                     // female user it is (+0.2, +0.8, 0). The x sign flips with Flip.
-                    float _isMale = GS.Inst.userInfo.Gender == MyGender.Male ? .9f : .8f;
+                    float ballHeight = GS.Inst.userInfo.Gender == MyGender.Male ? .9f : .8f;
                     float _correction_val = GS.Inst.userInfo.Gender == MyGender.Male ? .4f : .2f;
-                    Vector3 _temppos = Playingscript.Inst._CurrentUser.position + new Vector3((!_Flip) ? _correction_val : -_correction_val, _isMale, 0.0f);
+                    Vector3 _temppos = Playingscript.Inst._CurrentUser.position + new Vector3(_Flip ? -_correction_val : _correction_val, ballHeight, 0.0f);
                     Playingscript.Inst.instantiateTennisBallAtPosition(_temppos);
                     Vector3 _Start_Pos = new Vector3(Playingscript.Inst._CurrentUser.position.x, Playingscript.Inst._CurrentUser.position.y, Playingscript.Inst._CurrentUser.position.z + 0.5f);
                     // Steps the server 0.5 along z toward the net over 0.25 s. The opponent moves
                     // −0.5 because it stands on the far side.
                     StartCoroutine(moveObject(Playingscript.Inst._CurrentUser, _Start_Pos, 0.25f));
                 } else {
-                    float _isMale = GS.Inst.OppInfo.Gender == MyGender.Male ? .9f : .8f;
+                    float ballHeight = GS.Inst.OppInfo.Gender == MyGender.Male ? .9f : .8f;
                     float _correction_val = GS.Inst.OppInfo.Gender == MyGender.Male ? .4f : .2f;
                     // The opponent faces the other way, so the x offset has the opposite sign to
                     // the current user's for the same Flip value.
-                    Vector3 _temppos = Playingscript.Inst._OppUser.position + new Vector3((!_Flip) ? -_correction_val : _correction_val, _isMale, 0.0f);
+                    Vector3 _temppos = Playingscript.Inst._OppUser.position + new Vector3(_Flip ? _correction_val : -_correction_val, ballHeight, 0.0f);
                     Playingscript.Inst.instantiateTennisBallAtPosition(_temppos);
                     Vector3 _Start_Pos = new Vector3(Playingscript.Inst._OppUser.position.x, Playingscript.Inst._OppUser.position.y, Playingscript.Inst._OppUser.position.z - 0.5f);
                     StartCoroutine(moveObject(Playingscript.Inst._OppUser, _Start_Pos, 0.25f));
@@ -122,9 +122,9 @@ public class AnimateTrigger : MonoBehaviour {
                 Constant.is_userServeRun = false;
                 // InitBall is set only when a ball was actually spawned in "serve". Reaching
                 // serviceover without it means the serve never left, so it is scored as a fault.
-                if (InitBall == true) {
-                    enable_diable_Touch = Enable_Touch();
-                    StartCoroutine(enable_diable_Touch);
+                if (InitBall) {
+                    enable_disable_Touch = Enable_Touch();
+                    StartCoroutine(enable_disable_Touch);
                 } else {
                     NetworkCheck.RespTime = 100;
                     // The turn flips first, and who_out is derived from the new value. Swapping
@@ -174,9 +174,9 @@ public class AnimateTrigger : MonoBehaviour {
                     if (Constant.First_Service) {
                         // Gender code 1 is treated the same way that MyGender.Male is in normal
                         // mode: a higher and wider spawn.
-                        float _isMale = Constant._usergender == 1 ? .9f : .8f;
+                        float ballHeight = Constant._usergender == 1 ? .9f : .8f;
                         float _correction_val = Constant._usergender == 1 ? .4f : .2f;
-                        Vector3 _temppos = SplitPlayingscript.Inst._CurrentUser.position + new Vector3((!_Flip) ? _correction_val : -_correction_val, _isMale, 0.0f);
+                        Vector3 _temppos = SplitPlayingscript.Inst._CurrentUser.position + new Vector3(_Flip ? -_correction_val : _correction_val, ballHeight, 0.0f);
                         SplitPlayingscript.Inst.InstantiateTennisBall(_temppos);
                         // In split mode the held ball is hidden only after the new ball exists,
                         // and no swipe or live check gates the spawn. Every "serve" event
@@ -185,9 +185,9 @@ public class AnimateTrigger : MonoBehaviour {
                         Vector3 _Start_Pos = new Vector3(SplitPlayingscript.Inst._CurrentUser.position.x, SplitPlayingscript.Inst._CurrentUser.position.y, SplitPlayingscript.Inst._CurrentUser.position.z + 0.5f);
                         StartCoroutine(moveObject(SplitPlayingscript.Inst._CurrentUser, _Start_Pos, 0.25f));
                     } else {
-                        float _isMale = Constant._oppgender == 1 ? .9f : .8f;
+                        float ballHeight = Constant._oppgender == 1 ? .9f : .8f;
                         float _correction_val = Constant._oppgender == 1 ? .4f : .2f;
-                        Vector3 _temppos = SplitPlayingscript.Inst._OppUser.position + new Vector3((!_Flip) ? -_correction_val : _correction_val, _isMale, 0.0f);
+                        Vector3 _temppos = SplitPlayingscript.Inst._OppUser.position + new Vector3(_Flip ? _correction_val : -_correction_val, ballHeight, 0.0f);
                         SplitPlayingscript.Inst.InstantiateTennisBall(_temppos);
                         SplitPlayingscript.Inst._oppuser[Constant._oppgender]._ball.SetActive(false);
                         Vector3 _Start_Pos = new Vector3(SplitPlayingscript.Inst._OppUser.position.x, SplitPlayingscript.Inst._OppUser.position.y, SplitPlayingscript.Inst._OppUser.position.z - 0.5f);
@@ -198,9 +198,9 @@ public class AnimateTrigger : MonoBehaviour {
 
             case "serviceover":
                 Constant.is_userServeRun = false;
-                if (InitBall == true) {
-                    enable_diable_Touch = Enable_Touch();
-                    StartCoroutine(enable_diable_Touch);
+                if (InitBall) {
+                    enable_disable_Touch = Enable_Touch();
+                    StartCoroutine(enable_disable_Touch);
                 } else {
                     NetworkCheck.RespTime = 100;
                     Constant.Turn = !Constant.Turn;
@@ -235,13 +235,13 @@ public class AnimateTrigger : MonoBehaviour {
                     if (TennisBall.Inst != null) {
                         if (TennisBall.Inst.transform.position.z >= 0) {
                             Constant.time_start_stop = true;
-                            StopCoroutine(enable_diable_Touch);
+                            StopCoroutine(enable_disable_Touch);
                             yield break;
                         }
                     } else {
                         if (SplitTennisBall.Inst.transform.position.z >= 0) {
                             Constant.time_start_stop = true;
-                            StopCoroutine(enable_diable_Touch);
+                            StopCoroutine(enable_disable_Touch);
                             yield break;
                         }
                     }
@@ -249,13 +249,13 @@ public class AnimateTrigger : MonoBehaviour {
                     if (TennisBall.Inst != null) {
                         if (TennisBall.Inst.transform.position.z <= 0) {
                             Constant.time_start_stop = true;
-                            StopCoroutine(enable_diable_Touch);
+                            StopCoroutine(enable_disable_Touch);
                             yield break;
                         }
                     } else {
                         if (SplitTennisBall.Inst.transform.position.z <= 0) {
                             Constant.time_start_stop = true;
-                            StopCoroutine(enable_diable_Touch);
+                            StopCoroutine(enable_disable_Touch);
                             yield break;
                         }
                     }

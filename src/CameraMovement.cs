@@ -5,17 +5,17 @@ public class CameraMovement : MonoBehaviour
 {
 	private void OnEnable()
 	{
-		BasicStuff.OnSetCamera += this.setCamera;
+		BasicStuff.OnSetCamera += setCamera;
 	}
 
 	private void OnDisable()
 	{
-		BasicStuff.OnSetCamera -= this.setCamera;
+		BasicStuff.OnSetCamera -= setCamera;
 	}
 
 	private void setCamera(string TAG)
 	{
-		this.Cam.enabled = TAG.Equals(this.Cam.tag);
+		Cam.enabled = TAG.Equals(Cam.tag);
 	}
 
 	private void LateUpdate()
@@ -24,7 +24,7 @@ public class CameraMovement : MonoBehaviour
 		{
 			// Sways the view by 0.03 to 0.07 degrees per frame in the direction of Constant.dir.
 			PlayerMovement.Inst.CenterReferencePoint.Rotate(new Vector3(0f, (float)Constant.dir * UnityEngine.Random.Range(0.03f, 0.07f), 0f));
-			this._changerotateDir(PlayerMovement.Inst.CenterReferencePoint.eulerAngles.y, this.angleLimit);
+			_changerotateDir(PlayerMovement.Inst.CenterReferencePoint.eulerAngles.y, angleLimit);
 		}
 	}
 
@@ -35,9 +35,7 @@ public class CameraMovement : MonoBehaviour
 	/// </summary>
 	private void _changerotateDir(float yRot, float Limit)
 	{
-		bool flag = yRot >= 360f - Limit && yRot <= Limit;
-		bool flag2 = yRot <= 360f - Limit && yRot >= Limit;
-		if (flag || flag2)
+		if ((yRot >= 360f - Limit && yRot <= Limit) || (yRot <= 360f - Limit && yRot >= Limit))
 		{
 			Constant.dir = -Constant.dir;
 		}
@@ -45,9 +43,9 @@ public class CameraMovement : MonoBehaviour
 
 	private float PingPongCustom(float aValue, float startRange, float endRange)
 	{
-		float num = (endRange - startRange) / 2f;
-		float num2 = num + startRange;
-		return num2 + Mathf.Sin(aValue) * num;
+		float halfRange = (endRange - startRange) / 2f;
+		float middle = halfRange + startRange;
+		return middle + Mathf.Sin(aValue) * halfRange;
 	}
 
 	[SerializeField]

@@ -393,7 +393,7 @@ public class Playingscript : MonoBehaviour {
 		ballRenderdir.enabled = false;
 		Time.timeScale = 1;
 		Debug.Log ("<color=green>BALL DESTROY </color>" + str + " <color=red>SERVICE COUNT : </color>" + Constant.ServiceCount + " <color=orange>TURN : </color>" +Constant.Turn);
-		Debug.Log ("<color=blue> " +  (Constant.who_out == false ?"You": GS.Inst.gameInfo.Oppname) + " GOT POINT</color>");
+		Debug.Log ("<color=blue> " +  (!Constant.who_out ?"You": GS.Inst.gameInfo.Oppname) + " GOT POINT</color>");
 		PlayerReset ();
 		if (Constant.Ace_Check) {
 			str = "ACE";
@@ -406,9 +406,9 @@ public class Playingscript : MonoBehaviour {
 			if (Constant.ServiceCount != 1) {
 				Time.timeScale = 1;
 				// Arguments are winner id first, then loser id, both taken from who_out.
-				SocketSenderReceiver.BroadcastOut (Constant.who_out == false?GS.Inst.gameInfo.Userid:GS.Inst.gameInfo.Oppid,Constant.who_out == false?GS.Inst.gameInfo.Oppid : GS.Inst.gameInfo.Userid, !str.Equals("FAULT")?str:"DOUBLE FAULT",TennisBall.Inst.net_touch);
+				SocketSenderReceiver.BroadcastOut (!Constant.who_out?GS.Inst.gameInfo.Userid:GS.Inst.gameInfo.Oppid,!Constant.who_out?GS.Inst.gameInfo.Oppid : GS.Inst.gameInfo.Userid, !str.Equals("FAULT")?str:"DOUBLE FAULT",TennisBall.Inst.net_touch);
 			} else {
-				SocketSenderReceiver.sent_Data ("FAULT", Constant.who_out == false?GS.Inst.gameInfo.Userid:GS.Inst.gameInfo.Oppid, Constant.who_out == false?GS.Inst.gameInfo.Oppid : GS.Inst.gameInfo.Userid, new JSONObject ());
+				SocketSenderReceiver.sent_Data ("FAULT", !Constant.who_out?GS.Inst.gameInfo.Userid:GS.Inst.gameInfo.Oppid, !Constant.who_out?GS.Inst.gameInfo.Oppid : GS.Inst.gameInfo.Userid, new JSONObject ());
 			}
 
 		} else {
@@ -471,8 +471,8 @@ public class Playingscript : MonoBehaviour {
 	void PlayGestureAnimation(){
 		// The gesture clip is picked from the winner's score. On a first fault both players get id
 		// 0, which turns their animators off in waitingEventTrigger.
-		float Id1 = BasicStuff.GetClipId (Constant.who_out == false?GS.Inst.gameInfo.UserScore : GS.Inst.gameInfo.OppScore);
-		float Id2 = BasicStuff.GetClipId (Constant.who_out == false?GS.Inst.gameInfo.UserScore : GS.Inst.gameInfo.OppScore);
+		float Id1 = BasicStuff.GetClipId (!Constant.who_out?GS.Inst.gameInfo.UserScore : GS.Inst.gameInfo.OppScore);
+		float Id2 = BasicStuff.GetClipId (!Constant.who_out?GS.Inst.gameInfo.UserScore : GS.Inst.gameInfo.OppScore);
 		if (Constant.ServiceCount != 1) {
 			StateEvent(!Constant.who_out,1, Id1);
 			StateEvent(Constant.who_out,2, Id2);
@@ -581,7 +581,7 @@ public class Playingscript : MonoBehaviour {
 		_currentuser [Constant._usergender]._animator.SetBool ("move", true);
 		_oppuser [Constant._oppgender]._animator.SetBool ("move", true);
 		// Every ball spawned is tracked so destroyall_object can remove it when the point ends.
-		GameObject ballprefeb = (GameObject)Instantiate (TennisBallPrefeb, position, Quaternion.identity);
+		GameObject ballprefeb = Instantiate (TennisBallPrefeb, position, Quaternion.identity);
 		tennis_ball_list.Add (ballprefeb);
 
 		Constant._destroyball = false;
@@ -694,8 +694,8 @@ public class Playingscript : MonoBehaviour {
 		// With Side 1 (lefty), forehand and backhand trigger names swap. A name starting with 'F'
 		// becomes "Backhand" plus its last character.
 		if (anim.GetFloat ("Side") == 1) {
-			string yoyo = Animationclip.Substring (Animationclip.Length - 1);
-			Animationclip = ((Animationclip [0] == 'F') ? ("Backhand" + yoyo) : ("Forehand" + yoyo));
+			string suffix = Animationclip.Substring (Animationclip.Length - 1);
+			Animationclip = ((Animationclip [0] == 'F') ? ("Backhand" + suffix) : ("Forehand" + suffix));
 		}
 		anim.SetTrigger (Animationclip);
 	}
@@ -724,7 +724,7 @@ public class Playingscript : MonoBehaviour {
 		anim.SetFloat ("Walk", (!isUser ? (isValidPos ? UnityEngine.Random.Range (1, 3) : 0) : 0));
 		// Gestures run in unscaled time so they play whatever Time.timeScale is.
 		anim.updateMode=AnimatorUpdateMode.UnscaledTime;
-		anim.enabled = !(Id == 0f);
+		anim.enabled = Id != 0f;
 	}
 	internal void StateEvent(bool isUser,int resultId,float Id)
 	{
@@ -765,8 +765,7 @@ public class Playingscript : MonoBehaviour {
 		while (i > 0) {
 			i -= Time.deltaTime * rate;
 			Filledimg1.fillAmount = i;Filledimg2.fillAmount = i;
-			string text = (i / rate).ToString ("00");
-			time_txt.text =  text;
+			time_txt.text = (i / rate).ToString ("00");
 			if (i < .1f)
 				Constant.time_start_stop = false;
 			yield return null;
@@ -786,7 +785,7 @@ public class Playingscript : MonoBehaviour {
 	}
     public IEnumerator Add_Remove_Pitch_Mark(Vector3 pitch_position){
 
-        GameObject Pitchprefeb = (GameObject)Instantiate(PitchmarkPrefeb,
+        GameObject Pitchprefeb = Instantiate(PitchmarkPrefeb,
                         pitch_position, Quaternion.identity);
         pitch_ball_list.Add(Pitchprefeb);
         yield return new WaitForSecondsRealtime(.5f);

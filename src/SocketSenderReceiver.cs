@@ -3,7 +3,7 @@ using UnityEngine;
 public class SocketSenderReceiver : MonoBehaviour
 {
     /* Broadcast players hit position , velocity ,speed ,with identity are sent*/
-    internal static JSONObject BroadcastBallHitData(float drag, Vector3 position1)
+    internal static JSONObject BroadcastBallHitData(float drag, Vector3 position)
     {
         // Builds the shot payload only; the caller decides how it is sent. Vectors go as their
         // ToString text with five decimals, so the other side replays the same shot, and are
@@ -11,7 +11,7 @@ public class SocketSenderReceiver : MonoBehaviour
         JSONObject obj = new JSONObject();
         obj.AddField("hit", Constant._able_to_hit);
         obj.AddField("vel", Constant.ballVelocity.ToString("F5"));
-        obj.AddField("pos", position1.ToString("F5"));
+        obj.AddField("pos", position.ToString("F5"));
         obj.AddField("rps", Constant.reset_pos.ToString("F5"));
         obj.AddField("spd", Constant._speed);
         obj.AddField("drag", drag);
@@ -22,14 +22,14 @@ public class SocketSenderReceiver : MonoBehaviour
     /// Wraps the point-end text and the net flag under "data1", which the receiving side reads back
     /// as data1.text in SLR_Response.
     /// </summary>
-    internal static void BroadcastOut(string id, string id1, string str, bool isNet)
+    internal static void BroadcastOut(string id, string oppId, string str, bool isNet)
     {
         JSONObject data = new JSONObject();
         data.AddField("text", str);
         data.AddField("net", isNet);
         JSONObject obj = new JSONObject();
         obj.AddField("data1", data);
-        sent_Data("SLR", id, id1, obj);
+        sent_Data("SLR", id, oppId, obj);
     }
 
     /*Player positions are update by every shot to survive in server*/
@@ -51,7 +51,7 @@ public class SocketSenderReceiver : MonoBehaviour
     }
     /*Sending dataJ to Server to distribute same  dataJ to other connected ID*/
 
-    internal static void SentCustomRequest(string str, string id, string id1, JSONObject obj)
+    internal static void SentCustomRequest(string str, string id, string oppId, JSONObject obj)
     {
 
         // The request name itself becomes a true-valued field, so the receiver can test
@@ -59,7 +59,7 @@ public class SocketSenderReceiver : MonoBehaviour
         obj.AddField(str, true);
         if (str.Equals("FT"))
         {
-            sent_Data("FT", id, id1, obj);
+            sent_Data("FT", id, oppId, obj);
         }
         else
         {
@@ -67,17 +67,17 @@ public class SocketSenderReceiver : MonoBehaviour
             // CLR_Response reads only when "FS" is present.
             obj.AddField("target", Constant.BallTargetLocation.ToString());
             obj.AddField("FSS", Constant.first_serve_success);
-            sent_Data("CLR", id, id1, obj);
+            sent_Data("CLR", id, oppId, obj);
         }
     }
 
-    internal static void sent_Data(string event_name, string id, string id1, JSONObject obj)
+    internal static void sent_Data(string event_name, string id, string oppId, JSONObject obj)
     {
         bool isrobot = false;
         // Every outgoing event is stamped with sender and opponent IDs, and receivers compare UID
         // with their own Userid to ignore their own echoes.
         obj.AddField("UID", id);
-        obj.AddField("OID", id1);
+        obj.AddField("OID", oppId);
         // The robot flag is reported only in a live match, so a robot in any other mode sends
         // false.
         if (Constant.is_Robot && Constant._isLive)
@@ -99,8 +99,8 @@ public class SocketSenderReceiver : MonoBehaviour
     {
         // Event names arrive as JSON text with quote characters, so they are trimmed before
         // matching. An unknown name falls to default and is ignored.
-        string evet = obj.GetField("en").ToString().Trim(BasicStuff.trim_char_arry);
-        switch (evet)
+        string eventName = obj.GetField("en").ToString().Trim(BasicStuff.trim_char_arry);
+        switch (eventName)
         {
             case "CLR":
 
@@ -115,9 +115,9 @@ public class SocketSenderReceiver : MonoBehaviour
                 SLR_Response(obj);
                 break;
             case "FTR":
-                string str = obj.GetField("UID").ToString().Trim(BasicStuff.trim_char_arry);
+                string senderId = obj.GetField("UID").ToString().Trim(BasicStuff.trim_char_arry);
                 // Only the non-serving side reacts to the echo, and never against a robot.
-                if (!str.Equals(GS.Inst.gameInfo.Userid) && !Constant.is_Robot)
+                if (!senderId.Equals(GS.Inst.gameInfo.Userid) && !Constant.is_Robot)
                 {
                     Playingscript.Inst._gameStartWithServe();
                 }
@@ -239,9 +239,9 @@ public class SocketSenderReceiver : MonoBehaviour
                     // The sender's user and opponent are our opponent and user, so the two are
                     // swapped and each x is negated to mirror across the court. For example,
                     // up.x=2 and op.x=-3 become user.x=3 and opp.x=-2.
-                    float temp = Constant.liveuserpos.x;
+                    float userX = Constant.liveuserpos.x;
                     Constant.liveuserpos.x = -Constant.liveopppos.x;
-                    Constant.liveopppos.x = -temp;
+                    Constant.liveopppos.x = -userX;
                     Playingscript.Inst.ResetPlayerAnimator(true, true);
                     Playingscript.Inst.SetPlayerspositions(Constant.liveuserpos, Constant.liveopppos);
                     Playingscript.Inst.Play_Ready();
@@ -281,33 +281,33 @@ public class SocketSenderReceiver : MonoBehaviour
         {
             // Clip ids are taken from the winner's score before the update, so the announcement
             // reflects the previous score.
-            float a = BasicStuff.GetClipId(GS.Inst.gameInfo.UserScore);
-            float b = BasicStuff.GetClipId(GS.Inst.gameInfo.UserScore);
+            float winnerClipId = BasicStuff.GetClipId(GS.Inst.gameInfo.UserScore);
+            float loserClipId = BasicStuff.GetClipId(GS.Inst.gameInfo.UserScore);
             // The server fields are from user 1's view. When the opponent won, user_1 and user_2
             // and u_score and o_score are swapped so that User fields always mean this client.
             GS.Inst.gameInfo.UserFinalPoint = int.Parse(obj.GetField("user_1_win").ToString().Trim(BasicStuff.trim_char_arry));
             GS.Inst.gameInfo.UserScore = int.Parse(obj.GetField("u_score").ToString().Trim(BasicStuff.trim_char_arry));
             GS.Inst.gameInfo.OppFinalPoint = int.Parse(obj.GetField("user_2_win").ToString().Trim(BasicStuff.trim_char_arry));
             GS.Inst.gameInfo.OppScore = int.Parse(obj.GetField("o_score").ToString().Trim(BasicStuff.trim_char_arry));
-            Playingscript.Inst.StateEvent(true, 1, a);
-            Playingscript.Inst.StateEvent(false, 2, b);
+            Playingscript.Inst.StateEvent(true, 1, winnerClipId);
+            Playingscript.Inst.StateEvent(false, 2, loserClipId);
         }
 
         else
         {
-            float a = BasicStuff.GetClipId(GS.Inst.gameInfo.OppScore);
-            float b = BasicStuff.GetClipId(GS.Inst.gameInfo.OppScore);
+            float winnerClipId = BasicStuff.GetClipId(GS.Inst.gameInfo.OppScore);
+            float loserClipId = BasicStuff.GetClipId(GS.Inst.gameInfo.OppScore);
             GS.Inst.gameInfo.UserFinalPoint = int.Parse(obj.GetField("user_2_win").ToString().Trim(BasicStuff.trim_char_arry));
             GS.Inst.gameInfo.UserScore = int.Parse(obj.GetField("o_score").ToString().Trim(BasicStuff.trim_char_arry));
             GS.Inst.gameInfo.OppFinalPoint = int.Parse(obj.GetField("user_1_win").ToString().Trim(BasicStuff.trim_char_arry));
             GS.Inst.gameInfo.OppScore = int.Parse(obj.GetField("u_score").ToString().Trim(BasicStuff.trim_char_arry));
-            Playingscript.Inst.StateEvent(false, 1, a);
-            Playingscript.Inst.StateEvent(true, 2, b);
+            Playingscript.Inst.StateEvent(false, 1, winnerClipId);
+            Playingscript.Inst.StateEvent(true, 2, loserClipId);
         }
-        bool temp = Constant.First_Service;
+        bool wasFirstService = Constant.First_Service;
         Constant.First_Service = obj.GetField("service").ToString().Trim(BasicStuff.trim_char_arry).Equals(GS.Inst.gameInfo.Userid);
         // A change of server marks a game point.
-        if (temp != Constant.First_Service)
+        if (wasFirstService != Constant.First_Service)
             GS.Inst._Gamepoint = true;
 
         Constant.Serviceside = obj.GetField("side").ToString().Trim(BasicStuff.trim_char_arry).Equals(GS.Inst.gameInfo.Userid);
@@ -316,8 +316,8 @@ public class SocketSenderReceiver : MonoBehaviour
         Constant.Service_Change = bool.Parse(obj.GetField("service_flag").ToString().Trim(BasicStuff.trim_char_arry));
 
         JSONObject data = obj.GetField("data1");
-        string annon_text = data.GetField("text").ToString().Trim(BasicStuff.trim_char_arry);
-        Playingscript.Inst.DestroyBall_Delay(annon_text, 0.2f);
+        string pointText = data.GetField("text").ToString().Trim(BasicStuff.trim_char_arry);
+        Playingscript.Inst.DestroyBall_Delay(pointText, 0.2f);
     }
 
 }

@@ -167,8 +167,8 @@ public class SplitPlayerMovement : MonoBehaviour
         }
         if (anim.GetFloat("Side") == 1f)
         {
-            string _name = _anim_name.Substring(_anim_name.Length - 1);
-            _anim_name = _anim_name[0] != 'F' ? "Forehand" + _name : "Backhand" + _name;
+            string suffix = _anim_name.Substring(_anim_name.Length - 1);
+            _anim_name = _anim_name[0] != 'F' ? "Forehand" + suffix : "Backhand" + suffix;
         }
         anim.SetBool("Serve", false);
         anim.SetBool("Rcvserve", false);

@@ -34,7 +34,7 @@ public class SplitPlayingscript : MonoBehaviour
     internal List<GameObject> tmp_tennis_ball_list = new List<GameObject>();
 
 
-    public static event Action OnSetuuScoreBoard;
+    public static event Action OnSetupScoreBoard;
     public static event Action<bool> OnUpdateServiceTag;
     public static event Action<string> OnDisplayScore;
     public static event Action<int> OnSwitchCamera;
@@ -118,8 +118,8 @@ public class SplitPlayingscript : MonoBehaviour
 
         _currentuser[Constant._usergender]._ball.SetActive(false);
         _oppuser[Constant._oppgender]._ball.SetActive(false);
-        if (OnSetuuScoreBoard != null)
-            OnSetuuScoreBoard();
+        if (OnSetupScoreBoard != null)
+            OnSetupScoreBoard();
 
         SwitchCamera();
         Constant.time_start_stop = false;
@@ -777,7 +777,7 @@ public class SplitPlayingscript : MonoBehaviour
     internal void Hit_shot_line()
     {
         iTween.ValueTo(gameObject, iTween.Hash("time", 1.5f, "from", 0.03f, "to", 0f, "easetype", iTween.EaseType.easeInOutSine,
-            "onupdate", "LineWidth", "onupdatetarget", this.gameObject, "oncomplete", "ResetHitLine", "oncompletetarget", this.gameObject));
+            "onupdate", "LineWidth", "onupdatetarget", gameObject, "oncomplete", "ResetHitLine", "oncompletetarget", gameObject));
     }
 
     private void LineWidth(float val)

@@ -33,7 +33,7 @@ public class SplitScorecard : MonoBehaviour
     {
         // These subscriptions are paired with the removals in OnDisable. Removing one there leaves
         // a static event holding a disabled scorecard.
-        SplitPlayingscript.OnSetuuScoreBoard += SetUpScoreBoard;
+        SplitPlayingscript.OnSetupScoreBoard += SetUpScoreBoard;
         SplitPlayingscript.OnUpdateServiceTag += UpdateServiceTag;
         SplitPlayingscript.OnDisplayScore += scoreDisplay;
         SplitPlayingscript.OnSwitchCamera += SetInFront;
@@ -42,7 +42,7 @@ public class SplitScorecard : MonoBehaviour
 
     private void OnDisable()
     {
-        SplitPlayingscript.OnSetuuScoreBoard -= SetUpScoreBoard;
+        SplitPlayingscript.OnSetupScoreBoard -= SetUpScoreBoard;
         SplitPlayingscript.OnUpdateServiceTag -= UpdateServiceTag;
         SplitPlayingscript.OnDisplayScore -= scoreDisplay;
         SplitPlayingscript.OnSwitchCamera -= SetInFront;

@@ -49,7 +49,6 @@ public class SplitSwipeDetect : MonoBehaviour
 
         if (Input.touchCount > 0)
         {
-            int touchCount = Input.touchCount;
             // All touches are handled in turn through the shared mouseState and TapVector fields,
             // so a later touch in the same frame overwrites an earlier one's state. A finger on the
             // other player's half is theirs and leaves this half's swipe alone.
