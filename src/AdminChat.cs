@@ -92,7 +92,7 @@ public class AdminChat : MonoBehaviour {
       else
         msgcell = Instantiate(MsgCellOpp);
 
-      msgcell.MsgTxt.text = ValidateLength(ReverseArr[i].GetField("msg").ToString().Trim(BasicStuff.trim_char_arry));
+      msgcell.MsgTxt.text = UnescapeMsg(ReverseArr[i].GetField("msg").ToString().Trim(BasicStuff.trim_char_arry));
       msgcell.transform.SetParent(ContentRect, false);
     }
     // 0 is the bottom of a vertical ScrollRect, so the newest message is shown.
@@ -103,14 +103,14 @@ public class AdminChat : MonoBehaviour {
   internal void AddNewUserCell(string msg) {
     _myScrollRect.verticalNormalizedPosition = 0;
     ChatMsgCell Msg = Instantiate(MsgCellUser);
-    Msg.MsgTxt.text = ValidateLength(msg);
+    Msg.MsgTxt.text = UnescapeMsg(msg);
     Msg.transform.SetParent(ContentRect, false);
     _myScrollRect.verticalNormalizedPosition = 0;
   }
 
   internal void AddNewOppCell(string msg) {
     ChatMsgCell Msg = Instantiate(MsgCellOpp);
-    Msg.MsgTxt.text = ValidateLength(msg);
+    Msg.MsgTxt.text = UnescapeMsg(msg);
     Msg.transform.SetParent(ContentRect, false);
     _myScrollRect.verticalNormalizedPosition = 0;
   }
@@ -118,7 +118,7 @@ public class AdminChat : MonoBehaviour {
   /// <summary>
   /// This only URL-decodes. OnSendMsg escapes outgoing text, so cells show it readable.
   /// </summary>
-  string ValidateLength(string msg) {
+  string UnescapeMsg(string msg) {
     return WWW.UnEscapeURL(msg);
   }
 
@@ -137,15 +137,15 @@ public class AdminChat : MonoBehaviour {
     SoundManager.Inst.PlaySFX(0);
     MsgField.text = MsgField.text.TrimStart(' ', '\n');
     MsgField.text = MsgField.text.TrimEnd(' ', '\n');
-    string text = MsgField.text;
+    string msg = MsgField.text;
     // A 70-character message gives 70/35 = 2 breaks, inserted at 34 and then 68 of the already
     // lengthened text.
     for (int i = 0; i < Math.Abs(MsgField.text.Length / 35); i++) {    //35 count for each line
-      text = text.Insert((i + 1) * 34, Environment.NewLine);          //34 index pos of "\n" in String
+      msg = msg.Insert((i + 1) * 34, Environment.NewLine);          //34 index pos of "\n" in String
     }
-    // Escaped so breaks and symbols survive the socket payload. ValidateLength reverses this on
+    // Escaped so breaks and symbols survive the socket payload. UnescapeMsg reverses this on
     // display.
-    text = WWW.EscapeURL(text);
+    msg = WWW.EscapeURL(msg);
     // Text that is empty after trimming sends nothing and leaves isCanSend as it was.
     if (MsgField.text.Length > 0) {
       if (!isCanSend) { return; }
@@ -153,7 +153,7 @@ public class AdminChat : MonoBehaviour {
       JSONObject MsgObj = new JSONObject();
       JSONObject data = new JSONObject();
       MsgObj.AddField("en", "SM_ADMIN");
-      data.AddField("msg", text);
+      data.AddField("msg", msg);
       MsgObj.AddField("data", data);
       SocketHandler.Inst.SendChatData(MsgObj);
       MsgField.text = string.Empty;

@@ -88,20 +88,20 @@ public class Chat : MonoBehaviour
 
         for (int i = 0; i < dataAry.Count; i++)
         {
-            ChatMsgCell obj;
-            string from = dataAry[i].GetField("to").ToString().Trim(BasicStuff.trim_char_arry);
+            ChatMsgCell cell;
+            string toID = dataAry[i].GetField("to").ToString().Trim(BasicStuff.trim_char_arry);
             // A message addressed to the opponent was sent by this user, so it uses the user's
             // bubble.
-            if (from.Equals(OppInfo.ID))
+            if (toID.Equals(OppInfo.ID))
             {
-                obj = Instantiate(MsgCellUser) as ChatMsgCell;
+                cell = Instantiate(MsgCellUser);
             }
             else
             {
-                obj = Instantiate(MsgCellOpp) as ChatMsgCell;
+                cell = Instantiate(MsgCellOpp);
             }
-            obj.MsgTxt.text = ValidateLength(dataAry[i].GetField("msg").ToString().Trim(BasicStuff.trim_char_arry));
-            obj.transform.SetParent(ContentRect, false);
+            cell.MsgTxt.text = UnescapeMsg(dataAry[i].GetField("msg").ToString().Trim(BasicStuff.trim_char_arry));
+            cell.transform.SetParent(ContentRect, false);
         }
         // 0 scrolls to the bottom, showing the newest message.
         _myScrollRect.verticalNormalizedPosition = 0;
@@ -110,19 +110,19 @@ public class Chat : MonoBehaviour
     internal void AddNewUserCell(string msg)
     {
         _myScrollRect.verticalNormalizedPosition = 0;
-        ChatMsgCell obj = Instantiate(MsgCellUser) as ChatMsgCell;
-        obj.MsgTxt.text = ValidateLength(msg);
-        obj.transform.SetParent(ContentRect, false);
+        ChatMsgCell cell = Instantiate(MsgCellUser);
+        cell.MsgTxt.text = UnescapeMsg(msg);
+        cell.transform.SetParent(ContentRect, false);
         _myScrollRect.verticalNormalizedPosition = 0;
     }
     internal void AddNewOppCell(string msg)
     {
-        ChatMsgCell obj = Instantiate(MsgCellOpp) as ChatMsgCell;
-        obj.MsgTxt.text = ValidateLength(msg);
-        obj.transform.SetParent(ContentRect, false);
+        ChatMsgCell cell = Instantiate(MsgCellOpp);
+        cell.MsgTxt.text = UnescapeMsg(msg);
+        cell.transform.SetParent(ContentRect, false);
         _myScrollRect.verticalNormalizedPosition = 0;
     }
-    string ValidateLength(string msg)
+    string UnescapeMsg(string msg)
     {
         return WWW.UnEscapeURL(msg);
     }
