@@ -121,8 +121,8 @@ public class CoinStoreController : MonoBehaviour {
     {
         while (cells.Count > 0)
         {
-            StoreCell obj = cells[0];
-            Destroy(obj.gameObject);
+            StoreCell cell = cells[0];
+            Destroy(cell.gameObject);
             cells.RemoveAt(0);
         }
         cells.Clear();

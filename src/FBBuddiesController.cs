@@ -80,7 +80,7 @@ public class FBBuddiesController : MonoBehaviour {
             cell.RowID.text = (cells.Count+1)+"";
 
             // Offline friends get the offline colour and cannot be challenged.
-            if (bool.Parse(lblist[i].GetField("online").ToString().Trim(BasicStuff.trim_char_arry)) == true)
+            if (bool.Parse(lblist[i].GetField("online").ToString().Trim(BasicStuff.trim_char_arry)))
             {
                 cell.StatusIcon.color = Buddies.Inst.Online;
             }
@@ -107,8 +107,8 @@ public class FBBuddiesController : MonoBehaviour {
     {
         while (cells.Count > 0)
         {
-            FBBuddiesCell obj = cells[0];
-            Destroy(obj.gameObject);
+            FBBuddiesCell cell = cells[0];
+            Destroy(cell.gameObject);
             cells.RemoveAt(0);
         }
         cells.Clear();
@@ -120,8 +120,8 @@ public class FBBuddiesController : MonoBehaviour {
     /// </summary>
     internal void RemoveCell(int id)
     {
-        FBBuddiesCell obj = cells[id];
-        Destroy(obj.gameObject);
+        FBBuddiesCell cell = cells[id];
+        Destroy(cell.gameObject);
         cells.RemoveAt(id);
         for (int i = id; i < cells.Count; i++)
         {

@@ -82,16 +82,16 @@ public class GlobBuddiesCell : MonoBehaviour,IAlertAction,IActionResponse {
         // The challenge is started as a one-set match with a 100 coin bet, and those values are
         // then read back from curInningInfo for the request.
         GS.Inst.StartNewMatch(GameMode.Online, 1, 100);
-        JSONObject data1 = new JSONObject();
-        JSONObject data2 = new JSONObject();
-        data1.AddField("en", "FPR");
-        data2.AddField("rUserId", rUserID);
-        data2.AddField("speed", NetworkCheck._Speed);
+        JSONObject request = new JSONObject();
+        JSONObject data = new JSONObject();
+        request.AddField("en", "FPR");
+        data.AddField("rUserId", rUserID);
+        data.AddField("speed", NetworkCheck._Speed);
 
-        data2.AddField("type", GS.Inst.curInningInfo.targetSets.ToString());
-        data2.AddField("coins", GS.Inst.curInningInfo.bet_coin.ToString());
-        data1.AddField("data", data2);
-        SocketHandler.Inst.SendData(data1);
+        data.AddField("type", GS.Inst.curInningInfo.targetSets.ToString());
+        data.AddField("coins", GS.Inst.curInningInfo.bet_coin.ToString());
+        request.AddField("data", data);
+        SocketHandler.Inst.SendData(request);
 
     }
 

@@ -65,7 +65,7 @@ public class LBGlobWeekController : MonoBehaviour
         }
 
         // An empty ranking shows the no-data alert instead of rows.
-        DataAlert.Inst.ShowAlert((lblist.Count < 1));
+        DataAlert.Inst.ShowAlert(lblist.Count < 1);
 
         for (int i = 0; i < lblist.Count; i++)
         {
@@ -120,8 +120,8 @@ public class LBGlobWeekController : MonoBehaviour
     {
         while (cells.Count > 0)
         {
-            LBGlobWeekCell temp = cells[0];
-            Destroy(temp.gameObject);
+            LBGlobWeekCell cell = cells[0];
+            Destroy(cell.gameObject);
             cells.RemoveAt(0);
         }
         cells.Clear();

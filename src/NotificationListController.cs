@@ -72,8 +72,8 @@ public class NotificationListController : MonoBehaviour
 
         while (cells.Count > 0) {
 
-            NotificCell obj = cells[0];
-            GameObject.Destroy(obj.gameObject);
+            NotificCell cell = cells[0];
+            GameObject.Destroy(cell.gameObject);
             cells.RemoveAt(0);
         }
 
@@ -83,8 +83,8 @@ public class NotificationListController : MonoBehaviour
 
     internal void RemoveCell(int id) {
 
-        NotificCell obj = cells[id];
-		GameObject.Destroy(obj.gameObject);
+        NotificCell cell = cells[id];
+		GameObject.Destroy(cell.gameObject);
 
         cells.RemoveAt(id);
 

@@ -118,8 +118,8 @@ public class RacketStoreController : MonoBehaviour
 
         while (cells.Count > 0) {
 
-            StoreCell obj = cells[0];
-            GameObject.Destroy(obj.gameObject);
+            StoreCell cell = cells[0];
+            GameObject.Destroy(cell.gameObject);
             cells.RemoveAt(0);
         }
 
@@ -129,8 +129,8 @@ public class RacketStoreController : MonoBehaviour
 
     internal void RemoveCell(int id) {
 
-        StoreCell obj = cells[id];
-        GameObject.Destroy(obj.gameObject);
+        StoreCell cell = cells[id];
+        GameObject.Destroy(cell.gameObject);
 
         cells.RemoveAt(id);
 

@@ -25,7 +25,7 @@ public class Store : GenericWindow, IRequestDataToServer {
 	protected override void Awake ()
 	{
 		Inst = this;
-		this.makeRequest = this;
+		makeRequest = this;
 		iscanStoreSwitchList = true;
 		base.Awake ();
 		StoreListIndex = 0;
@@ -146,7 +146,7 @@ public class Store : GenericWindow, IRequestDataToServer {
 	
 	internal void ReceivedCoinStoreDataFromServer (JSONObject data)
 	{
-		StartCoroutine (CoinStoreController.Inst.AddCell ((data)));
+		StartCoroutine (CoinStoreController.Inst.AddCell (data));
 		// Data arrived, so the timed unlock is cancelled. iscanStoreSwitchList stays false until
 		// something else resets it.
 		CancelInvoke ("ResetClickControll");
