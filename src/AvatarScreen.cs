@@ -108,10 +108,10 @@ public class AvatarScreen : MonoBehaviour
             OnDestroyAvatar();
         for (int j = 0; j < dataAry.Count; j++)
         {
-            AvatarContent obj1 = new AvatarContent();
-            obj1.ID = dataAry[j].GetField("_id").ToString().Trim(BasicStuff.trim_char_arry);
-            obj1.Url = dataAry[j].GetField("AvatarImage").ToString().Trim(BasicStuff.trim_char_arry);
-            AvatarInfo.Add(obj1);
+            AvatarContent avatar = new AvatarContent();
+            avatar.ID = dataAry[j].GetField("_id").ToString().Trim(BasicStuff.trim_char_arry);
+            avatar.Url = dataAry[j].GetField("AvatarImage").ToString().Trim(BasicStuff.trim_char_arry);
+            AvatarInfo.Add(avatar);
         }        
         
         Loading.Inst.HideLodingIndicator();
@@ -121,7 +121,7 @@ public class AvatarScreen : MonoBehaviour
     {
         for (int i = 0; i < AvatarInfo.Count; i++)
         {
-            GameObject go = Instantiate(CellPrefeb) as GameObject;
+            GameObject go = Instantiate(CellPrefeb);
             go.GetComponent<RectTransform>().SetParent(AvatarPanel,false);
             AvatarCell cell = go.GetComponent<AvatarCell>();
             // The cell Id is its index in AvatarInfo and _cells, and SelectAvatar relies on that.

@@ -100,15 +100,15 @@ public class CointoRacket : MonoBehaviour
 
     internal void ConvertCointoMagicracket(float coins)
     {
-        JSONObject data1 = new JSONObject();
+        JSONObject data = new JSONObject();
 
-        JSONObject data2 = new JSONObject();
+        JSONObject request = new JSONObject();
         // Event name CTR; the coin count goes as a string.
-        data2.AddField("en", "CTR");
-        data1.AddField("coins", coins.ToString());
+        request.AddField("en", "CTR");
+        data.AddField("coins", coins.ToString());
 
-        data2.AddField("data", data1);
-        SocketHandler.Inst.SendData(data2);
+        request.AddField("data", data);
+        SocketHandler.Inst.SendData(request);
     }
 
 

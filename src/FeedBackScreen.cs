@@ -68,7 +68,7 @@ public class FeedBackScreen : MonoBehaviour {
         if (name.Equals(str))
         {
             GS.Inst.ScaleObj(_rectTrans, Vector3.one);
-            String str1 = PlayerPrefs.GetString("Email");
+            String savedEmail = PlayerPrefs.GetString("Email");
             // Listeners are added on each open and removed on close.
             EmailIDTxt.onValueChanged.AddListener(delegate
             { OnUpdate(); });
@@ -77,9 +77,9 @@ public class FeedBackScreen : MonoBehaviour {
             { OnUpdate(); });
 
             // A saved email is filled in and cannot be edited.
-            if (!string.IsNullOrEmpty(str1))
+            if (!string.IsNullOrEmpty(savedEmail))
             {
-                EmailIDTxt.text = str1;
+                EmailIDTxt.text = savedEmail;
                 EmailIDTxt.interactable = false;
             }
             options.value = 0;
@@ -170,23 +170,23 @@ public class FeedBackScreen : MonoBehaviour {
         // After trimming, at least two characters are needed to send.
         if (descriptionTxt.Length>1)
         {
-            JSONObject data1 = new JSONObject();
+            JSONObject request = new JSONObject();
 
-            JSONObject data2 = new JSONObject();
-            data1.AddField("en", "FEEDBACK");
-            data2.AddField("username", GS.Inst.userInfo.Name);
-            data2.AddField("email", EmailIDTxt.text);
-            data2.AddField("message", descriptionTxt);
-            data2.AddField("type", type);
+            JSONObject data = new JSONObject();
+            request.AddField("en", "FEEDBACK");
+            data.AddField("username", GS.Inst.userInfo.Name);
+            data.AddField("email", EmailIDTxt.text);
+            data.AddField("message", descriptionTxt);
+            data.AddField("type", type);
 
             if (type.Equals("REPORT"))
             {
-                data2.AddField("rUserID", rUserID);
+                data.AddField("rUserID", rUserID);
             }
 
-            data2.AddField("det", TennisConfig.Inst.deviceTyp);
-            data1.AddField("data", data2);
-            SocketHandler.Inst.SendData(data1);
+            data.AddField("det", TennisConfig.Inst.deviceTyp);
+            request.AddField("data", data);
+            SocketHandler.Inst.SendData(request);
             // The form closes at once, and the loading indicator stays up until OnReceiveSuccess.
             TennisEventManager.OpenScreen(GS.Inst.PreviousWindow);
 
@@ -210,20 +210,20 @@ public class FeedBackScreen : MonoBehaviour {
     /// <returns></returns>
     private string GetSelectedMsg()
     {
-        string str1 = string.Empty;
+        string msg = string.Empty;
         switch (SelectedID)
         {
             case 0:
-                str1 = "Cheating";
+                msg = "Cheating";
                 break;
             case 1:
-                str1 = "Abusing";
+                msg = "Abusing";
                 break;
             case 2:
-                str1 = "Inappropriate Profile Picture";
+                msg = "Inappropriate Profile Picture";
                 break;
         }
-        return str1;
+        return msg;
     }
 
 

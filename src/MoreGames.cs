@@ -41,26 +41,26 @@ public class MoreGames : MonoBehaviour {
             Loading.Inst.HideLodingIndicator();
             JSONObject jsonObject = new JSONObject(w.text);
             JSONObject gamesList = jsonObject.GetField("games");
-            JSONObject JsonFrndList = new JSONObject(JSONObject.Type.ARRAY);
+            JSONObject JsonGameList = new JSONObject(JSONObject.Type.ARRAY);
 
             // A response without a "games" field gives no cells.
             for (int i = 0; gamesList != null && i < gamesList.Count; i++)
             {
-                JsonFrndList.Add(gamesList[i]);
+                JsonGameList.Add(gamesList[i]);
             }
 
-            if (JsonFrndList.Count > 0)
+            if (JsonGameList.Count > 0)
             {
-                for (int i = 0; i < JsonFrndList.Count; i++)
+                for (int i = 0; i < JsonGameList.Count; i++)
                 {
                     MoreGameCell cell = Instantiate(_cell);
                     cell.transform.SetParent(ListParent,false);
                     cell.TopParent = gameObject;
-                    cell.SetTitle(JsonFrndList[i].GetField("n").ToString().Trim('\"'));
-                    StartCoroutine(cell.LoadIcon(JsonFrndList[i].GetField("i").ToString().Trim('\"')));
-                    cell.bundleId = JsonFrndList[i].GetField("pn").ToString().Trim('\"');
-                    if(JsonFrndList[i].HasField("schema"))
-                        cell.Schema = JsonFrndList[i].GetField("schema").ToString().Trim('\"');
+                    cell.SetTitle(JsonGameList[i].GetField("n").ToString().Trim('\"'));
+                    StartCoroutine(cell.LoadIcon(JsonGameList[i].GetField("i").ToString().Trim('\"')));
+                    cell.bundleId = JsonGameList[i].GetField("pn").ToString().Trim('\"');
+                    if(JsonGameList[i].HasField("schema"))
+                        cell.Schema = JsonGameList[i].GetField("schema").ToString().Trim('\"');
                 }
             }
         }
