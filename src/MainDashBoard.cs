@@ -314,7 +314,7 @@ public class MainDashBoard : MonoBehaviour
     {
         if (TimerController.Inst.isRunningMMN)
         {
-            MMNTimerBox.localScale = (val == true) ? Vector3.one : Vector3.zero;
+            MMNTimerBox.localScale = val ? Vector3.one : Vector3.zero;
         }
     }
     public void AcceptSendRequestToplay()
@@ -466,11 +466,8 @@ public class MainDashBoard : MonoBehaviour
     {
         Vector3 target = UIHeader.Inst._rectCoinIcon.position;
         int j = 6;
-        while (true)
+        while (--j > 0)
         {
-            j--;
-            if (j <= 0)
-                break;
             RectTransform coins = Instantiate(CoinPrefb);
             coins.SetParent(_rectTrans, false);
             iTween.ScaleTo(coins.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic));
@@ -507,7 +504,7 @@ public class MainDashBoard : MonoBehaviour
     {
         TimerTxt.text = TimerController.Inst.timer;
         GainedcoinsTxt.text = TimerController.Inst.GainedCoins.ToString();
-        CollectCoinsBtn.interactable = (TimerController.Inst.GainedCoins > 0) ? true : false;
+        CollectCoinsBtn.interactable = TimerController.Inst.GainedCoins > 0;
         if (!CoinKit.enabled && TimerController.Inst.GainedCoins > 0)
         {
             CoinKit.enabled = true;
@@ -576,63 +573,60 @@ public class MainDashBoard : MonoBehaviour
             return;
         SoundManager.Inst.PlaySFX(0);
       
-        if (arg != null)
+        switch (arg)
         {
-            switch (arg)
-            {
-                case "TOURNAMENT":
-                    isCanClick = false;
-                    onTournamnetClick();
-                    break;
-                case "OL":
-                    CallSetMatch(GameMode.Online, 1);
-                    break;
-                case "TL":
-                    CallSetMatch(GameMode.Online, 3);
-                    break;
-                case "FL":
-                    CallSetMatch(GameMode.Online, 5);
-                    break;
-                case "ONE":
-                    CallSetMatch(GameMode.Practice, 1);
-                    break;
-                case "THREE":
-                    CallSetMatch(GameMode.Practice, 3);
-                    break;
-                case "FIVE":
-                    CallSetMatch(GameMode.Practice, 5);
-                    break;
-                case "SHARE":
-                    isCanClick = false;
-                    OnShareClick();
-                    break;
-                case "CB":
-                    OnCollectCoins();
-                    break;
-                case "RT":
-                    isCanClick = false;
-                    RateME();
-                    break;
-                case "FB":
-                    isCanClick = false;
-                    OnFeedBack();
-                    break;
-                case "SPLIT":
-                    splitOptionSelector.localScale=Vector3.one;
-                    break;
-                case "SPLTS1":
-                    LoadSplitPLayingGame(1);
-                    break;
-                case "SPLTS3":
-                    LoadSplitPLayingGame(3);
-                    break;
-                case "SPLTS5":
-                    LoadSplitPLayingGame(5);
-                    break;
-                case "SNSCAN":
-                    splitOptionSelector.localScale=Vector3.zero;
-                    break;
-            }
+            case "TOURNAMENT":
+                isCanClick = false;
+                onTournamnetClick();
+                break;
+            case "OL":
+                CallSetMatch(GameMode.Online, 1);
+                break;
+            case "TL":
+                CallSetMatch(GameMode.Online, 3);
+                break;
+            case "FL":
+                CallSetMatch(GameMode.Online, 5);
+                break;
+            case "ONE":
+                CallSetMatch(GameMode.Practice, 1);
+                break;
+            case "THREE":
+                CallSetMatch(GameMode.Practice, 3);
+                break;
+            case "FIVE":
+                CallSetMatch(GameMode.Practice, 5);
+                break;
+            case "SHARE":
+                isCanClick = false;
+                OnShareClick();
+                break;
+            case "CB":
+                OnCollectCoins();
+                break;
+            case "RT":
+                isCanClick = false;
+                RateME();
+                break;
+            case "FB":
+                isCanClick = false;
+                OnFeedBack();
+                break;
+            case "SPLIT":
+                splitOptionSelector.localScale=Vector3.one;
+                break;
+            case "SPLTS1":
+                LoadSplitPLayingGame(1);
+                break;
+            case "SPLTS3":
+                LoadSplitPLayingGame(3);
+                break;
+            case "SPLTS5":
+                LoadSplitPLayingGame(5);
+                break;
+            case "SNSCAN":
+                splitOptionSelector.localScale=Vector3.zero;
+                break;
         }
         Invoke("ResetClickControll", GS.Inst.UIClickThresholdTime);
     }
@@ -644,7 +638,7 @@ public class MainDashBoard : MonoBehaviour
         Constant.ResetGlobalVariable();
         GS.Inst.StartNewMatch(GameMode.SpliteMode, sets, 100f);
         GS.Inst.gameInfo.Gameset = sets;
-        GS.Inst.curInningInfo.isMyService = (BasicStuff.GiveRandomNumber(0, 2) > 0) ? true : false;
+        GS.Inst.curInningInfo.isMyService = BasicStuff.GiveRandomNumber(0, 2) > 0;
         Constant._isLive = false;
         Constant.is_Robot = false;
         GS.Inst.OppInfo.Gender = GS.Inst.userInfo.Gender;
@@ -731,20 +725,17 @@ public class MainDashBoard : MonoBehaviour
     {
         EnoughBetScreen.localScale=Vector3.zero;
         EnoughBetScreenPopup.localScale=Vector3.zero;
-        if (str != null)
+        switch (str)
         {
-            switch (str)
-            {
-                case "store":
-                UIHeader.Inst.OnButtonClick(3);
-                    break;
-                case "okay":
-                    if (SelectCoin.Inst.transform.localScale.x < 1)
-                    {
-                        UIHeader.Inst.OnButtonClick(0);
-                    }
-                    break;
-            }
+            case "store":
+            UIHeader.Inst.OnButtonClick(3);
+                break;
+            case "okay":
+                if (SelectCoin.Inst.transform.localScale.x < 1)
+                {
+                    UIHeader.Inst.OnButtonClick(0);
+                }
+                break;
         }
     }
     internal void onTournamnetClick()
@@ -794,15 +785,12 @@ public class MainDashBoard : MonoBehaviour
         if (isTap)
             return;
         isTap = true;
-        if (str != null)
+        switch (str)
         {
-            switch (str)
-            {
-                case "claim":
-                    UIHeader.Inst.ClaimRacketAdded();
-                    ClaimFreeMagic();
-                    break;
-            }
+            case "claim":
+                UIHeader.Inst.ClaimRacketAdded();
+                ClaimFreeMagic();
+                break;
         }
         iTween.ScaleTo(MagicScreen.gameObject, iTween.Hash("delay", 1.2f, "scale", Vector3.zero, "easetype", iTween.EaseType.easeOutExpo, "time", 0.2f,"ignoretimescale",true, "oncomplete", "ResetMagic", "oncompletetarget", gameObject));
     }

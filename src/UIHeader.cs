@@ -284,7 +284,7 @@ public class UIHeader : MonoBehaviour {
 		
 		while(--i>0)
 		{
-			RectTransform _racket = Instantiate(RacketPrefeb) as RectTransform; 
+			RectTransform _racket = Instantiate(RacketPrefeb); 
 			_racket.SetParent(_claimRacketBtn,false);
 			_racket.localScale =  Vector3.one * 1.5f;
 			
@@ -314,7 +314,7 @@ public class UIHeader : MonoBehaviour {
 		
 		while(--i>0)
 		{
-			RectTransform _racket = Instantiate(RacketPrefeb) as RectTransform; 
+			RectTransform _racket = Instantiate(RacketPrefeb); 
 			_racket.SetParent(_tournametRacketBtn,false);
 			_racket.localScale =  Vector3.one * 3;
 			
