@@ -7,8 +7,8 @@ using UnityEngine;
 public class SocketEventReceiver : MonoBehaviour
 {
 	public static SocketEventReceiver instance;
-	private int pc, fc;
-	private float pt;
+	private int pauseCount, resumeCount;
+	private float pauseStart;
 
 	void Awake ()
 	{
@@ -55,43 +55,43 @@ public class SocketEventReceiver : MonoBehaviour
 	{
 		
 		// The event name is trimmed with the shared trim set, the same as every field value below.
-		var v = e.GetField ("en").ToString ().Trim (BasicStuff.trim_char_arry);
-		switch (v) {
+		var eventName = e.GetField ("en").ToString ().Trim (BasicStuff.trim_char_arry);
+		switch (eventName) {
 		case "user_data":
 			LoginProcess.Inst.LastCallFB = false;
-			JSONObject _obj1 = e.GetField ("data");
+			JSONObject userData = e.GetField ("data");
 			// The session type is stored in PlayerPrefs before use; OnApplicationPause treats an
 			// empty SSN as not logged in.
-			if (_obj1.GetField ("ult").ToString ().Trim (BasicStuff.trim_char_arry).Equals ("guest")) {
+			if (userData.GetField ("ult").ToString ().Trim (BasicStuff.trim_char_arry).Equals ("guest")) {
 				PlayerPrefs.SetString ("SSN", "GUEST");
 			} else {
 				PlayerPrefs.SetString ("SSN", "FB");
 			}
 
 			LoginProcess.Inst.Session = PlayerPrefs.GetString ("SSN");
-			GS.Inst.userInfo.ID = _obj1.GetField ("id").ToString ().Trim (BasicStuff.trim_char_arry);
-			GS.Inst.userInfo.Name = _obj1.GetField ("un").ToString ().Trim (BasicStuff.trim_char_arry);
-			GS.Inst.userInfo.PicUrl = _obj1.GetField ("pp").ToString ().Trim (BasicStuff.trim_char_arry);
-			GS.Inst.userInfo.Frndz = _obj1.GetField ("friend").ToString ().Trim (BasicStuff.trim_char_arry);
-			GS.Inst.userInfo.Notific = _obj1.GetField ("noticount").ToString ().Trim (BasicStuff.trim_char_arry);
-			GS.Inst.userInfo.Inbox = _obj1.GetField ("inboxcount").ToString ().Trim (BasicStuff.trim_char_arry);
-			GS.Inst.userInfo.Coins = _obj1.GetField ("coins").ToString ().Trim (BasicStuff.trim_char_arry);
-			GS.Inst.userInfo.Rackets = _obj1.GetField ("rackets").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.ID = userData.GetField ("id").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.Name = userData.GetField ("un").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.PicUrl = userData.GetField ("pp").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.Frndz = userData.GetField ("friend").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.Notific = userData.GetField ("noticount").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.Inbox = userData.GetField ("inboxcount").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.Coins = userData.GetField ("coins").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.userInfo.Rackets = userData.GetField ("rackets").ToString ().Trim (BasicStuff.trim_char_arry);
 			// These bool.Parse and int.Parse calls throw if the server sends a missing or
 			// malformed field, which aborts the rest of this handler.
-			GS.Inst.userInfo.dailyMagic = bool.Parse (_obj1.GetField ("dailybonus").ToString ().Trim (BasicStuff.trim_char_arry));
-			GS.Inst.userInfo.Gender = (MyGender)int.Parse (_obj1.GetField ("sex").ToString ().Trim (BasicStuff.trim_char_arry));
-			GS.Inst.userInfo.Side = (MySide)int.Parse (_obj1.GetField ("ht").ToString ().Trim (BasicStuff.trim_char_arry));
+			GS.Inst.userInfo.dailyMagic = bool.Parse (userData.GetField ("dailybonus").ToString ().Trim (BasicStuff.trim_char_arry));
+			GS.Inst.userInfo.Gender = (MyGender)int.Parse (userData.GetField ("sex").ToString ().Trim (BasicStuff.trim_char_arry));
+			GS.Inst.userInfo.Side = (MySide)int.Parse (userData.GetField ("ht").ToString ().Trim (BasicStuff.trim_char_arry));
 
-			GS.Inst.userInfo.RateUs = int.Parse (_obj1.GetField ("rateus").ToString ().Trim (BasicStuff.trim_char_arry));
-			GS.Inst.userInfo.AdminCount = int.Parse (_obj1.GetField ("admincount").ToString ().Trim (BasicStuff.trim_char_arry));
-			GS.Inst.userInfo.isFeedBackSent = bool.Parse (_obj1.GetField ("feedback").ToString ().Trim (BasicStuff.trim_char_arry));
-			GS.Inst.isCanRejoin = bool.Parse (_obj1.GetField ("rejoin").ToString ().Trim (BasicStuff.trim_char_arry));
+			GS.Inst.userInfo.RateUs = int.Parse (userData.GetField ("rateus").ToString ().Trim (BasicStuff.trim_char_arry));
+			GS.Inst.userInfo.AdminCount = int.Parse (userData.GetField ("admincount").ToString ().Trim (BasicStuff.trim_char_arry));
+			GS.Inst.userInfo.isFeedBackSent = bool.Parse (userData.GetField ("feedback").ToString ().Trim (BasicStuff.trim_char_arry));
+			GS.Inst.isCanRejoin = bool.Parse (userData.GetField ("rejoin").ToString ().Trim (BasicStuff.trim_char_arry));
 
-			GS.Inst.ShareURL = _obj1.GetField ("rfl").ToString ().Trim (BasicStuff.trim_char_arry);
+			GS.Inst.ShareURL = userData.GetField ("rfl").ToString ().Trim (BasicStuff.trim_char_arry);
 
 
-			if (bool.Parse (_obj1.GetField ("pushflag").ToString ().Trim (BasicStuff.trim_char_arry))) {
+			if (bool.Parse (userData.GetField ("pushflag").ToString ().Trim (BasicStuff.trim_char_arry))) {
 				PlayerPrefs.SetString ("NOTI", "ON");
 			} else {
 				PlayerPrefs.SetString ("NOTI", "OFF");
@@ -149,7 +149,7 @@ public class SocketEventReceiver : MonoBehaviour
 			if (GS.Inst.GetCurrentScene.Equals ("Menu")) {
 				// Play requests are dropped while a tournament is running or while the toss pool's
 				// home button is hidden, which is taken here to mean a match is being set up.
-				if (GS.Inst.isTournament || TossSelectionPool.Inst.HomeBtn.activeSelf == false) {
+				if (GS.Inst.isTournament || !TossSelectionPool.Inst.HomeBtn.activeSelf) {
 					return;
 				}
 				GS.Inst.FPRR_ID = e.GetField ("data").GetField ("comp").GetField ("_id").ToString ().Trim (BasicStuff.trim_char_arry);
@@ -201,7 +201,7 @@ public class SocketEventReceiver : MonoBehaviour
 			break;
 		case "CFPRR":
 			if (GS.Inst.GetCurrentScene.Equals ("Menu")) {
-				if (bool.Parse (e.GetField ("data").GetField ("cancel").ToString ().Trim (BasicStuff.trim_char_arry)) == true) {
+				if (bool.Parse (e.GetField ("data").GetField ("cancel").ToString ().Trim (BasicStuff.trim_char_arry))) {
 					MainDashBoard.Inst.ShowConformationMessage (AlertType.CanclePlayReq);
 					GS.Inst.SetPrevMatch (0);
 				}
@@ -299,7 +299,7 @@ public class SocketEventReceiver : MonoBehaviour
 			// These five replies all report success to whichever cell action handler is
 			// registered, passing the event name.
 			if (GS.Inst.CellActionHandler != null) {
-				GS.Inst.CellActionHandler.OnSuccess (v);
+				GS.Inst.CellActionHandler.OnSuccess (eventName);
 			}
 			break;
 		case "SEXR":
@@ -540,19 +540,19 @@ public class SocketEventReceiver : MonoBehaviour
 			}
 			break;
 		case "Mmr":
-			if (TimerController.Inst.isRunningMMR == false) {
+			if (!TimerController.Inst.isRunningMMR) {
 				TimerController.Inst.OnReceiveMMR (e.GetField ("data"));
 			}
 			break;
 		case "Mmn":
-			if (TimerController.Inst.isRunningMMN == false) {
+			if (!TimerController.Inst.isRunningMMN) {
 				TimerController.Inst.OnReceiveMMN (e.GetField ("data"));
 			}
 			break;
 		case "config":
 			// The maintenance check compares the raw text "true" and does not start while the
 			// maintenance timer is already running.
-			if (e.GetField ("data").GetField ("MAINTAINANCE_MODE").ToString ().Trim (BasicStuff.trim_char_arry).Equals ("true") && TimerController.Inst.isRunningMMN == false) {
+			if (e.GetField ("data").GetField ("MAINTAINANCE_MODE").ToString ().Trim (BasicStuff.trim_char_arry).Equals ("true") && !TimerController.Inst.isRunningMMN) {
 				TimerController.Inst.OnReceiveConfig (e.GetField ("data"));
 			}
 			TennisConfig.Inst.S3URL = e.GetField ("data").GetField ("S3_URL").ToString ().Trim (BasicStuff.trim_char_arry);
@@ -639,7 +639,7 @@ public class SocketEventReceiver : MonoBehaviour
 			if (GS.Inst.GetCurrentScene.Equals ("Tennis")) {
 				// While re_Join is set, timing and CLR events are ignored until the rejoin has
 				// settled.
-				if (Constant.re_Join == false) {
+				if (!Constant.re_Join) {
 					SocketSenderReceiver.socketResponseData (e);
 					GS.Inst.gameMode = GameMode.Online;
 				}
@@ -897,24 +897,24 @@ public class SocketEventReceiver : MonoBehaviour
 		if (isPause) {   
 			// realtimeSinceStartup keeps running while timeScale is zero, so the measured pause
 			// includes time the game itself was frozen.
-			pt = Time.realtimeSinceStartup;            
-			pc++;
+			pauseStart = Time.realtimeSinceStartup;            
+			pauseCount++;
 		} else {
-			fc++;
+			resumeCount++;
 			HandleOnAppFocus ();
 		}
 	}
 
 	void HandleOnAppFocus ()
 	{
-		// The first resume after startup is skipped, because fc must reach two before anything
-		// happens; later resumes measure the pause from pt, set on the last pause.
-		if (fc > 1) {						
+		// The first resume after startup is skipped, because resumeCount must reach two before
+		// anything happens; later resumes measure the pause from pauseStart, set on the last pause.
+		if (resumeCount > 1) {						
 			if (string.IsNullOrEmpty (PlayerPrefs.GetString ("SSN")))
 				return;
 			// PauseTime is the real time spent paused: paused at 100.0 s and resumed at 130.5 s
 			// gives 30.5 s.
-			GS.Inst.PauseTime = Time.realtimeSinceStartup - pt;
+			GS.Inst.PauseTime = Time.realtimeSinceStartup - pauseStart;
 
 			// An online match cannot simply continue after a pause, so the client moves to the
 			// Wait scene and closes the socket, while a local match only shows its pause screen
