@@ -238,7 +238,7 @@ public class TossSelectionPool : MonoBehaviour
 	{
 		// When no rematch is pending, this returns to the tournament map, rebuilt from saved data
 		// if there is any, or to the dashboard.
-		if (GS.Inst.curInningInfo.isgotRematch == true)
+		if (GS.Inst.curInningInfo.isgotRematch)
 		{
 			GS.Inst.curInningInfo.isgotRematch = false;
 			GS.Inst.prevInningInfo = new MatchData();
@@ -536,12 +536,10 @@ public class TossSelectionPool : MonoBehaviour
 	IEnumerator CoinCollectAnimation(Vector3 pos)
 	{
 		Vector3 target = VSLbl.transform.position;
-		int val = 6;
-		while (true)
+		int countdown = 6;
+		while (--countdown > 0)
 		{
-			val--;
-			if(val<=0) break;
-			RectTransform coins = Instantiate(MainDashBoard.Inst.CoinPrefb) as RectTransform;
+			RectTransform coins = Instantiate(MainDashBoard.Inst.CoinPrefb);
 			coins.SetParent(coinCutAnimParent, false);
 			iTween.ScaleTo(coins.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.1f, "easetype", iTween.EaseType.easeOutElastic));
 			coins.position = pos;
@@ -556,14 +554,14 @@ public class TossSelectionPool : MonoBehaviour
         GS.Inst.isCanTouchUI = true;
         JSONObject dt = obj.GetField("data");
         string flag = dt.GetField("flag").ToString().Trim(BasicStuff.trim_char_arry);
-        string idd = dt.GetField("ID").ToString().Trim(BasicStuff.trim_char_arry);
+        string id = dt.GetField("ID").ToString().Trim(BasicStuff.trim_char_arry);
 		// Only the toss caller learns the opponent's ID from rUserId; it is then sent with the
 		// toss and serve picks.
-		if (flag.Equals("1") && GS.Inst.userInfo.ID.Equals(idd))
+		if (flag.Equals("1") && GS.Inst.userInfo.ID.Equals(id))
 		{
 			GS.Inst.OppInfo.ID = dt.GetField("rUserId").ToString().Trim(BasicStuff.trim_char_arry);
 		}
-        HandleTossSelectionEvent(flag, idd);
+        HandleTossSelectionEvent(flag, id);
 		Loading.Inst.HideLodingIndicator();
 	}
 
@@ -576,8 +574,8 @@ public class TossSelectionPool : MonoBehaviour
         GS.Inst.isCanTouchUI = true;
         JSONObject dt = obj.GetField("data");
         string flag = dt.GetField("flag").ToString().Trim(BasicStuff.trim_char_arry);
-        string idd = dt.GetField("ID").ToString().Trim(BasicStuff.trim_char_arry);
-		if (flag.Equals("1") && GS.Inst.userInfo.ID.Equals(idd))
+        string id = dt.GetField("ID").ToString().Trim(BasicStuff.trim_char_arry);
+		if (flag.Equals("1") && GS.Inst.userInfo.ID.Equals(id))
 		{
 			GS.Inst.OppInfo.ID = dt.GetField("rUserId").ToString().Trim(BasicStuff.trim_char_arry);
 		}
@@ -604,18 +602,18 @@ public class TossSelectionPool : MonoBehaviour
             else
                 anim.SetTrigger("Head");
         }
-		StartCoroutine(HandleServeORPassSelectionEvent(flag, idd));
+		StartCoroutine(HandleServeORPassSelectionEvent(flag, id));
 		Loading.Inst.HideLodingIndicator();
 	}
 
 	internal void OnReceiveFinalTableResponse(JSONObject data)
 	{
         GS.Inst.isCanTouchUI = true;
-        string idd = data.GetField("ID").ToString().Trim(BasicStuff.trim_char_arry);
+        string id = data.GetField("ID").ToString().Trim(BasicStuff.trim_char_arry);
         // The server reports the chooser's pick; when the opponent chose, the local player gets
         // the other role, so an opponent serve means this player passes.
         string choose = data.GetField("select").ToString().Trim(BasicStuff.trim_char_arry).Equals("service") ? "serve" : "pass";
-		if (idd.Equals(GS.Inst.userInfo.ID))
+		if (id.Equals(GS.Inst.userInfo.ID))
 			SetMessageTxt("You have to "+choose+" first");
 		else
 		{
@@ -631,8 +629,8 @@ public class TossSelectionPool : MonoBehaviour
         Constant.ResetGlobalVariable();
         obj = obj.GetField("data");
         Constant._isLive = true;
-        JSONObject data = new JSONObject();
-		JSONObject data2 = new JSONObject();
+        JSONObject userDetail = new JSONObject();
+		JSONObject oppDetail = new JSONObject();
 		if (obj.HasField("tournament"))
         {
             //Stop Timer
@@ -648,33 +646,33 @@ public class TossSelectionPool : MonoBehaviour
         if (GS.Inst.userInfo.ID.Equals(obj.GetField("userDetail").GetField("id").ToString().Trim(BasicStuff.trim_char_arry)))
 		{
             //for the current user
-			data = obj.GetField("userDetail");
+			userDetail = obj.GetField("userDetail");
            //for the opponent
-			data2 = obj.GetField("compUserDetail");
+			oppDetail = obj.GetField("compUserDetail");
 		}
 		else 
 		{
-			data = obj.GetField("compUserDetail");
-			data2 = obj.GetField("userDetail");
+			userDetail = obj.GetField("compUserDetail");
+			oppDetail = obj.GetField("userDetail");
 		}
-		ParseOverView(GS.Inst.userInfo.overView, data);
-		ParseOverView(GS.Inst.OppInfo.overView, data2);
+		ParseOverView(GS.Inst.userInfo.overView, userDetail);
+		ParseOverView(GS.Inst.OppInfo.overView, oppDetail);
 
-        GS.Inst.userInfo.ID = data.GetField("id").ToString().Trim(BasicStuff.trim_char_arry);
-		GS.Inst.userInfo.Name = data.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
+        GS.Inst.userInfo.ID = userDetail.GetField("id").ToString().Trim(BasicStuff.trim_char_arry);
+		GS.Inst.userInfo.Name = userDetail.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
 		// sex and ht must parse as integers; a non-numeric value throws before the rest of the
 		// players' fields are stored.
-		GS.Inst.userInfo.Gender = (MyGender)int.Parse(data.GetField("sex").ToString().Trim(BasicStuff.trim_char_arry));
-		GS.Inst.userInfo.Side = (MySide)int.Parse(data.GetField("ht").ToString().Trim(BasicStuff.trim_char_arry));
-		GS.Inst.userInfo.PicUrl = data.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry);
-		GS.Inst.userInfo.Country_flag = data.GetField("cc").ToString().Trim(BasicStuff.trim_char_arry);
+		GS.Inst.userInfo.Gender = (MyGender)int.Parse(userDetail.GetField("sex").ToString().Trim(BasicStuff.trim_char_arry));
+		GS.Inst.userInfo.Side = (MySide)int.Parse(userDetail.GetField("ht").ToString().Trim(BasicStuff.trim_char_arry));
+		GS.Inst.userInfo.PicUrl = userDetail.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry);
+		GS.Inst.userInfo.Country_flag = userDetail.GetField("cc").ToString().Trim(BasicStuff.trim_char_arry);
 
-		GS.Inst.OppInfo.ID = data2.GetField("id").ToString().Trim(BasicStuff.trim_char_arry);
-		GS.Inst.OppInfo.Name = data2.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
-		GS.Inst.OppInfo.Gender = (MyGender)int.Parse(data2.GetField("sex").ToString().Trim(BasicStuff.trim_char_arry));
-		GS.Inst.OppInfo.Side = (MySide)int.Parse(data2.GetField("ht").ToString().Trim(BasicStuff.trim_char_arry));
-		GS.Inst.OppInfo.PicUrl = data2.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry);
-		GS.Inst.OppInfo.Country_flag = data2.GetField("cc").ToString().Trim(BasicStuff.trim_char_arry);
+		GS.Inst.OppInfo.ID = oppDetail.GetField("id").ToString().Trim(BasicStuff.trim_char_arry);
+		GS.Inst.OppInfo.Name = oppDetail.GetField("un").ToString().Trim(BasicStuff.trim_char_arry);
+		GS.Inst.OppInfo.Gender = (MyGender)int.Parse(oppDetail.GetField("sex").ToString().Trim(BasicStuff.trim_char_arry));
+		GS.Inst.OppInfo.Side = (MySide)int.Parse(oppDetail.GetField("ht").ToString().Trim(BasicStuff.trim_char_arry));
+		GS.Inst.OppInfo.PicUrl = oppDetail.GetField("pp").ToString().Trim(BasicStuff.trim_char_arry);
+		GS.Inst.OppInfo.Country_flag = oppDetail.GetField("cc").ToString().Trim(BasicStuff.trim_char_arry);
 
 		GS.Inst.curInningInfo.OppID = GS.Inst.OppInfo.ID;
 		GS.Inst.curInningInfo.OppName = GS.Inst.OppInfo.Name;
@@ -849,10 +847,10 @@ public class TossSelectionPool : MonoBehaviour
 			Constant.ResetGlobalVariable();
 			// GiveRandomNumber(0,2) above zero sets the player to serve; the same call picks the
 			// computer player's gender and side below.
-			GS.Inst.curInningInfo.isMyService = BasicStuff.GiveRandomNumber(0,2) > 0 ? true : false;
+			GS.Inst.curInningInfo.isMyService = BasicStuff.GiveRandomNumber(0,2) > 0;
 			Constant._isLive = false;
 			Constant.is_Robot = false;
-			SetMessageTxt("You lose the toss,You have to "+ (GS.Inst.curInningInfo.isMyService == false ? "pass" : "service") + " first");
+			SetMessageTxt("You lose the toss,You have to "+ (GS.Inst.curInningInfo.isMyService ? "service" : "pass") + " first");
 			GS.Inst.OppInfo.Gender = (MyGender)BasicStuff.GiveRandomNumber(0,2);
 			GS.Inst.OppInfo.Side = (MySide)BasicStuff.GiveRandomNumber(0,2);
 			Invoke("StartMatch", 1);
@@ -863,7 +861,7 @@ public class TossSelectionPool : MonoBehaviour
 	{
 		CloseServeORPassSelection();
 		SetMessageTxt("You choose to "+(val.Equals("service")?"serve":"pass")+" first");
-		GS.Inst.curInningInfo.isMyService = (val.Equals("service")) ? true  : false;
+		GS.Inst.curInningInfo.isMyService = val.Equals("service");
 		Constant.ResetGlobalVariable();
 		GS.Inst.OppInfo.Gender = (MyGender)BasicStuff.GiveRandomNumber(0,2);
 		GS.Inst.OppInfo.Side = (MySide)BasicStuff.GiveRandomNumber(0,2);

@@ -117,7 +117,7 @@ public class Tournament : MonoBehaviour {
 
 		JSONObject _obj = data.GetField("data");
 
-		JSONObject is_last_round = _obj.GetField("als") as JSONObject;
+		JSONObject is_last_round = _obj.GetField("als");
 
 		GS.Inst.TournamentRoundNumber = int.Parse( _obj.GetField("round").ToString());
 
@@ -139,7 +139,7 @@ public class Tournament : MonoBehaviour {
 
 		// On the last arrival the wait timer is stopped and a 3, 2, 1, GO countdown starts half a
 		// second later.
-		if(bool.Parse(isLast.ToString().Trim(BasicStuff.trim_char_arry)))
+		if(bool.Parse(isLast.Trim(BasicStuff.trim_char_arry)))
 		{
 			RoundNotificationtxt.transform.localScale = Vector3.one;
 			T_waiting_countdown.transform.localScale = Vector3.zero;
@@ -242,18 +242,18 @@ public class Tournament : MonoBehaviour {
 
 								if(GS.Inst.userInfo.ID == userId)
 								{
-									GameObject hValue = null;
+									GameObject highlight = null;
 									// The highlight prefab depends on the slot's round: 0-7 first
 									// round, 8-11 second, 12-13 final.
 									if(Index > 7){
 										if(Index > 11)
-											hValue = Instantiate(UserHighlightedF1,Vector3.zero,Quaternion.identity) as GameObject;
+											highlight = Instantiate(UserHighlightedF1,Vector3.zero,Quaternion.identity);
 										else
-											hValue = Instantiate(UserHighlightedW1,Vector3.zero,Quaternion.identity) as GameObject;
+											highlight = Instantiate(UserHighlightedW1,Vector3.zero,Quaternion.identity);
 									}else{
-										hValue = Instantiate(UserHighlightedA1,Vector3.zero,Quaternion.identity) as GameObject;
+										highlight = Instantiate(UserHighlightedA1,Vector3.zero,Quaternion.identity);
 									}
-									hValue.transform.SetParent(users[Index].url_loader.transform,false);
+									highlight.transform.SetParent(users[Index].url_loader.transform,false);
 								}
 							}
 						}
