@@ -145,8 +145,8 @@ public class SelectCoin : GenericWindow, IRequestDataToServer
         while (_coin_Cells.Count > 0)
         {
 
-            SelectCoinCell obj = _coin_Cells[0];
-            GameObject.Destroy(obj.gameObject);
+            SelectCoinCell cell = _coin_Cells[0];
+            GameObject.Destroy(cell.gameObject);
             _coin_Cells.RemoveAt(0);
         }
 
@@ -175,16 +175,16 @@ public class SelectCoin : GenericWindow, IRequestDataToServer
         for (int i = 0; i < CoinInfo.Count; i++)
         {
 
-            SelectCoinCell obj = GameObject.Instantiate(Coin_cell);
-            obj.transform.SetParent(contentRect, false);
+            SelectCoinCell cell = GameObject.Instantiate(Coin_cell);
+            cell.transform.SetParent(contentRect, false);
 
-            obj.Index = i;
-            obj.coin_val = CoinInfo[i].coin_Price;
-            obj.Value.text = "<color=white><b><size=60>" + CoinInfo[i].coin_Price.ToString("n0") + "</size></b></color>\nCoins";
+            cell.Index = i;
+            cell.coin_val = CoinInfo[i].coin_Price;
+            cell.Value.text = "<color=white><b><size=60>" + CoinInfo[i].coin_Price.ToString("n0") + "</size></b></color>\nCoins";
 			// Icons cycle through five sprites, so CoinIcons needs at least five.
-			obj.CoinIcon.sprite = CoinIcons[i%5];
-            obj.name = i.ToString();
-            _coin_Cells.Add(obj);
+			cell.CoinIcon.sprite = CoinIcons[i%5];
+            cell.name = i.ToString();
+            _coin_Cells.Add(cell);
 
             // Left-aligns content once cells overflow the container width, otherwise centres them.
             if ((i + 1) * scrollobj_width >= scrollbar_width)
@@ -215,11 +215,11 @@ public class SelectCoin : GenericWindow, IRequestDataToServer
  		GameMode offline = (GameMode)int.Parse(data.GetField("offline").ToString().Trim(BasicStuff.trim_char_arry));
 
 		// A false flag means the bet is allowed and the match starts.
-		if (bool.Parse(data.GetField("flag").ToString()).Equals(false))
+		if (!bool.Parse(data.GetField("flag").ToString()))
         {
 
 			// Set count comes from the toss text: "ONE" gives 1, "THREE" gives 3, anything else 5.
-			int set = ((MainDashBoard.Inst.TossSelectionDetailTxt.text).ToString().Contains("ONE")) ? 1 : ((MainDashBoard.Inst.TossSelectionDetailTxt.text).ToString().Contains("THREE")) ? 3 : 5;
+			int set = MainDashBoard.Inst.TossSelectionDetailTxt.text.Contains("ONE") ? 1 : MainDashBoard.Inst.TossSelectionDetailTxt.text.Contains("THREE") ? 3 : 5;
 			GS.Inst.StartNewMatch(offline, set, betCoins);
 			MainDashBoard.Inst.InitTossSelection();
 			RemoveAll();
@@ -252,17 +252,17 @@ public class SelectCoin : GenericWindow, IRequestDataToServer
 
 		Inst.isCanClick = false;
 
-        JSONObject SendObj = new JSONObject();
-		JSONObject data = new JSONObject();
+        JSONObject data = new JSONObject();
+		JSONObject SendObj = new JSONObject();
 
-        // The event name and payload sit on data here; SendObj is the inner payload with coins and
+        // The event name and payload sit on SendObj; data is the inner payload with coins and
         // mode.
-        data.AddField("en", "CHECKCOINS");
-		SendObj.AddField("coins", coin);
-		SendObj.AddField("flag", (int)(GS.Inst.TempMode));
-		data.AddField("data", SendObj);
+        SendObj.AddField("en", "CHECKCOINS");
+		data.AddField("coins", coin);
+		data.AddField("flag", (int)(GS.Inst.TempMode));
+		SendObj.AddField("data", data);
 
-		SocketHandler.Inst.SendData(data);
+		SocketHandler.Inst.SendData(SendObj);
     }
 
 }

@@ -133,12 +133,12 @@ public class TimerController : MonoBehaviour {
         // During an online match the player's state is sent with PRC and the SAVEDATA pref is
         // removed before logging out.
         if (GS.Inst.GetCurrentScene.Equals("Tennis") && GS.Inst.gameMode == GameMode.Online) {
-            JSONObject root2 = new JSONObject();
-            JSONObject id = new JSONObject();
-            root2.AddField("en", "PRC");
-            id.AddField("ID", GS.Inst.userInfo.ID);
-            root2.AddField("data", id);
-            SocketHandler.Inst.SendData(root2);
+            JSONObject prcRoot = new JSONObject();
+            JSONObject prcData = new JSONObject();
+            prcRoot.AddField("en", "PRC");
+            prcData.AddField("ID", GS.Inst.userInfo.ID);
+            prcRoot.AddField("data", prcData);
+            SocketHandler.Inst.SendData(prcRoot);
             SocketEventReceiver.instance.CheckPrefebRemove("SAVEDATA");
         }
         int sec = int.Parse(obj.GetField("RemoveAfter").ToString().Trim(BasicStuff.trim_char_arry));
@@ -226,7 +226,7 @@ public class TimerController : MonoBehaviour {
         while (Timer > 0) {
             // Realtime wait keeps the countdown going when Time.timeScale is changed.
             yield return new WaitForSecondsRealtime(1f);
-            this.Timer--;
+            Timer--;
             TournamentTimer = string.Format("{0:D2}:{1:D2}", Timer / 60, Timer % 60);
             if (Scorecard.Inst != null && GS.Inst.isTournament) {
                 // The timer object may be hidden by zero scale; it is restored before the text is
