@@ -43,9 +43,9 @@ public class AssetLoader : MonoBehaviour {
         if(slogans.Count > 0)
         {
             // Removing the chosen tip means none repeats until every tip has been shown once.
-            int slogan = Random.Range(0, slogans.Count);
-            sloganTxt.text = slogans[slogan];
-            slogans.RemoveAt(slogan);
+            int index = Random.Range(0, slogans.Count);
+            sloganTxt.text = slogans[index];
+            slogans.RemoveAt(index);
             Invoke("DisplaySlogan", 2f);
         } else
         {
@@ -82,10 +82,10 @@ public class AssetLoader : MonoBehaviour {
     }
     void Replay()
     {
-        int orgin = loading.fillOrigin;
+        int origin = loading.fillOrigin;
         // Flipping the origin makes each 5-second pass run the other way, so the bar loops
         // forever.
-        loading.fillOrigin = orgin >= 1 ? 0 : 1;
+        loading.fillOrigin = origin >= 1 ? 0 : 1;
         ShowLoading();
     }
 }

@@ -87,9 +87,9 @@ public class FrndReqAlertBox : MonoBehaviour
 
     private void OnMove(float val)
     {
-        Vector2 aa = _trans.anchoredPosition;
-        aa.y = val;
-        _trans.anchoredPosition = aa;
+        Vector2 pos = _trans.anchoredPosition;
+        pos.y = val;
+        _trans.anchoredPosition = pos;
     }
 
 
@@ -110,16 +110,16 @@ public class FrndReqAlertBox : MonoBehaviour
         if (arg.Equals("Accept"))
         {
             GS.Inst.isTournament = false;
-            JSONObject data1 = new JSONObject();
-            JSONObject data2 = new JSONObject();
-            data1.AddField("en", "AFPR");
-            data2.AddField("rUserId", GS.Inst.HthChallange.ID);
-            data2.AddField("speed", NetworkCheck._Speed);
+            JSONObject msgObj = new JSONObject();
+            JSONObject data = new JSONObject();
+            msgObj.AddField("en", "AFPR");
+            data.AddField("rUserId", GS.Inst.HthChallange.ID);
+            data.AddField("speed", NetworkCheck._Speed);
 
-            data2.AddField("type", GS.Inst.HthChallange.Set);
-            data2.AddField("coins", GS.Inst.HthChallange.bet_coin);
-            data1.AddField("data", data2);
-            SocketHandler.Inst.SendData(data1);
+            data.AddField("type", GS.Inst.HthChallange.Set);
+            data.AddField("coins", GS.Inst.HthChallange.bet_coin);
+            msgObj.AddField("data", data);
+            SocketHandler.Inst.SendData(msgObj);
 
  
             GS.Inst.StartNewMatch(GameMode.Online,int.Parse( GS.Inst.HthChallange.Set), float.Parse(GS.Inst.HthChallange.bet_coin));
@@ -134,14 +134,14 @@ public class FrndReqAlertBox : MonoBehaviour
         }
         else
         {
-            JSONObject data1 = new JSONObject();
-            JSONObject data2 = new JSONObject();
+            JSONObject msgObj = new JSONObject();
+            JSONObject data = new JSONObject();
             // Declining sends CFPR with the same challenger id and set count.
-            data1.AddField("en", "CFPR");
-            data2.AddField("rUserId", GS.Inst.HthChallange.ID);
-            data2.AddField("type", GS.Inst.HthChallange.Set);
-            data1.AddField("data", data2);
-            SocketHandler.Inst.SendData(data1);
+            msgObj.AddField("en", "CFPR");
+            data.AddField("rUserId", GS.Inst.HthChallange.ID);
+            data.AddField("type", GS.Inst.HthChallange.Set);
+            msgObj.AddField("data", data);
+            SocketHandler.Inst.SendData(msgObj);
             TossSelectionPool.Inst.ShowWaitingProcess(false);
         }
     }

@@ -134,7 +134,7 @@ public class GS : MonoBehaviour {
 	/// <summary>
 	/// Sets only gameInfo; gameMode and curInningInfo are left as they were.
 	/// </summary>
-	internal void StartNewSplitMatchMatch (GameMode mode, int Sets, float bet_coin) {
+	internal void StartNewSplitMatch (GameMode mode, int Sets, float bet_coin) {
 		Constant.ResetGlobalVariable ();
 		Inst.gameInfo.Username = "First User";
 		Inst.gameInfo.Oppname = "Second User";

@@ -104,13 +104,13 @@ public class GenericWindow : MonoBehaviour {
     internal void OnMessageBtnClick(string rUserID)
     {
         Loading.Inst.ShowLodingIndicator();
-        JSONObject data1 = new JSONObject();
-        JSONObject data2 = new JSONObject();
-        data1.AddField("en", "MESSAGE");
-        data2.AddField("rUserId", rUserID);
+        JSONObject msgObj = new JSONObject();
+        JSONObject data = new JSONObject();
+        msgObj.AddField("en", "MESSAGE");
+        data.AddField("rUserId", rUserID);
 
-        data1.AddField("data", data2);
-        SocketHandler.Inst.SendData(data1);
+        msgObj.AddField("data", data);
+        SocketHandler.Inst.SendData(msgObj);
         // The chat opens straight away without waiting for the server's reply.
         Chat.Inst.OppInfo.ID = rUserID;
         Chat.Inst.OpenChat();
@@ -119,12 +119,12 @@ public class GenericWindow : MonoBehaviour {
 
     internal void OnBlockBtnClick(string rUserID)
     {
-        JSONObject data1 = new JSONObject();
-        JSONObject data2 = new JSONObject();
-        data1.AddField("en", "BRB");
-        data2.AddField("rUserId", rUserID);
+        JSONObject msgObj = new JSONObject();
+        JSONObject data = new JSONObject();
+        msgObj.AddField("en", "BRB");
+        data.AddField("rUserId", rUserID);
 
-        data1.AddField("data", data2);
-        SocketHandler.Inst.SendData(data1);
+        msgObj.AddField("data", data);
+        SocketHandler.Inst.SendData(msgObj);
     }
 }

@@ -43,10 +43,10 @@ public class LocalNotificationControllerAndroid : MonoBehaviour
             nativeObj = new AndroidJavaObject("com.macaronics.notification.AlarmReceiver");
         if (isSet)
         {
-            int num = GS.Inst.CoinCount + TimerController.Inst.GainedCoins;
+            int coins = GS.Inst.CoinCount + TimerController.Inst.GainedCoins;
             // Integer division: with Max 10 and 350 coins, 350/100 = 3 gives startCoin 7. With
             // interval 5, that is 7*5*60 = 2100 seconds before PassSecond is subtracted.
-            int startCoin = TennisConfig.Inst.MaxCoinsToGain - (num / 100);
+            int startCoin = TennisConfig.Inst.MaxCoinsToGain - (coins / 100);
             int schelTime = startCoin * TennisConfig.Inst.CoinTimerInterval * 60 - GS.Inst.PassSecond;
             // Below 100 coins startCoin equals Max and is skipped; at Max*100 coins or more it is
             // zero or less.

@@ -47,14 +47,14 @@ public class NetworkCheck : MonoBehaviour
 
         while (true)
         {
-            if (IsInternetConnection() == true)
+            if (IsInternetConnection())
             {
                 isPongReceived = false;
                 // The ping runs alongside this loop and its result is read only after the wait, so
                 // a reply slower than the wait counts as a miss.
                 StartCoroutine(PingOnServer());
                 float wait = 2f;
-                int c = 1;
+                int missLimit = 1;
                 if (Constant.is_Robot)
                 {
                     wait = 3f;
@@ -65,7 +65,7 @@ public class NetworkCheck : MonoBehaviour
                 }
                 // _Speed drops to 0 only on the third miss in a row, and one pong restores it to
                 // 1.
-                c = 2;
+                missLimit = 2;
                 yield return new WaitForSecondsRealtime(wait);
                 if (isPongReceived)
                 {
@@ -76,7 +76,7 @@ public class NetworkCheck : MonoBehaviour
                 else
                 {
                     MissCounter += 1;
-                    if (MissCounter > c)
+                    if (MissCounter > missLimit)
                     {
                         _Speed = 0;
                     }

@@ -24,7 +24,7 @@ public class NetworkPreLoader : MonoBehaviour
                 Debug.Log("Splash Screen Does nnot have connected socket !!!");
                 break;
             case "Loading":
-                if (AssetLoader.Inst != null && AssetLoader.Inst.LoadingObj.activeSelf == false)
+                if (AssetLoader.Inst != null && !AssetLoader.Inst.LoadingObj.activeSelf)
                 {
                     ShowConnetionError();
                 }

@@ -92,7 +92,6 @@ public class TennisConfig : MonoBehaviour {
 	/// </summary>
 	internal IEnumerator PingOnServer () {
 		while (true) {
-			float t = Time.time;
 			WWW www = new WWW (BaseURL + "check");
 			yield return www;
 			if (www.text.Equals ("true")) {
