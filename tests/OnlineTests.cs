@@ -193,7 +193,8 @@ namespace Tests
 
 			friend.Send("FPR", "{\"rUserId\":\"" + Me + "\",\"type\":\"3\",\"coins\":\"500\",\"speed\":1}");
 			game.Until(() => game.Shows("3 Set."), "the friend's challenge");
-			game.Do("FrndReqAlertBox.OnButtonCLicke Accept");
+			// Checked before a frame passes: the server's toss start may already be waiting for the next one.
+			Assert.DoesNotContain("error", game.Host.Command("FrndReqAlertBox.OnButtonCLicke Accept") ?? "");
 			Assert.True(game.Shows("Waiting for opponent response"));
 			friend.Next("TSR");
 			game.Until(() => Tossing(game) && game.Shows("500"), "the toss of the accepted challenge");
